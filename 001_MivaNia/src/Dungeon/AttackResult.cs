@@ -1,0 +1,13 @@
+namespace MivaNia.Dungeon
+{
+    /// <summary>
+    /// Outcome of an attack.
+    /// </summary>
+    public enum AttackResult
+    {
+        Hit,
+        Miss,
+        Blocked,
+        CriticalHit,
+    }
+}

@@ -1,0 +1,12 @@
+namespace MivaNia.Dungeon
+{
+    /// <summary>
+    /// Outcome of a spell cast.
+    /// </summary>
+    public enum SpellCastResult
+    {
+        Success,
+        Fail,
+        Deflected,
+    }
+}

@@ -1,0 +1,11 @@
+namespace MivaNia.Messages {
+	/// <summary>
+	/// State of a door.
+	/// </summary>
+	public enum DoorState {
+		Open,
+		Unlocked,
+		Locked,
+	}
+
+}

@@ -1,0 +1,152 @@
+using System.Collections.Generic;
+using MivaNia.Util;
+using UnityEngine;
+
+/// <summary>
+/// Breaks a sprite into one object per opaque pixel and flings them in a scattered burst. The
+/// effect returns itself to the pool once every pixel has expired.
+/// </summary>
+public class PixelEffect : MonoBehaviour
+{
+	public Sprite sprite;
+
+	public GameObject pixelObjPrefab;
+
+	private List<GameObject> pixelObjs = new List<GameObject>();
+
+	private List<Vector2> pixelV = new List<Vector2>();
+
+	private List<float> pixelT = new List<float>();
+
+	private int numPixels;
+
+	private int numPixelsAlive;
+
+	public float particleVelocityMin = 6f;
+
+	public float particleVelocityMax = 7.8f;
+
+	public float particleLifeTimeMin = 0.2f;
+
+	public float particleLifeTimeMax = 0.3f;
+
+	public float particleScatterAngleMax = 20f;
+
+	public float particleDecelerationRate = 4f;
+
+	private void Awake()
+	{
+		// The template is hidden so that clones start inactive until a visible pixel is assigned
+		// to them.
+		pixelObjPrefab.SetActive (false);
+	}
+
+	/// <summary>
+	/// worldPos is applied as a local position under parent.
+	/// </summary>
+	public static void Spawn(GameObject prefab, Transform parent, Vector3 worldPos, Texture2D spriteSheet, Vector2 dir, bool flip)
+	{
+		GameObject gameObject = ObjectPool.Instance.RequestObject(prefab);
+		gameObject.transform.parent = parent;
+		gameObject.transform.localPosition = worldPos;
+		gameObject.SetActive(true);
+		PixelEffect component = gameObject.GetComponent<PixelEffect>();
+		component.Init(spriteSheet, dir, flip);
+	}
+
+	private void Init(Texture2D spriteSheet, Vector2 dir, bool flip)
+	{
+		// Pixel objects are kept across pool reuse and only grow. Extra objects from a larger
+		// earlier sprite stay hidden.
+		foreach (GameObject current in pixelObjs)
+			current.SetActive(false);
+		
+		Color32[] pixels = spriteSheet.GetPixels32();
+		int rectX = Mathf.RoundToInt(sprite.textureRect.x);
+		int rectY = Mathf.RoundToInt(sprite.textureRect.y);
+		int width = Mathf.RoundToInt(sprite.textureRect.width);
+		int height = Mathf.RoundToInt(sprite.textureRect.height);
+		int count = 0;
+		for (int i = 0; i < height; i++)
+		{
+			for (int j = 0; j < width; j++)
+			{
+				int srcX = (!flip) ? j : (width - 1 - j);
+				// Reads from the sprite's rect within the sheet. The sheet must be readable and
+				// laid out like sprite.texture. With flip set, columns are mirrored but placed at
+				// j, so the image appears flipped.
+				Color32 color = pixels[(rectY + i) * sprite.texture.width + rectX + srcX];
+				if (color.a > 0)
+				{
+					GameObject gameObject;
+					if (count < pixelObjs.Count)
+					{
+						gameObject = pixelObjs[count];
+					}
+					else
+					{
+						gameObject = Object.Instantiate<GameObject>(pixelObjPrefab);
+						gameObject.name = "Pixel";
+						gameObject.transform.parent = base.transform;
+						this.pixelObjs.Add(gameObject);
+						this.pixelV.Add(Vector2.zero);
+						this.pixelT.Add(0f);
+					}
+					gameObject.SetActive(true);
+					SpriteRenderer component = gameObject.GetComponent<SpriteRenderer>();
+					component.color = color;
+					Transform transform = gameObject.transform;
+					// Centred horizontally and built upward from -0.5 units, one pixel per
+					// 1/pixelsPerUnit. E.g. width 16 at 16 ppu gives x from -0.47 to 0.47.
+					transform.localPosition = new Vector3(1f / component.sprite.pixelsPerUnit * ((float)j - 0.5f * (float)(width - 1)), -0.5f + 1f / component.sprite.pixelsPerUnit * ((float)i + 0.5f), 0f);
+					transform.localRotation = Quaternion.identity;
+					transform.localScale = Vector3.one;
+					Vector3 vector = Quaternion.AngleAxis(Random.Range(-this.particleScatterAngleMax, this.particleScatterAngleMax), Vector3.forward) * dir * Random.Range(this.particleVelocityMin, this.particleVelocityMax);
+					this.pixelV[count] = new Vector2(vector.x, vector.y);
+					// Squaring the random value weights lifetimes toward the minimum.
+					this.pixelT[count] = this.particleLifeTimeMin + (this.particleLifeTimeMax - this.particleLifeTimeMin) * Mathf.Pow(Random.Range(0f, 1f), 2f);
+					count++;
+				}
+			}
+		}
+		this.numPixels = count;
+		this.numPixelsAlive = this.numPixels;
+	}
+
+	private void FixedUpdate()
+	{
+		for (int i = 0; i < this.numPixels; i++)
+		{
+			if (this.pixelObjs[i].activeSelf)
+			{
+				float speed = this.pixelV[i].magnitude;
+				if (speed < 0.1f)
+				{
+					this.pixelV[i] = Vector2.zero;
+				}
+				else
+				{
+					Vector2 velocity = this.pixelV[i];
+					// Deceleration is capped at the current speed, so velocity shrinks to zero
+					// without reversing.
+					float deceleration = Mathf.Min(speed, this.particleDecelerationRate * Time.fixedDeltaTime);
+					this.pixelV[i] = velocity - deceleration * velocity.normalized;
+				}
+				Transform transform = this.pixelObjs[i].transform;
+				transform.localPosition += (Vector3)this.pixelV[i] * Time.fixedDeltaTime;
+				this.pixelT[i] -= Time.fixedDeltaTime;
+				if (this.pixelT[i] < 0f)
+				{
+					this.pixelObjs[i].SetActive(false);
+					this.numPixelsAlive--;
+				}
+			}
+		}
+		// This runs every fixed step while the object stays active, so one that is never returned
+		// keeps asking to be returned.
+		if (this.numPixelsAlive <= 0)
+		{
+			ObjectPool.Instance.ReturnObject(base.gameObject);
+		}
+	}
+}
