@@ -24,7 +24,7 @@ namespace MivaNia
 			return
 				cfg.itemclass == Messages.ItemClass.item ||
 				cfg.itemclass == Messages.ItemClass.magic ||
-				cfg.itemclass == Messages.ItemClass.none||
+				cfg.itemclass == Messages.ItemClass.weapon||
 				cfg.itemclass == Messages.ItemClass.clothing;
 		}
 
@@ -47,9 +47,9 @@ namespace MivaNia
 
 		public static bool IsRangedWeapon(this Messages.IItemConfig cfg)
 		{
-			// Ranged is any none-class item with positive range. Melee needs range 0, positive
-			// damage and no armour, and a none-class item with armor > 0 counts as a shield.
-			return cfg.itemclass == Messages.ItemClass.none && cfg.range > 0;
+			// Ranged is any weapon-class item with positive range. Melee needs range 0, positive
+			// damage and no armour, and a weapon-class item with armor > 0 counts as a shield.
+			return cfg.itemclass == Messages.ItemClass.weapon && cfg.range > 0;
 		}
 
 		public static bool IsUnarmedWeapon(this Messages.IItemConfig cfg)
@@ -57,7 +57,7 @@ namespace MivaNia
 			// Unarmed weapons are told apart only by these id prefixes, so renaming a config id
 			// changes the result.
 			return
-				cfg.itemclass == Messages.ItemClass.none&&
+				cfg.itemclass == Messages.ItemClass.weapon&&
 				(cfg.id.StartsWith("unarmed") || cfg.id.StartsWith("ranged_unarmed"))
 			;
 		}
@@ -90,17 +90,17 @@ namespace MivaNia
 		public static bool IsTwoHandedWeapon(this Messages.IItemConfig cfg)
 		{
 			// Two-handedness depends only on slots == 2, not on range or damage.
-			return cfg.itemclass == Messages.ItemClass.none && cfg.slots == 2;
+			return cfg.itemclass == Messages.ItemClass.weapon && cfg.slots == 2;
 		}
 
 		public static bool IsMeleeWeapon(this Messages.IItemConfig cfg)
 		{
-			return cfg.itemclass == Messages.ItemClass.none && cfg.range == 0 && cfg.damage > 0 && cfg.armor <= 0;
+			return cfg.itemclass == Messages.ItemClass.weapon && cfg.range == 0 && cfg.damage > 0 && cfg.armor <= 0;
 		}
 
 		public static bool IsShield(this Messages.IItemConfig cfg)
 		{
-			return cfg.itemclass == Messages.ItemClass.none && cfg.armor > 0;
+			return cfg.itemclass == Messages.ItemClass.weapon && cfg.armor > 0;
 		}
 
 		public static bool IsUsedByThrowing(this Messages.IItemConfig cfg)

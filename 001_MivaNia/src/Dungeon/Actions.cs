@@ -18,7 +18,7 @@ namespace MivaNia.Dungeon
 		bool isRepeatedMovement;
 
 
-		public MoveAction(Direction dir, bool isRepeatedMovement)
+		public MoveAction(Direction dir, bool isRepeatedMovement = false)
 		{
 			this.dir = dir;
 			this.isRepeatedMovement = isRepeatedMovement;
@@ -529,7 +529,7 @@ namespace MivaNia.Dungeon
 					Actor.Heading = dir;
 				}
 				// A hit that deals 0 damage is reported as a block.
-				AttackResult result = hit ? (dmg == 0 ? AttackResult.DidBlock : (criticalHit ? AttackResult.CriticalHit : AttackResult.Hit)) : AttackResult.Miss;
+				AttackResult result = hit ? (dmg == 0 ? AttackResult.Blocked : (criticalHit ? AttackResult.CriticalHit : AttackResult.Hit)) : AttackResult.Miss;
 				events.Add(new StageActorAttackedEvent { actor = Actor, target = defender, result = result, damage = dmg });
 
 				if (!Actor.IsHero && defender.IsHero)

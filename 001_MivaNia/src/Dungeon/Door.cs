@@ -10,7 +10,7 @@ namespace MivaNia.Dungeon
     /// </summary>
     public class Door : ISerializableDoor
     {
-        public Door(IntVec2 pos, DoorState state, int pickCount)
+        public Door(IntVec2 pos, DoorState state, int pickCount = 0)
         {
             this.Position = pos;
             this.State = state;

@@ -101,7 +101,7 @@ namespace MivaNia.Dungeon
                 return Alternative(new UseItemOnActorAction(itemBag, slotIndex, equippedItem, targetActor));
             }
 
-            if (equippedItem.Config.itemclass == ItemClass.magic && equippedItem.Config.target == ItemTarget.self && tgtPos == Actor.Position)
+            if (equippedItem.Config.itemclass == ItemClass.magic && equippedItem.Config.target == ItemTarget.none && tgtPos == Actor.Position)
             {
                 return Alternative(new UseItemOnActorAction(itemBag, slotIndex, equippedItem, Actor));
             }
@@ -136,7 +136,7 @@ namespace MivaNia.Dungeon
                 itemBag = itemBag,
                 slotIndex = slotIndex,
                 item = item,
-                reason = targetActor == null ? StageActorDroppedItemEvent.Reason.DropTile : StageActorDroppedItemEvent.Reason.ThrowActor,
+                reason = targetActor == null ? StageActorDroppedItemEvent.Reason.Drop : StageActorDroppedItemEvent.Reason.Attack,
             });
 
             // This becomes true only when the actor throws onto its own tile and collects ammo
@@ -175,7 +175,7 @@ namespace MivaNia.Dungeon
                         int damage = (int)Math.Round(equippedItem.Config.damage * Stage.GameConfig.Ivariables.weapon_throw_damage_multiplier);
                         CalcThrowAttack(targetActor, damage, equippedItem, Stage, events);
                     }
-                    else if (equippedItem.Config.itemclass != ItemClass.magic && equippedItem.Config.target == ItemTarget.self)
+                    else if (equippedItem.Config.itemclass != ItemClass.magic && equippedItem.Config.target == ItemTarget.none)
                     {
                         // A non-magic item that targets self deals at least 1 damage when thrown
                         // at someone.
@@ -279,9 +279,9 @@ namespace MivaNia.Dungeon
                 Actor.Heading = Direction.E;
             }
 
-            // Ineffective means the attack hit but was blocked, leaving 0 damage.
+            // Blocked means the attack hit but left 0 damage.
             AttackResult atkResult = !mayAttack ? AttackResult.Miss :
-                        (actualHurt == 0 ? AttackResult.Ineffective : AttackResult.Hurt);
+                        (actualHurt == 0 ? AttackResult.Blocked : AttackResult.Hit);
 
             events.Add(new StageActorThrewItemEvent
             {

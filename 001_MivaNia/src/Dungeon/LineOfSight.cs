@@ -97,6 +97,31 @@ namespace MivaNia.Dungeon
 				isDirty = true;
 		}
 
+		/// <summary>
+		/// Casts a ray from the centre of the actor's tile toward a world point (tile centres lie at
+		/// +0.5). iRes is the last see-through tile the ray reaches and res the point where it is
+		/// cut; returns true when nothing obstructs the way to the target.
+		/// </summary>
+		public bool Raycast(Vector2 target, out IntVec2 iRes, out Vector2 res)
+		{
+			const float step = 0.05f;
+			float ox = pos.x + 0.5f, oy = pos.y + 0.5f;
+			float dx = target.x - ox, dy = target.y - oy;
+			int steps = (int)System.Math.Ceiling(System.Math.Sqrt(dx * dx + dy * dy) / step);
+			iRes = pos;
+			res = new Vector2(ox, oy);
+			for (int i = 1; i <= steps; i++)
+			{
+				Vector2 p = new Vector2(ox + dx * i / steps, oy + dy * i / steps);
+				IntVec2 tile = new IntVec2((int)System.Math.Floor(p.x), (int)System.Math.Floor(p.y));
+				if (tile != pos && !IsSeeThrough(tile))
+					return false;
+				iRes = tile;
+				res = p;
+			}
+			return true;
+		}
+
 		void ComputeFOV()
 		{
 			// Cleared before recomputing so a query made during the recompute does not start it

@@ -20,7 +20,7 @@ namespace MivaNia.Dungeon
         private Rnd rnd { get { return stage.Rnd; } }
 
         public Monster(MivaNia.Messages.IMonsterConfig monsterConfig, Stage stage
-            , string id, IntVec2 pos, IEnumerable<string> loot, bool dropWeaponsAfterDeath, string generatedBy)
+            , string id, IntVec2 pos, IEnumerable<string> loot, bool dropWeaponsAfterDeath = false, string generatedBy = null)
             : base(id, pos, MivaNia.Dungeon.Shape.Rectangle(Math.Max(1, monsterConfig.size_x), Math.Max(1, monsterConfig.size_y))
                   , monsterConfig.id, MivaNia.Messages.HeroSkill.none
                   , monsterConfig.strength, monsterConfig.agility, monsterConfig.brains, monsterConfig.hp, 0, 0)
@@ -42,7 +42,7 @@ namespace MivaNia.Dungeon
 
             if (!string.IsNullOrEmpty(monsterConfig.weapon1))
             {
-                var itemCfg = MivaNia.Messages.GameConfigHelper.FindItem(stage.GameConfig, monsterConfig.weapon1);
+                var itemCfg = MivaNia.GameConfigHelper.FindItem(stage.GameConfig, monsterConfig.weapon1);
                 if(itemCfg == null)
                 {
                     log.Error("Invalid weapon: "+monsterConfig.weapon1);
@@ -63,7 +63,7 @@ namespace MivaNia.Dungeon
 
             if (!string.IsNullOrEmpty(monsterConfig.weapon2))
             {
-                var itemCfg = MivaNia.Messages.GameConfigHelper.FindItem(stage.GameConfig, monsterConfig.weapon2);
+                var itemCfg = MivaNia.GameConfigHelper.FindItem(stage.GameConfig, monsterConfig.weapon2);
                 if (itemCfg == null)
                 {
                     log.Error("Invalid weapon: " + monsterConfig.weapon2);
@@ -84,7 +84,7 @@ namespace MivaNia.Dungeon
 
             if(!string.IsNullOrEmpty(monsterConfig.spell))
             {
-                var itemCfg = MivaNia.Messages.GameConfigHelper.FindItem(stage.GameConfig, monsterConfig.spell);
+                var itemCfg = MivaNia.GameConfigHelper.FindItem(stage.GameConfig, monsterConfig.spell);
                 if (itemCfg == null)
                 {
                     log.Error("Invalid spell: " + monsterConfig.spell);
@@ -112,7 +112,7 @@ namespace MivaNia.Dungeon
 
             foreach (var itemId in loot)
             {
-                var itemCfg = MivaNia.Messages.GameConfigHelper.FindItem(stage.GameConfig, itemId);
+                var itemCfg = MivaNia.GameConfigHelper.FindItem(stage.GameConfig, itemId);
 
                 // FindItem may return null for an unknown id. Unlike the weapons above, no check
                 // is made before building the item.
@@ -127,7 +127,7 @@ namespace MivaNia.Dungeon
 
             Actor.RestoreBase(ret, gameConfig, src);
 
-            ret.monsterConfig = MivaNia.Messages.GameConfigHelper.FindMonster(gameConfig, ret.RaceId);
+            ret.monsterConfig = MivaNia.GameConfigHelper.FindMonster(gameConfig, ret.RaceId);
             ret.stage = stage;
             ret.MonsterState = MonsterState.Restore(gameConfig, src.IMonsterState);
             return ret;

@@ -153,7 +153,7 @@ namespace MivaNia.Dungeon
 						result = p;
 					}
 
-					foreach (Direction dir in DirectionExt.EnumerateCW90())
+					foreach (Direction dir in DirectionExt.EnumerateCW90(Direction.N))
 					{
 						IntVec2 ps = p + dir.ToIntVec2();
 						if (stage.Map.Get(ps).IsRoom())

@@ -112,7 +112,7 @@ namespace MivaNia.Dungeon
 				curNode.closed = true;
 
 				// Expand all the walkable neighbors.
-				foreach (Direction dir in DirectionExt.EnumerateCW90())
+				foreach (Direction dir in DirectionExt.EnumerateCW90(Direction.N))
 				{
 					IntVec2 neighborPos = curPos + dir.ToIntVec2();
 

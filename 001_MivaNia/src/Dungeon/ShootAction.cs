@@ -168,11 +168,11 @@ namespace MivaNia.Dungeon
 			Actor.Heading = target.Position.x < Actor.Position.x ? Direction.W :
 						  (target.Position.x > Actor.Position.x ? Direction.E : Actor.Heading);
 
-			// dodge means the hit roll failed; miss means the shot landed but dealt no damage.
+			// Miss means the hit roll failed; Blocked means the shot landed but dealt no damage.
 			events.Add(new StageActorShotEvent {
 				actor = Actor,
 				target = target,
-				result = hitTarget ? (damage > 0 ? AttackResult.hit : AttackResult.miss) : AttackResult.dodge,
+				result = hitTarget ? (damage > 0 ? AttackResult.Hit : AttackResult.Blocked) : AttackResult.Miss,
 				damage = damage,
 				numWeapons = numShots,
 				rangedWeaponId = rangedWeaponId,

@@ -23,13 +23,17 @@ namespace MivaNia.Dungeon
         public const byte LanternS = 66;
         public const byte LanternN = 67;
 
-        public static bool IsWalkable(byte type)
+        public const byte DOOR_LOCKED = 100;
+        public const byte DOOR_CLOSED = 101;
+        public const byte DOOR_OPEN = 102;
+
+        public static bool IsWalkable(this byte type)
         {
             // Doors 100 and 101 block movement, while door 102 and pathway tiles stay walkable.
             return type != 0 && !IsTorch(type) && !IsEmptyTorch(type) && !IsLantern(type) && type != 101 && type != 100;
         }
 
-        public static bool IsRoom(byte type)
+        public static bool IsRoom(this byte type)
         {
             return type == 10 || type == 11;
         }

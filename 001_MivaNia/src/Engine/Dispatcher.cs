@@ -7,7 +7,6 @@ using MivaNia.Dungeon;
 using MivaNia.Messages;
 using TorvaRio.Debug;
 using TorvaRio.Messages;
-using MivaNia.Security;
 
 namespace MivaNia.Engine
 {

@@ -8,8 +8,6 @@ using TorvaRio.Debug;
 using TorvaRio.UniMath;
 using TorvaRio.UnityUtils;
 using MivaNia.Network;
-using MivaNia.Hud;
-using MivaNia.Security;
 
 namespace MivaNia.Engine
 {

@@ -1,6 +1,5 @@
 using System.Runtime.CompilerServices;
 
-using MivaNia.Net;
 
 namespace MivaNia.Engine {
 	/// <summary>
