@@ -8,6 +8,19 @@ namespace MivaNia.Test
 	[TestFixture]
 	public class MessageSerializationTests
 	{
+		/// <summary>TestGameConfig's sections in a config whose unset lists are empty, as the wire gives them.</summary>
+		static GameConfig Config()
+		{
+			GameConfig config = GameConfig.Deserialize(new byte[0]);
+			config.variables = VariableConfig.Deserialize(new byte[0]);
+			config.variables.resale_value = TestGameConfig.vars().resale_value;
+			config.variables.max_lives = TestGameConfig.vars().max_lives;
+			config.heros.AddRange(TestGameConfig.heros());
+			config.items.AddRange(TestGameConfig.items());
+			config.levels.AddRange(TestGameConfig.levels());
+			return config;
+		}
+
 		static byte[] Bytes(IGameConfig config)
 		{
 			MemoryStream stream = new MemoryStream();
@@ -18,7 +31,7 @@ namespace MivaNia.Test
 		[Test]
 		public void GameConfigRoundTrips()
 		{
-			GameConfig config = TestGameConfig.Get();
+			GameConfig config = Config();
 			config.hash = "héllo-hash";
 			byte[] bytes = Bytes(config);
 
@@ -36,7 +49,7 @@ namespace MivaNia.Test
 		[Test]
 		public void TruncatedGameConfigFails()
 		{
-			byte[] bytes = Bytes(TestGameConfig.Get());
+			byte[] bytes = Bytes(Config());
 			byte[] cut = bytes.Take(bytes.Length - 1).ToArray();
 
 			Assert.Throws<EndOfStreamException>(() => GameConfig.Deserialize(cut));

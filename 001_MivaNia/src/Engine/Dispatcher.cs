@@ -87,6 +87,7 @@ namespace MivaNia.Engine
 
 		public void Deregister(IGameEventHandler handler)
 		{
+			Remove(handler);
 		}
 
 		private bool Remove(IGameEventHandler handler)

@@ -25,7 +25,7 @@ namespace MivaNia.Test
 
             // The engine queues a loading event before any config or player data is supplied, so
             // it can be awaited right after start.
-            Assert.IsNotNull(TestHelpers.WaitNextEvent(engine) is GameLoadingEvent);
+            Assert.IsInstanceOf<GameLoadingEvent>(TestHelpers.WaitNextEvent(engine));
 
             GameConfig config = TestGameConfig.Get();
             engine.UpdateConfig(config);
@@ -33,10 +33,10 @@ namespace MivaNia.Test
 
             // Supplying config then player yields config-updated, player-updated, game-start and
             // garage-start, in that order.
-            Assert.IsNotNull(TestHelpers.WaitNextEvent(engine) is GameConfigUpdatedEvent);
-            Assert.IsNotNull(TestHelpers.WaitNextEvent(engine) is GamePlayerDataUpdatedEvent);
-            Assert.IsNotNull(TestHelpers.WaitNextEvent(engine) is GameStartEvent);
-            Assert.IsNotNull(TestHelpers.WaitNextEvent(engine) is HeroGarageStartEvent);
+            Assert.IsInstanceOf<GameConfigUpdatedEvent>(TestHelpers.WaitNextEvent(engine));
+            Assert.IsInstanceOf<GamePlayerDataUpdatedEvent>(TestHelpers.WaitNextEvent(engine));
+            Assert.IsInstanceOf<GameStartEvent>(TestHelpers.WaitNextEvent(engine));
+            Assert.IsInstanceOf<HeroGarageStartEvent>(TestHelpers.WaitNextEvent(engine));
         }
 
         [Test]
@@ -44,7 +44,7 @@ namespace MivaNia.Test
         {
             IGameEngine engine = TestHelpers.StartNewEngine();
 
-            Assert.IsNotNull(TestHelpers.WaitNextEvent(engine) is GameLoadingEvent);
+            Assert.IsInstanceOf<GameLoadingEvent>(TestHelpers.WaitNextEvent(engine));
 
             GameConfig config = TestGameConfig.Get();
             PlayerData playerData = TestHelpers.NewPlayer(config);

@@ -21,15 +21,15 @@ namespace MivaNia.Test
         {
             IGameEngine engine = TestHelpers.StartNewEngine();
 
-            Assert.IsNotNull(TestHelpers.WaitNextEvent(engine) is GameLoadingEvent);
+            Assert.IsInstanceOf<GameLoadingEvent>(TestHelpers.WaitNextEvent(engine));
 
             GameConfig config = TestGameConfig.Get();
             engine.UpdateConfig(config);
             engine.UpdatePlayer(TestHelpers.NewPlayer(config));
 
-            Assert.IsNotNull(TestHelpers.WaitNextEvent(engine) is GameConfigUpdatedEvent);
-            Assert.IsNotNull(TestHelpers.WaitNextEvent(engine) is GamePlayerDataUpdatedEvent);
-            Assert.IsNotNull(TestHelpers.WaitNextEvent(engine) is GameStartEvent);
+            Assert.IsInstanceOf<GameConfigUpdatedEvent>(TestHelpers.WaitNextEvent(engine));
+            Assert.IsInstanceOf<GamePlayerDataUpdatedEvent>(TestHelpers.WaitNextEvent(engine));
+            Assert.IsInstanceOf<GameStartEvent>(TestHelpers.WaitNextEvent(engine));
 
             // The cast throws if the next event is not the garage start, so the exact order is
             // enforced here.
@@ -46,8 +46,8 @@ namespace MivaNia.Test
             mapEngine.EnterDungeon(new WorldMapDungeon{ area = 1, dungeon = 1 });
 
             // Entering a dungeon yields a dungeon-selected event, then an exit event.
-            Assert.IsNotNull(TestHelpers.WaitNextEvent(engine) is WorldMapDungeonSelected);
-            Assert.IsNotNull(TestHelpers.WaitNextEvent(engine) is WorldMapExitEvent);
+            Assert.IsInstanceOf<WorldMapDungeonSelected>(TestHelpers.WaitNextEvent(engine));
+            Assert.IsInstanceOf<WorldMapExitEvent>(TestHelpers.WaitNextEvent(engine));
         }
 
         private WorldMapData GetWorldMap()
