@@ -521,7 +521,7 @@ namespace MivaNia.Dungeon
 					ConsumeHP(defender, dmg, events);
 					if (poisonDuration > 0)
 					{
-						AddBuff(defender, new Buff(poisonDuration, null), events);
+						AddBuff(defender, new Buff(poisonDuration, null, poison: true), events);
 					}
 				}
 				if (dir == Direction.E || dir == Direction.W)

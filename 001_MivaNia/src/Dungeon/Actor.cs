@@ -138,6 +138,7 @@ namespace MivaNia.Dungeon
 			intoActor.SpellCooldownMax = src.SpellCooldownMax;
 
 			intoActor.CompletedTutorials = src.CompletedTutorials;
+			intoActor.HoldToMoveTutorialCounter = src.HoldToMoveTutorialCounter;
 
 			// Copied into a new list so later AddActorKilled calls do not alter the source
 			// sequence.

@@ -320,7 +320,7 @@ namespace MivaNia.Dungeon
 				}
 			hero.ResetSpellCooldown();
 			hero.RemoveHarmfulBuffs();
-			hero.AddBuff(new Buff(gameConfig.Ivariables.revival_rage_duration));
+			hero.AddBuff(new Buff(gameConfig.Ivariables.revival_rage_duration, revivalRage: true));
 			QueueEvent(new HeroRevivedEvent());
 		}
 

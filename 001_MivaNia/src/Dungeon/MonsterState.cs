@@ -60,6 +60,7 @@ namespace MivaNia.Dungeon
             dst.TicksSinceLastSeenHero = src.TicksSinceLastSeenHero;
             dst.LastAttackedByActorId = src.LastAttackedByActorId;
             dst.TicksSinceUnderAttack = src.TicksSinceUnderAttack;
+            dst.LastAttackedFromPosition = new IntVec2(src.ILastAttackedFromPosition.X, src.ILastAttackedFromPosition.Y);
             dst.TicksSinceUnderAttackFromHero = src.TicksSinceUnderAttackFromHero;
             dst.AttackTargetActorId = src.AttackTargetActorId;
             dst.AttackTargetLastSeenPosition = new IntVec2(src.IAttackTargetLastSeenPosition.X, src.IAttackTargetLastSeenPosition.Y);
@@ -84,6 +85,7 @@ namespace MivaNia.Dungeon
                 dst.LootItems.Add(item);
             }
             dst.AttackBlindTargetDir = (Direction)src.AttackBlindTargetDir;
+            dst.AttackBlindDidTargetActor = src.AttackBlindDidTargetActor;
             dst.TicksSinceLastGeneration = src.TicksSinceLastGeneration;
             dst.GeneratedBy = src.GeneratedBy;
 

@@ -160,7 +160,7 @@ namespace MivaNia.Dungeon
 			{
 				ConsumeHP(target, damage, events);
 				if (poisonDuration > 0)
-					AddBuff(target, new Buff(poisonDuration), events);
+					AddBuff(target, new Buff(poisonDuration, poison: true), events);
 			}
 
 			// Heading turns only on a horizontal offset; a purely vertical shot keeps the old
