@@ -1,4 +1,5 @@
-// Stand-in for namespaces of the maker's libraries that the game imports but takes nothing from.
+// Stand-in for namespaces of the maker's and third-party libraries (DOTween, MsgPack, Rallevan) that
+// the game imports but takes nothing from.
 namespace Util.CruShared { }
 namespace TorvaRio { }
 namespace TorvaRio.Str { }
@@ -9,3 +10,6 @@ namespace TorvaRio.Net { }
 namespace Grandma { }
 namespace Crutils { }
 namespace Crutils.Logging { }
+namespace DG.Tweening { }
+namespace MsgPack { }
+namespace Rallevan { }
