@@ -8,7 +8,6 @@ using TorvaRio.Net;
 
 using MivaNia;
 using MivaNia.Util;
-using MivaNia.Logging;
 using MivaNia.Messages;
 using MivaNia.MetaGame;
 using MivaNia.Network;
@@ -122,14 +121,16 @@ namespace MivaNia.Network {
             log.Debug("WebSocket connection starting! connectURL = " + connectURL);
 
             webSocket = new WebSocket(connectURL);
-            webSocket.Log.Level = LogLevel.DEBUG;
+            webSocket.Log.Level = LogLevel.Debug;
             webSocket.OnOpen += OnWebSocketOpen;
             webSocket.OnClose += OnWebSocketClose;
             webSocket.OnMessage += OnWebSocketMessage;
             webSocket.OnError += OnWebSocketError;
 
             connectStart = DateTime.Now;
-            webSocket.ConnectAsync();
+            // ConnectAsync starts its work through a delegate's BeginInvoke, which .NET does not
+            // support (Unity's Mono did); Connect on a pool thread raises the same events.
+            System.Threading.Tasks.Task.Run(webSocket.Connect);
         }
 
         void OnWebSocketOpen(object o, EventArgs ea) {
@@ -148,7 +149,7 @@ namespace MivaNia.Network {
         }
 
         private void OnWebSocketMessage(object o, MessageEventArgs ea) {
-            if (ea.Type == Opcode.TEXT) {
+            if (ea.IsText) {
                 if (String.Equals("maintenance_mode", ea.Data)) {
                     showMaintenanceDialog = true;
                 }
@@ -199,7 +200,7 @@ namespace MivaNia.Network {
         IEnumerator HandleRequests() {
             ZlibHelper zlibHelper = new ZlibHelper();
 
-            while (webSocket.ReadyState == WebSocketState.OPEN) {
+            while (webSocket.ReadyState == WebSocketState.Open) {
                 request = TakeNextRequest();
                 if (request != null) {
                     webSocket.Send(request.GetPayload());
@@ -253,24 +254,27 @@ namespace MivaNia.Network {
         IEnumerator Authenticate() {
             var waitTime = 0.1f;
 
-            GameAPIRequestAuth request = GameAPI.Instance.Auth(BuildAuthMessage());
-            yield return request.Start();
-            GameAPIResponse<S2C_Auth> response = request.Response;
-            if (request.Response.Ok && response.Value.success) {
-                S2C_Auth authResponse = request.Response.Value;
-                log.Debug("Auth response received.");
-                ChangeState(GameAPIState.CONNECTED_WORKING);
+            while (true) {
+                GameAPIRequestAuth request = GameAPI.Instance.Auth(BuildAuthMessage());
+                yield return request.Start();
+                GameAPIResponse<S2C_Auth> response = request.Response;
+                if (request.Response.Ok && response.Value.success) {
+                    S2C_Auth authResponse = request.Response.Value;
+                    log.Debug("Auth response received.");
+                    ChangeState(GameAPIState.CONNECTED_WORKING);
 
-                connectionObserver.OnAuthComplete(authResponse);
+                    connectionObserver.OnAuthComplete(authResponse);
 
-                StopCoroutine("Pinger");
-                StartCoroutine("Pinger");
+                    StopCoroutine("Pinger");
+                    StartCoroutine("Pinger");
 
-                ConnectingDialog.Instance.Hide();
-            } else {
-                waitTime = Math.Min(waitTime * 2, 2) + UnityEngine.Random.Range(0, 10) / 10f;
-                log.Warning("Auth request failed, retrying in {0} s.", waitTime);
-                yield return new WaitForSeconds(waitTime);
+                    ConnectingDialog.Instance.Hide();
+                    yield break;
+                } else {
+                    waitTime = Math.Min(waitTime * 2, 2) + UnityEngine.Random.Range(0, 10) / 10f;
+                    log.Warning("Auth request failed, retrying in {0} s.", waitTime);
+                    yield return new WaitForSeconds(waitTime);
+                }
             }
         }
 

@@ -2,7 +2,6 @@ using MivaNia.Messages;
 using UnityEngine.SceneManagement;
 using UnityEngine;
 using MivaNia.Util;
-using MivaNia.Scenes;
 
 namespace MivaNia.Network
 {
