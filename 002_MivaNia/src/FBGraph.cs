@@ -103,6 +103,9 @@ public static class FBGraph {
                     request.Success();
                 }
             }
+            else {
+                request.Success();
+            }
             
         }
         else {

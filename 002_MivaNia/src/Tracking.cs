@@ -9,7 +9,6 @@ using OmniataSDK;
 using UnityEngine;
 using MivaNia.Util;
 using System.Reflection;
-using MivaNia.ReactiveUI;
 
 /// <summary>
 /// Sends analytics events, queueing those raised before player data is known.

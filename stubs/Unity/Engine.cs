@@ -124,16 +124,25 @@ namespace UnityEngine
 		public TouchPhase phase { get; set; }
 	}
 
-	/// <summary>No keyboard, mouse or touches: nothing is ever pressed.</summary>
+	/// <summary>No keyboard or touches; the mouse's left button is pressed only by the host (PressMouseButton).</summary>
 	public static class Input
 	{
+		internal static int pressedFrame = -1;
+
 		public static bool multiTouchEnabled { get; set; } = true;
-		public static Vector3 mousePosition { get { return Vector3.zero; } }
+		public static Vector3 mousePosition { get; private set; }
 		public static Touch[] touches { get { return new Touch[0]; } }
 		public static bool GetKey(KeyCode key) { return false; }
 		public static bool GetKeyDown(KeyCode key) { return false; }
-		public static bool GetMouseButton(int button) { return false; }
-		public static bool GetMouseButtonDown(int button) { return false; }
+		public static bool GetMouseButton(int button) { return button == 0 && Time.frameCount == pressedFrame; }
+		public static bool GetMouseButtonDown(int button) { return button == 0 && Time.frameCount == pressedFrame; }
+
+		/// <summary>Host only (no Unity counterpart): a click at the screen position, down and up within the next frame.</summary>
+		public static void PressMouseButton(Vector3 position)
+		{
+			mousePosition = position;
+			pressedFrame = Time.frameCount + 1;
+		}
 	}
 
 	/// <summary>A phone-sized screen; the host may set other values (Unity's are read-only).</summary>

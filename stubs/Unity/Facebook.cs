@@ -23,6 +23,8 @@ namespace Facebook.Unity
 		Texture2D Texture { get; }
 	}
 
+	public interface ILoginResult : IResult { }
+
 	public static class FB
 	{
 		public static bool IsInitialized { get; private set; }
@@ -36,10 +38,23 @@ namespace Facebook.Unity
 
 		public static void LogOut() { }
 
+		/// <summary>Answers at once as cancelled: nobody can log in here.</summary>
+		public static void LogInWithReadPermissions(IEnumerable<string> permissions = null, FacebookDelegate<ILoginResult> callback = null)
+		{
+			if (callback != null) callback(new CancelledLogin());
+		}
+
 		/// <summary>Answers at once with an error: no request can be sent.</summary>
 		public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback = null, IDictionary<string, string> formData = null)
 		{
 			if (callback != null) callback(new FailedResult());
+		}
+
+		class CancelledLogin : ILoginResult
+		{
+			public string Error { get { return null; } }
+			public IDictionary<string, object> ResultDictionary { get { return null; } }
+			public bool Cancelled { get { return true; } }
 		}
 
 		class FailedResult : IGraphResult

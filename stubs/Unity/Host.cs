@@ -102,6 +102,7 @@ namespace UnityEngine
 			Time.deltaTime = 0;
 			Time.frameCount = 0;
 			fixedTimeLeft = 0;
+			Input.pressedFrame = -1;
 		}
 
 		/// <summary>
@@ -111,9 +112,11 @@ namespace UnityEngine
 		/// same way, up to placeholderDepth levels), a blank asset (Sprite, Material…) for an asset field, an empty
 		/// array or list, an empty string, a new [Serializable] object. Placeholders are named after their field.
 		/// A component whose type is already being filled further up gets no placeholders of its own (so type
-		/// cycles end). Then Awake and OnEnable run; Start comes with the first frame.
+		/// cycles end). Then arrange, if given, lays out what a scene file would also hold (named children, further
+		/// components, prefabs: objects it creates outside the scene's tree stay unawoken, as prefab assets do).
+		/// Then Awake and OnEnable run; Start comes with the first frame.
 		/// </summary>
-		public static T LoadScene<T>(int placeholderDepth = 8) where T : Component
+		public static T LoadScene<T>(int placeholderDepth = 8, Action<T> arrange = null) where T : Component
 		{
 			GameObject go;
 			Runtime.suspended++;
@@ -121,6 +124,7 @@ namespace UnityEngine
 				go = new GameObject(typeof(T).Name, true);
 				go.AddComponent(typeof(T));
 				FillComponents(go, placeholderDepth, new HashSet<Type>());
+				if (arrange != null) arrange(go.GetComponent<T>());
 			} finally {
 				Runtime.suspended--;
 			}

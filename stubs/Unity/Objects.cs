@@ -64,6 +64,18 @@ namespace UnityEngine
 			return null;
 		}
 
+		/// <summary>Every active, loaded object of the type.</summary>
+		public static T[] FindObjectsOfType<T>() where T : Object
+		{
+			var found = new List<T>();
+			foreach (GameObject go in Runtime.objects.ToArray()) {
+				if (go.destroyed || !go.activeInHierarchy) continue;
+				foreach (Component c in go.components)
+					if (c is T t && !c.destroyed) found.Add(t);
+			}
+			return found.ToArray();
+		}
+
 		/// <summary>A copy of a non-GameObject asset (material, sprite…).</summary>
 		internal virtual Object CloneAsset()
 		{

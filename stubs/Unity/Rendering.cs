@@ -30,14 +30,15 @@ namespace UnityEngine
 
 	public class RenderTexture : Texture { }
 
-	/// <summary>A blank sprite by default: no texture pixels, an empty rect.</summary>
+	/// <summary>A blank sprite by default: no texture pixels, an empty rect, whose four corners (a sprite's mesh is
+	/// at least a quad) all have the texture coordinate 0.</summary>
 	public class Sprite : Object
 	{
 		public Texture2D texture { get; internal set; }
 		public Rect rect { get; internal set; }
 		public Rect textureRect { get { return rect; } }
 		public float pixelsPerUnit { get; internal set; } = 100f;
-		public Vector2[] uv { get; internal set; } = new Vector2[0];
+		public Vector2[] uv { get; internal set; } = new Vector2[4];
 
 		public void OverrideGeometry(Vector2[] vertices, ushort[] triangles) { }
 	}

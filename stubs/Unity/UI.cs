@@ -99,6 +99,9 @@ namespace UnityEngine.UI
 		public virtual void OnBeginDrag(PointerEventData eventData) { }
 		public virtual void OnDrag(PointerEventData eventData) { }
 		public virtual void OnEndDrag(PointerEventData eventData) { }
+
+		/// <summary>Nothing moves on its own here: there is no inertia or elasticity.</summary>
+		protected virtual void LateUpdate() { }
 	}
 
 	[RequireComponent(typeof(RectTransform))]

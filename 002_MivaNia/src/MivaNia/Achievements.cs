@@ -1,4 +1,5 @@
 using MivaNia.Engine;
+using MivaNia.Network;
 using MivaNia.Util;
 using MivaNia.Messages;
 using System.Collections;
@@ -84,7 +85,7 @@ namespace MivaNia
             if (!HasCompleted("YOUR_LOST_ACHIEVEMENT_ID"))
             {
                 // area -> 1 (Woods), dungeon -> 4 (Lost Forest) and state -> LOCKED
-                if (player.Iworld_progress.Where(p => p.area == 1 && p.dungeon == 4 && p.state != WorldMapDungeonState.LOCKED).Any())
+                if (player.Iworld_progress.Where(p => p.area == 1 && p.dungeon == 4 && p.state != WorldMapDungeonState.locked).Any())
                 {
                     UnlockAchievement("YOUR_LOST_ACHIEVEMENT_ID");
                 }
@@ -93,7 +94,7 @@ namespace MivaNia
             if (!HasCompleted("YOUR_FOGEY_ACHIEVEMENT_ID"))
             {
                 // area -> 2 (Foothills), dungeon -> 1 (Foggy Marsh) and state -> LOCKED
-                if (player.Iworld_progress.Where(p => p.area == 2 && p.dungeon == 1 && p.state != WorldMapDungeonState.LOCKED).Any())
+                if (player.Iworld_progress.Where(p => p.area == 2 && p.dungeon == 1 && p.state != WorldMapDungeonState.locked).Any())
                 {
                     UnlockAchievement("YOUR_FOGEY_ACHIEVEMENT_ID");
                 }

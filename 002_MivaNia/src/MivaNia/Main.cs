@@ -385,7 +385,7 @@ namespace MivaNia {
 			byte[] decodedBytes = System.Convert.FromBase64String(saveGame);
 			
 			// hard max save game size, won't actually need this much!
-			byte[] buffer = new byte[100000];
+			byte[] buffer = new byte[200000];
 			
 			var s = new FastZlib.ZStream();
 			s.inflateInit();

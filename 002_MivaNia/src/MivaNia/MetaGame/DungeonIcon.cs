@@ -89,7 +89,7 @@ namespace MivaNia.MetaGame {
 			socialIcons.ShowTombstone(false);
 			// Souls show only on unlocked dungeons that have a non-ghost race partly collected:
 			// some souls, but not all.
-			var displaySouls = dungeon.state != WorldMapDungeonState.LOCKED &&
+			var displaySouls = dungeon.state != WorldMapDungeonState.locked &&
 						dungeon.Imonsters.Where(race => race != "ghost" &&
 									playerData.SoulsCollected(race, gameConfig) > 0 && !playerData.AllSoulsCollected(race, gameConfig)).Any();
 			socialIcons.ShowSoulIndicator(displaySouls);			
@@ -116,7 +116,7 @@ namespace MivaNia.MetaGame {
 		void OnButtonClicked() {
 			// Locked dungeons can be entered only when the global override allows it.
 			if (WorldMapUI.CanEnterLockedDungeons
-			    || dungeon.state != WorldMapDungeonState.LOCKED) {
+			    || dungeon.state != WorldMapDungeonState.locked) {
 			    // Tracking
 			    if (area.area == 1)
 			    {

@@ -28,13 +28,13 @@ namespace MivaNia.MetaGame
                 case WorldMapDungeonState.unlocked:
                     return icons[0];
 
-                case WorldMapDungeonState.current:
+                case WorldMapDungeonState.visited:
                     return icons[1];
 
-                case WorldMapDungeonState.shifted:
+                case WorldMapDungeonState.locked:
                     return icons[1];
 
-                case WorldMapDungeonState.completed:
+                case WorldMapDungeonState.finished:
                     // Completed icons start at index 2; crowns clamped to 0..3 pick indices 2..5,
                     // so each array needs at least six sprites. Two crowns uses icons[4].
                     return icons[2 + Mathf.Clamp(dungeon.crowns, 0, 3)];

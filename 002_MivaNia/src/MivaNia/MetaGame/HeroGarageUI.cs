@@ -395,7 +395,7 @@ public class HeroGarageUI : MonoBehaviour, IGameEventHandler<HeroGarageEquipEven
             }
         } else {
             UnitySingleton<MetaGameUI>.Instance.levelUp.Show(gameEngine, level + 1, selectedHero.id, () => {
-                UnitySingleton<MetaGameUI>.Instance.newItems.Show(gameEngine.Config.Iitems, level + 1);
+                UnitySingleton<MetaGameUI>.Instance.newItems.Show(gameEngine.Config.Iitems, level + 1, null);
             });
             while(UnitySingleton<MetaGameUI>.Instance.levelUp.gameObject.activeSelf || UnitySingleton<MetaGameUI>.Instance.newItems.gameObject.activeSelf)
                 yield return null;
@@ -412,7 +412,7 @@ public class HeroGarageUI : MonoBehaviour, IGameEventHandler<HeroGarageEquipEven
             var playerData = gameEngine.PlayerData;
             if (playerData.Istats.failed_dungeons == 1) {
                 yield return new WaitForSeconds(0.5f);
-                UnitySingleton<MetaGameUI>.Instance.firstTimeDeathDialog.Show();
+                UnitySingleton<MetaGameUI>.Instance.firstTimeDeathDialog.Show(null);
             }
         }
 
@@ -522,17 +522,17 @@ public class HeroGarageUI : MonoBehaviour, IGameEventHandler<HeroGarageEquipEven
 
     private IEnumerator SlotFullRoutine(ItemClass itemClass) {
         var slots = new List<GarageSlotBehaviour>();
-        if (itemClass == ItemClass.Body) {
+        if (itemClass == ItemClass.clothing) {
             body.SetHighlighted(true);
             slots.Add(body);
             slotsFullOverlay.Show(SlotsFullOverlay.Mode.Body);
-        } else if (itemClass == ItemClass.Weapon) {
+        } else if (itemClass == ItemClass.weapon) {
             leftArm.SetHighlighted(true);
             rightArm.SetHighlighted(true);
             slots.Add(leftArm);
             slots.Add(rightArm);
             slotsFullOverlay.Show(SlotsFullOverlay.Mode.Hands);
-        } else if (itemClass == ItemClass.Magic) {
+        } else if (itemClass == ItemClass.magic) {
             foreach (var slot in magicButtons) {
                 slot.SetHighlighted(true);
                 slots.Add(slot);
@@ -566,15 +566,15 @@ public class HeroGarageUI : MonoBehaviour, IGameEventHandler<HeroGarageEquipEven
         Instance = this;
 
         leftArm.GetComponent<Button>().onClick.AddListener(delegate() {
-            OnEquipButtonPressed(EquipSlotType.ItemSlot, 0);
+            OnEquipButtonPressed(EquipSlotType.weapon, 0);
         });
 
         rightArm.GetComponent<Button>().onClick.AddListener(delegate() {
-            OnEquipButtonPressed(EquipSlotType.ItemSlot, 1);
+            OnEquipButtonPressed(EquipSlotType.weapon, 1);
         });
 
         body.GetComponent<Button>().onClick.AddListener(delegate() {
-            OnEquipButtonPressed(EquipSlotType.ArmorSlot, 0);
+            OnEquipButtonPressed(EquipSlotType.armor, 0);
         });
         
         upgradeTraitButton.onClick.AddListener(delegate() {
@@ -591,7 +591,7 @@ public class HeroGarageUI : MonoBehaviour, IGameEventHandler<HeroGarageEquipEven
         foreach (var button in magicButtons) {
             int index = i++;
             button.GetComponent<Button>().onClick.AddListener(delegate() {
-                OnEquipButtonPressed(EquipSlotType.MagicSlot, index);
+                OnEquipButtonPressed(EquipSlotType.magic, index);
             });
         }
 
@@ -767,10 +767,12 @@ public class HeroGarageUI : MonoBehaviour, IGameEventHandler<HeroGarageEquipEven
 		var variables = gameEngine.Config.Ivariables;
 
 		int energyFullAt = progress.last_energy_replenished_at + (variables.initial_energy - progress.energy) * variables.energy_replenishment_seconds_per_unit;
+		// Priced as Stage.GetEnergyFillUpPrice prices it: every started gem's worth of time is a gem.
+		int secondsPerGem = Math.Max(1, variables.energy_fill_up_cost_seconds_per_gem);
         energyRefillButton.onClick.RemoveAllListeners();
         energyRefillButton.onClick.AddListener(() => {
             long fillTimeLeft = Math.Max(0, energyFullAt - ClientTimeUtils.CurrentSecondsSinceEpoch);
-            int refillCost = (int)fillTimeLeft / variables.energy_fill_up_cost_seconds_per_gem;
+            int refillCost = (int)((fillTimeLeft + secondsPerGem - 1) / secondsPerGem);
             if (gameEngine.PlayerData.gems >= refillCost) {
                 StartCoroutine(RequestEnergyRefill(progress.id, refillCost, (int)fillTimeLeft, variables.initial_energy - progress.energy));
                 ClearEnergyRefill();
@@ -790,7 +792,7 @@ public class HeroGarageUI : MonoBehaviour, IGameEventHandler<HeroGarageEquipEven
 				variables.initial_energy
 			));
 
-            long energyRefillCost = energyFullIn / variables.energy_fill_up_cost_seconds_per_gem;
+            long energyRefillCost = (energyFullIn + secondsPerGem - 1) / secondsPerGem;
 
 			scrollWheel.SetPredictedEnergy(progress.id, energyNow);
 
@@ -931,16 +933,16 @@ public class HeroGarageUI : MonoBehaviour, IGameEventHandler<HeroGarageEquipEven
 
         if (!garageEngine.IsSlotInUse(type, index)) {
             switch (type) {
-            case EquipSlotType.ItemSlot:
+            case EquipSlotType.weapon:
                 UnitySingleton<MetaGameUI>.Instance.SwitchToShop(ShopTab.Weapon);
                 break;
-            case EquipSlotType.ArmorSlot:
+            case EquipSlotType.armor:
                 UnitySingleton<MetaGameUI>.Instance.SwitchToShop(ShopTab.Clothing);
                 break;
-            case EquipSlotType.BackpackSlot:
+            case EquipSlotType.backpack:
                 UnitySingleton<MetaGameUI>.Instance.SwitchToShop(ShopTab.Item);
                 break;
-            case EquipSlotType.MagicSlot:
+            case EquipSlotType.magic:
                 UnitySingleton<MetaGameUI>.Instance.SwitchToShop(ShopTab.Magic);
                 break;
             }
@@ -966,22 +968,22 @@ public class HeroGarageUI : MonoBehaviour, IGameEventHandler<HeroGarageEquipEven
     }
 
     private void SetSprite(EquipSlotType slotType, int index, string itemId) {
-        if (slotType == EquipSlotType.ArmorSlot) {
+        if (slotType == EquipSlotType.armor) {
             body.SetIcon(itemId);
-        } else if (slotType == EquipSlotType.ItemSlot) {
+        } else if (slotType == EquipSlotType.weapon) {
             if (index == 0) {
                 leftArm.SetIcon(itemId);
             } else {
                 rightArm.SetIcon(itemId);
             }
-        } else if (slotType == EquipSlotType.BackpackSlot) {
+        } else if (slotType == EquipSlotType.backpack) {
             if (index >= 0 && index < backpackButtons.Count) {
                 backpackButtons[index].SetIcon(itemId);
             } else {
                 log.Warning("Unable to equip item to backpack slot " + index);
             }
 
-        } else if (slotType == EquipSlotType.MagicSlot) {
+        } else if (slotType == EquipSlotType.magic) {
             if (index >= 0 && index < magicButtons.Length) {
                 magicButtons[index].SetIcon(itemId);
             } else {
@@ -1089,7 +1091,7 @@ public class HeroGarageUI : MonoBehaviour, IGameEventHandler<HeroGarageEquipEven
             rect.localScale = Vector3.one;
 
             btn.onClick.AddListener(delegate() {
-                OnEquipButtonPressed(EquipSlotType.BackpackSlot, index);
+                OnEquipButtonPressed(EquipSlotType.backpack, index);
             });
             
             var slot = itemButton.GetComponent<GarageSlotBehaviour>();
@@ -1100,7 +1102,7 @@ public class HeroGarageUI : MonoBehaviour, IGameEventHandler<HeroGarageEquipEven
 
     private void GotoGamePressed() {
         bool showConfirmation = !garageEngine.GetEquippedItems().Any(
-            i => i.slot_type == EquipSlotType.ItemSlot);
+            i => i.slot_type == EquipSlotType.weapon);
         
         if (showConfirmation && !garageEngine.PlayerData.FirstTimePlaying()) {
             UnarmedDialog.Instance.Show(GotoGame);

@@ -10,6 +10,7 @@ namespace MivaNia.MetaGame
     using MivaNia;
     using MivaNia.Engine;
     using MivaNia.MetaGame;
+    using MivaNia.Messages;
 
     public class LevelUpDialog : MonoBehaviour, IDragHandler, IPointerClickHandler, IEventSystemHandler
     {
@@ -79,10 +80,10 @@ namespace MivaNia.MetaGame
         private void Setup()
         {
             var playerLevels = gameEngine.Config.Ilevels.ToList();
-            // Needs newLevel of at least 1 and a config entry for newLevel; the shown gain is the
-            // HP difference between the two levels.
-            IPlayerLevelConfig currentLevel = playerLevels[newLevel - 1];
-            IPlayerLevelConfig newLevelConfig = playerLevels[newLevel];
+            // Levels are listed from level 1 at index 0, so newLevel needs at least 2; the shown
+            // gain is the HP difference between the level before and newLevel.
+            IPlayerLevelConfig currentLevel = playerLevels[newLevel - 2];
+            IPlayerLevelConfig newLevelConfig = playerLevels[newLevel - 1];
 
             title.text = L10N.GetText("levelup.title");
             hpText.text = L10N.GetText("levelup.desc");

@@ -131,21 +131,21 @@ namespace MivaNia.MetaGame
 
         static string FormatDescription(RecapEvent entry, IPublicPlayerInfo player)
         {
-            if (entry.event_type == RecapEventType.AllyAvailable)
+            if (entry.event_type == RecapEventType.ally_available)
             {
                 return L10N.GetText("recap.text.ally_available");
             }
-            else if (entry.event_type == RecapEventType.Pumpkin)
+            else if (entry.event_type == RecapEventType.friend_passed)
             {
                 // These types use the player's name, preferring gc_name when it is not null;
                 // player must be set for them.
                 return L10N.GetText("recap.text.friend_passed", player.gc_name ?? player.name);
             }
-            else if (entry.event_type == RecapEventType.Ghost)
+            else if (entry.event_type == RecapEventType.ghost_killed)
             {
                 return L10N.GetText("recap.text.ghost_killed", player.gc_name ?? player.name);
             }
-            else if (entry.event_type == RecapEventType.EnergyFromPlayer)
+            else if (entry.event_type == RecapEventType.receive_energy)
             {
                 return L10N.GetText("recap.text.receive_energy", player.gc_name ?? player.name);
             }

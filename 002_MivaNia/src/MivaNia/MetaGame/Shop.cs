@@ -212,12 +212,12 @@ namespace MivaNia.MetaGame
         {
             switch (this.selectedTab)
             {
-                case ShopTab.Weapon: return ItemClass.Weapon;
-                case ShopTab.Clothing: return ItemClass.Clothing;
-                case ShopTab.Item: return ItemClass.Item;
-                case ShopTab.Magic: return ItemClass.Magic;
-            // Any tab without its own class, the gem tab included, maps to Volatile.
-            default: return ItemClass.Volatile;
+                case ShopTab.Weapon: return ItemClass.weapon;
+                case ShopTab.Clothing: return ItemClass.clothing;
+                case ShopTab.Item: return ItemClass.item;
+                case ShopTab.Magic: return ItemClass.magic;
+            // Any tab without its own class, the gem tab included, maps to food.
+            default: return ItemClass.food;
             }
         }
 
@@ -373,7 +373,7 @@ namespace MivaNia.MetaGame
                     if (!shelf.AddItem(item, itemStatus, count, newItem))
                     {
                         // Try next shelf
-						if (currentSlot == shelvesInUse.Count)
+						if (currentSlot + 1 >= shelvesInUse.Count)
 						{
 							log.Error("Out of shelve space in shop...");
 							break;

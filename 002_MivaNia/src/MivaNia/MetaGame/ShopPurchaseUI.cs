@@ -10,7 +10,7 @@ namespace MivaNia.MetaGame
 {
     /// <summary>
     /// Buy dialog for one shop item: shows stats, price, free copies and locked state, and runs the
-    /// purchase callback when the player can afford and equip it.
+    /// purchase callback when the player can afford it (and, for an item, has a free slot for it).
     /// </summary>
     public class ShopPurchaseUI : MonoBehaviour, IDragHandler, IL10NChangedHandler
     {
@@ -163,7 +163,7 @@ namespace MivaNia.MetaGame
         
         void Setup()
         {
-            if (item.itemclass == ItemClass.Spell)
+            if (item.itemclass == ItemClass.magic)
             {
                 containerBackground.sprite = background_spells;
                 iconBackground.sprite = iconbg_spells;
@@ -336,9 +336,10 @@ namespace MivaNia.MetaGame
         void OnBuyPressed()
         {
             // Unaffordable presses only play a sound; the dialog still closes below on every path.
+            // A coin pack is not equipped, so only items need a free slot.
             if (canAffordItem)
             {
-                if (metaGame.CanEquipItem(item))
+                if (item.IsGemPriced() || metaGame.CanEquipItem(item))
                 {
                     DarkTonic.MasterAudio.MasterAudio.PlaySound(buySound);
                     purchaseDelegate();

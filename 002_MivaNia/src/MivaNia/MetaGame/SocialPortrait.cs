@@ -46,7 +46,7 @@ namespace MivaNia.MetaGame
             // Ids that are empty or already cached are not queued again.
             if (!string.IsNullOrEmpty(userId) && !portraits.ContainsKey(userId))
             {
-                if (portaitType == UserPortraitType.FB)
+                if (portaitType == UserPortraitType.FACEBOOK)
                 {
                     fbIds.Add(userId);
                 }

@@ -53,17 +53,17 @@ namespace MivaNia.MetaGame
 			int traitValue = 0;
 			switch (hero.Itrait_upgrade.trait)
 			{
-				case LevelUpTrait.Brains:
+				case LevelUpTrait.brains:
 					traitContainer = brains;
 					traitValue = hero.brains;
 					HideGraphics(garageBrains, false);
 					break;
-				case LevelUpTrait.Agility:
+				case LevelUpTrait.agility:
 					HideGraphics(garageAgility, false);
 					traitContainer = agility;
 					traitValue = hero.agility;
 					break;
-				case LevelUpTrait.Strength:
+				case LevelUpTrait.strength:
 					traitContainer = strength; 
 					traitValue = hero.strength;
 					HideGraphics(garageStrength, false);
@@ -229,8 +229,8 @@ namespace MivaNia.MetaGame
 				IHeroProgress progress = msg.player.Ihero_progress.First(p => p.id == hero.id);
 				if (progress != null)
 				{
-					int newTraitLevel = trait == LevelUpTrait.Strength ? progress.strength :
-						trait == LevelUpTrait.Agility ? progress.agility : progress.brains;
+					int newTraitLevel = trait == LevelUpTrait.strength ? progress.strength :
+						trait == LevelUpTrait.agility ? progress.agility : progress.brains;
 
 				    Tracking.Instance.Track("trait_upgrade_speed_up",
 				                            "hero_id", hero.id,

@@ -75,17 +75,17 @@ namespace MivaNia.MetaGame
 			sliderWhite.value = (currentTraitValue+1);
 			switch (trait)
 			{
-				case LevelUpTrait.Strength:
+				case LevelUpTrait.strength:
 					icon.sprite = iconStrength;
 					traitName.text = L10N.GetText("levelup.trait.strength");
 					title.text = L10N.GetText("levelup.dialog.title.strength");
 					break;
-				case LevelUpTrait.Agility:
+				case LevelUpTrait.agility:
 					icon.sprite = iconAgility;
 					traitName.text = L10N.GetText("levelup.trait.agility");
 					title.text = L10N.GetText("levelup.dialog.title.agility");
 					break;
-				case LevelUpTrait.Brains:
+				case LevelUpTrait.brains:
 					icon.sprite = iconBrains;
 					traitName.text = L10N.GetText("levelup.trait.brains");
 					title.text = L10N.GetText("levelup.dialog.title.brains");

@@ -149,7 +149,7 @@ namespace MivaNia.MetaGame
             numFloors.text = dungeonConfig.stages.ToString();
             floors.text = dungeonConfig.stages > 1 ? L10N.GetText("worldmap.popup.floors") : L10N.GetText("worldmap.popup.floor");
 
-            if (dungeonConfig.state == WorldMapDungeonState.COMPLETED || dungeonConfig.state == WorldMapDungeonState.SOLD) {
+            if (dungeonConfig.state == WorldMapDungeonState.finished || dungeonConfig.state == WorldMapDungeonState.visited) {
                 completionPercentage.text = string.Format("{0}%", dungeonConfig.completion_percentage.ToString());
             } else {
                 completionPercentage.text = L10N.GetText("worldmap.popup.unvisited");
@@ -242,7 +242,7 @@ namespace MivaNia.MetaGame
             // A locked dungeon shows the locked button unless WorldMapUI allows entering locked
             // dungeons. Both buttons call ButtonClicked, so the locked one also hides the popup
             // and runs the enter callback.
-            if (!WorldMapUI.CanEnterLockedDungeons && dungeonConfig.state == WorldMapDungeonState.LOCKED) {
+            if (!WorldMapUI.CanEnterLockedDungeons && dungeonConfig.state == WorldMapDungeonState.locked) {
                 enter.gameObject.SetActive(false);
                 locked.gameObject.SetActive(true);
                 locked.transform.GetComponentInChildren<Text>().text = L10N.GetText("worldmap.popup.locked");

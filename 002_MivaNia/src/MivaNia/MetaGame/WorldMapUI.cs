@@ -104,7 +104,7 @@ namespace MivaNia.MetaGame
         /// </summary>
         private bool DisplaySoulIcons()
         {
-            return playerData.Iworld_progress.Any(d => (d.area > 1 || d.dungeon > 1) && d.state == WorldMapDungeonState.BOSS_DEFEATED)
+            return playerData.Iworld_progress.Any(d => (d.area > 1 || d.dungeon > 1) && d.state == WorldMapDungeonState.finished)
                 || playerData.Isoul_circles.Any(c => c.Icounters.Any(counter => counter.race_id != "ghost" && counter.race_id != "race0" && counter.souls_collected > 0));
         }
 
@@ -438,17 +438,17 @@ namespace MivaNia.MetaGame
                         var orgPosition = iconTransform.anchoredPosition;
                         var rect = iconTransform.rect;
 
-                        if (dungeonConf.state != WorldMapDungeonState.LOCKED)
+                        if (dungeonConf.state != WorldMapDungeonState.locked)
                         {
 
-                            if (dungeonConf.state != WorldMapDungeonState.BOSS_DEFEATED)
+                            if (dungeonConf.state != WorldMapDungeonState.finished)
                             {
                                 AddOpenDungeonIndicator(iconTransform, areaConf, dungeonConf);
                             }
 
                             locations.Add(new DungeonLocation {area = areaConf.area, dungeon = dungeonConf.dungeon, stage = 1});
 
-                            if (dungeonConf.state != WorldMapDungeonState.BOSS_DEFEATED &&
+                            if (dungeonConf.state != WorldMapDungeonState.finished &&
                                 nextCheatDungeon.area == 0)
                             {
                                 nextCheatDungeon = new DungeonLocation
@@ -668,7 +668,7 @@ namespace MivaNia.MetaGame
             var parts = icon.name.Split('-');
             if (!icon.name.StartsWith("Dungeon-") || parts.Length != 3)
             {
-                global::Debug.LogError(
+                UnityEngine.Debug.LogError(
                     "DungeonIcon name must follow form: `Dungeon-<area>-<dungeon>`. Name: " + icon.name +
                     " is invalid!", icon);
             }
@@ -737,7 +737,7 @@ namespace MivaNia.MetaGame
                 {
                     foreach (var friend in friendProgress.friends)
                     {
-                        if (friend.gc_id != null && friend.location != null && friend.location.last_dungeon_finished != null)
+                        if ((friend.fb_id != null || friend.gc_id != null) && friend.location != null && friend.location.last_dungeon_finished != null)
                         {
                             DungeonIcon icon;
                             var loc = friend.location.last_dungeon_finished;
@@ -772,7 +772,7 @@ namespace MivaNia.MetaGame
             {
                 var goldDrop = gold;
                 IDungeonLocation location = goldDrop.Ilocation;
-                var player = friendProgress.friends.Where(f => f.id == goldDrop.id).FirstOrDefault();
+                var player = friendProgress.friends.Where(f => goldDrop.Iplayer_info != null && f.id == goldDrop.Iplayer_info.id).FirstOrDefault();
                 if (player == null) continue;
                 if (location == null)
                 {

@@ -28,7 +28,7 @@ namespace MivaNia.Util {
             return circleData;
 		}
 
-		public static int CompletionPercentage(IPlayerData playerData, ISoulCircleConfig circleConfig) {
+		public static int CompletionPercentage(this IPlayerData playerData, ISoulCircleConfig circleConfig) {
 			
 			var circleData = GetCircleData (playerData, circleConfig.area);
 			// First throws when the player has no progress entry for either hero.
@@ -128,7 +128,7 @@ namespace MivaNia.Util {
 		/// Slots are checked in order and the first match wins, so a race in several slots always
 		/// gets the first slot's count. The boss needs 1 and an unknown race 0.
 		/// </summary>
-		public static int SoulsRequired (ISoulCircleConfig circleConfig, string race) {
+		public static int SoulsRequired (this ISoulCircleConfig circleConfig, string race) {
 			if (race == circleConfig.monster1_race) {
 				return circleConfig.monster1_count;
 			} else if (race == circleConfig.monster2_race) {
