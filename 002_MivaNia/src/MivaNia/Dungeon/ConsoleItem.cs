@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using System;
 using TorvaRio.Math;
-using MivaNia.Dungeon.Model;
 using MivaNia.Util;
 
 namespace MivaNia.Dungeon

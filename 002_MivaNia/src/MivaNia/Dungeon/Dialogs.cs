@@ -139,7 +139,7 @@ namespace MivaNia.Dungeon {
             // done that tutorial.
             campingIndicator.Open(transform, deltaPos, stage, playerGemAmount,
                 ((Actor) stage.Hero).Energy <= 0 &&
-                !stage.Hero.HasCompletedTutorial(MivaNia.Messages.Tutorial.Camping));
+                !stage.Hero.HasCompletedTutorial(MivaNia.Messages.Tutorial.camping));
         }
 
         public void CloseCampingIndicator() {
@@ -202,7 +202,7 @@ namespace MivaNia.Dungeon {
         private bool ShouldDisplayPotionTutorial(Stage stage) {
             // Shown only while HP is at or below the warning level and the hero carries a health
             // potion; it stays until the tutorial is marked complete.
-            return !stage.Hero.HasCompletedTutorial(MivaNia.Messages.Tutorial.Potion) &&
+            return !stage.Hero.HasCompletedTutorial(MivaNia.Messages.Tutorial.potion) &&
                 stage.Hero.HP <= stage.GameConfig.Ivariables.display_low_hp_warning_at &&
                 stage.Hero.Items.Any(it => MivaNia.GameConfigHelper.IsHealthPotion(it.Config));
         }
@@ -223,13 +223,13 @@ namespace MivaNia.Dungeon {
         public void UpdateFoodTutorial(Stage stage) {
             // The food hint shows once. It is marked complete the moment it appears, so it never
             // returns even if dismissed at once.
-            if (stage.Hero.HasCompletedTutorial(MivaNia.Messages.Tutorial.Food)) { return; }
+            if (stage.Hero.HasCompletedTutorial(MivaNia.Messages.Tutorial.food)) { return; }
 
             // The potion hint takes priority; the food hint waits while the potion hint applies.
             var b = ShouldDisplayPotionOrFoodTutorial(stage) && !ShouldDisplayPotionTutorial(stage)
                 && ShouldDisplayFoodTutorial(stage);
             if (!foodTutorial.gameObject.activeSelf && b) {
-                stage.Hero.SetTutorialCompleted(MivaNia.Messages.Tutorial.Food);
+                stage.Hero.SetTutorialCompleted(MivaNia.Messages.Tutorial.food);
                 foodTutorial.gameObject.SetActive(b);
             }
         }

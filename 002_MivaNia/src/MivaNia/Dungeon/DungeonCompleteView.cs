@@ -160,7 +160,7 @@ namespace MivaNia.Dungeon
             secretsFoundXp.text = e.secretsXp.ToString();
             ShowXpIf(true, secretsFoundXp, secretsFoundXpIcon, null);
 
-            var percent = e.GetCompletionPercentage();
+            var percent = DungeonUtil.GetCompletionPercentage(e);
             // The first range containing the percentage wins. If none matches, the rank text keeps
             // its previous value.
             foreach (var rank in ranks)
@@ -179,7 +179,7 @@ namespace MivaNia.Dungeon
             rankLessThan100.SetActive(percent < 100);
             rank100.SetActive(percent >= 100);
 
-            var c = e.CountCrowns();
+            var c = DungeonUtil.CountCrowns(e);
             for(int i = 0; i < crowns.Length; i++)
             {
                 // With c crowns, the first c entries are shown, e.g. c = 2 shows crowns 0 and 1.

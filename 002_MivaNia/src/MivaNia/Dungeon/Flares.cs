@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using TorvaRio.Math;
-using MivaNia.Items.Data;
 using UnityEngine;
 using MivaNia.Util;
 

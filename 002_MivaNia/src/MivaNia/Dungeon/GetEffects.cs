@@ -5,7 +5,6 @@ using UnityEngine;
 using UnityEngine.Serialization;
 using DG.Tweening;
 using MivaNia.Util;
-using MivaNia.Config;
 
 namespace MivaNia.Dungeon {
 	/// <summary>

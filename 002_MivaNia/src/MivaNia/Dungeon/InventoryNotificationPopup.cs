@@ -1,5 +1,4 @@
 using UnityEngine;
-using MivaNia.Chars;
 using UnityEngine.UI;
 using MivaNia.Util;
 

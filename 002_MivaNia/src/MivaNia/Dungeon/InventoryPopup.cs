@@ -5,6 +5,7 @@ using UnityEngine.EventSystems;
 using TorvaRio.Math;
 using MivaNia.Messages;
 using DarkTonic.MasterAudio;
+using MivaNia.Util;
 
 namespace MivaNia.Dungeon {
 	/// <summary>
@@ -353,9 +354,9 @@ namespace MivaNia.Dungeon {
 				ItemBagType itemBag;
 				int itemSlotIndex;
 				if (GetItemBagAndSlotIndex(dragSource, index, out itemBag, out itemSlotIndex)) {
-					// Unknown marks a found item here, TorchFound a torch; other sources are
+					// ItemsFound marks a found item here, TorchFound a torch; other sources are
 					// ignored yet the drop sound still plays.
-					if (itemsFoundDialogItem.source == ItemDragSource.Unknown) {
+					if (itemsFoundDialogItem.source == ItemDragSource.ItemsFound) {
 						OnPickUpItem(itemsFoundDialogItem.id, itemBag, itemSlotIndex);
 					} else if (itemsFoundDialogItem.source == ItemDragSource.TorchFound) {
 						OnGrabTorch(itemsFoundDialogItem.torchPos, itemBag, itemSlotIndex);
@@ -380,7 +381,7 @@ namespace MivaNia.Dungeon {
 		public static bool GetItemBagAndSlotIndex(ItemDragSource source, int slotIndex, out ItemBagType itemBag, out int itemSlotIndex) {
 			switch (source) {
 				case ItemDragSource.Inventory: {
-					itemBag = ItemBagType.Inventory;
+					itemBag = ItemBagType.Items;
 					itemSlotIndex = slotIndex;
 					return true;
 				}
@@ -392,16 +393,15 @@ namespace MivaNia.Dungeon {
 				}
 
 				case ItemDragSource.Weapons: {
-					// Weapons source index 0 is the weapon, 1 the shield bag slot, and 2 and up
-					// map back one, e.g. 3 gives Weapons slot 2, so Weapons slot 1 is never
-					// produced.
+					// Weapons source index 0 is the first weapon, 1 the clothing bag slot, and 2
+					// and up map back one, e.g. 2 gives Weapons slot 1.
 					if (slotIndex == 0) {
 						itemBag = ItemBagType.Weapons;
 						itemSlotIndex = 0;
 						return true;
 					}
 					if (slotIndex == 1) {
-						itemBag = ItemBagType.Weapon1DShield;
+						itemBag = ItemBagType.Clothing;
 						itemSlotIndex = 0;
 						return true;
 					}

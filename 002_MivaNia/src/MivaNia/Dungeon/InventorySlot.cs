@@ -166,7 +166,7 @@ namespace MivaNia.Dungeon
                     // Previews the stats as if the hovered item were equipped; OnPointerExit
                     // undoes this.
                     inventory.SetTentativeItem(index, dlgItem.itemCfg.id);
-                    inventory.RefreshStats(UnitySingleton<StageView>.Instance.CurrentStage, refreshTentativeItem: true);
+                    inventory.RefreshStats(UnitySingleton<StageView>.Instance.CurrentStage, animate: true);
                 }
             }
         }
@@ -182,7 +182,7 @@ namespace MivaNia.Dungeon
             SetDropHighlight(false);
             UnitySingleton<Dock>.Instance.notification.Close();
             inventory.ResetTentativeItem();
-            inventory.RefreshStats(UnitySingleton<StageView>.Instance.CurrentStage, refreshTentativeItem: true);
+            inventory.RefreshStats(UnitySingleton<StageView>.Instance.CurrentStage, animate: true);
         }
         #endregion
 

@@ -96,7 +96,7 @@ namespace MivaNia.Dungeon
                 pickUpTutorial.target = this.pickUpTutorialArrowTarget;
                 switch (item.item.Config.itemclass)
                 {
-                    case ItemClass.BodyGear:
+                    case ItemClass.item:
 
                         if (!inventory.IsOpen)
                         {
@@ -104,7 +104,7 @@ namespace MivaNia.Dungeon
                         }
                         pickUpTutorial.target = dock.inventory.items[0].GetComponent<RectTransform>();
                         break;
-                    case ItemClass.Spell:
+                    case ItemClass.magic:
 
                         if (!spells.IsOpen)
                         {
@@ -112,16 +112,15 @@ namespace MivaNia.Dungeon
                         }
                         pickUpTutorial.target = dock.spells.items[0].GetComponent<RectTransform>();
                         break;
-                    case ItemClass.Weapon:
-                    case ItemClass.Weapon2H:
+                    case ItemClass.weapon:
                         
                         if (!weapons.IsOpen)
                         {
                             dock.OpenEquipment();
                         }
-                        // Weapon points the arrow at weapon slot 0 and Weapon2H at slot 1, so the
-                        // weapons bar needs at least two slots.
-                        pickUpTutorial.target = dock.weapons.items[item.item.Config.itemclass == ItemClass.Weapon ? 0 : 1].GetComponent<RectTransform>();
+                        // A one-handed weapon points the arrow at weapon slot 0 and a two-handed one at
+                        // slot 1, so the weapons bar needs at least two slots.
+                        pickUpTutorial.target = dock.weapons.items[GameConfigHelper.IsTwoHandedWeapon(item.item.Config) ? 1 : 0].GetComponent<RectTransform>();
                         break;
                 }
 
@@ -134,7 +133,7 @@ namespace MivaNia.Dungeon
                     // Spells can be used only while the hero's spell cooldown is zero or below.
                     // Otherwise the use area stays hidden and a drop there cannot reach the use
                     // branch in EndDrag.
-                    if (item.item.Config.itemclass != ItemClass.Spell || StageView.Instance.CurrentStage.Hero.SpellCooldown <= 0)
+                    if (item.item.Config.itemclass != ItemClass.magic || StageView.Instance.CurrentStage.Hero.SpellCooldown <= 0)
                     {
                         useItemArea.SetActive(true);
                     }
@@ -177,7 +176,7 @@ namespace MivaNia.Dungeon
 
                 if (GameConfigHelper.CanBeUsedByDraggingToUseItemAreaFromInventory(item.equippedItem.Config))
                 {
-                    if (item.equippedItem.Config.itemclass != ItemClass.Spell || StageView.Instance.CurrentStage.Hero.SpellCooldown <= 0)
+                    if (item.equippedItem.Config.itemclass != ItemClass.magic || StageView.Instance.CurrentStage.Hero.SpellCooldown <= 0)
                     {
                         useItemArea.SetActive(true);
                     }

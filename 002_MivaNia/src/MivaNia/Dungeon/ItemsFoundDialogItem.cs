@@ -103,12 +103,12 @@ namespace MivaNia.Dungeon
             {
                 // Only ranged ammo shows a count; light items show remaining ticks instead, and
                 // anything else hides the label.
-                if (itemCfg.itemclass == ItemClass.AMMO && itemCfg.range > 0)
+                if (itemCfg.itemclass == ItemClass.weapon && itemCfg.range > 0)
                 {
                     displayAmmo = true;
                     ammoText.text = ammo.ToString();
                 }
-                else if (itemCfg.speciality == ItemSpeciality.LIGHT)
+                else if (itemCfg.speciality == ItemSpeciality.torch)
                 {
                     displayAmmo = true;
                     ammoText.text = ticks.ToString();

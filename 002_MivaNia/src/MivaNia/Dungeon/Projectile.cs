@@ -165,8 +165,8 @@ namespace MivaNia.Dungeon {
                 this.finishedDelegate();
             }
             this.finishedDelegate = null;
-            // Default or TARGET_DEAD explodes in place; other results keep flying.
-            if (this.result == default(AttackResult) || this.result == AttackResult.TARGET_DEAD) {
+            // A hit (the default) or a critical hit explodes in place; other results keep flying.
+            if (this.result == default(AttackResult) || this.result == AttackResult.CriticalHit) {
                 if (this.torchObj != null) {
                     this.flares.DestroyDynamicFlare(torchObj);
                     this.torchObj = null;
@@ -189,7 +189,7 @@ namespace MivaNia.Dungeon {
 
                 // A miss flies back toward its source within ±72° of the reverse direction (0.8
                 // times 90°).
-                if (this.result == AttackResult.TARGET_MISSED) {
+                if (this.result == AttackResult.Miss) {
                     var randomAngle = Random.Range(-Mathf.PI / 2 * 0.8f, Mathf.PI / 2 * 0.8f);
                     dir = -new Vector2(
                         dir.x * Mathf.Cos(randomAngle) - dir.y * Mathf.Sin(randomAngle),

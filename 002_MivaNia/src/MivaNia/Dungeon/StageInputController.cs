@@ -118,11 +118,11 @@ namespace MivaNia.Dungeon
                     // diagonal drags produce nothing.
                     if (Math.Abs(s.x) >= Math.Abs(s.y) * 2)
                     {
-                        dir = (s.x > 0) ? Direction.RIGHT : Direction.LEFT;
+                        dir = (s.x > 0) ? Direction.E : Direction.W;
                     }
                     else if (Math.Abs(s.y) >= Math.Abs(s.x) * 2)
                     {
-                        dir = (s.y > 0) ? Direction.UP : Direction.DOWN;
+                        dir = (s.y > 0) ? Direction.N : Direction.S;
                     }
                     if (dir.HasValue)
                     {

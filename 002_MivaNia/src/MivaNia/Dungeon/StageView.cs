@@ -236,7 +236,7 @@ namespace MivaNia.Dungeon
 					foreach (Actor actor in this.stage.Actors)
 					{
 						if (!actor.IsHero && actor.HP > 0 && actorObjects.ContainsKey (actor.Id))
-							actorObjects[actor.Id].SetInRangeIndicator (ShootAction.CanShoot (this.stage, this.stage.Hero, actor.Position));
+							actorObjects[actor.Id].SetInRangeIndicator (ShootAction.CanShoot (this.stage, this.stage.Hero, actor));
 					}
 				}
 			};
@@ -318,7 +318,7 @@ namespace MivaNia.Dungeon
 			{
 				if (this.stage == null)
 					return;
-				this.stage.Hero.SetTutorialCompleted (Tutorial.CampingMessage);
+				this.stage.Hero.SetTutorialCompleted (Tutorial.camping);
 			};
 
 			UpdateTileMaterials ();
@@ -379,7 +379,9 @@ namespace MivaNia.Dungeon
 					IPublicPlayerInfo donor = msg.Irecap_event.Iplayer_info;
 					String donorName = donor.gc_name ?? donor.name;
 					console.Add (L10N.GetText ("console.energy_refilled", donorName));
-					stage.FillUpEnergy ();
+					// The gift is free: FillUpEnergy would charge the speed-up price in gems.
+					stage.Hero.AddEnergy (stage.Hero.MaxEnergy - stage.Hero.Energy);
+					stage.StopCampingAfterSpeedUp (0);
 				}
 			}
 		}
@@ -463,10 +465,10 @@ namespace MivaNia.Dungeon
 
 			// The first direction that matches wins, checked in the order left, right, down, up.
 			// Arrows, WASD and HJKL each map to the same four directions.
-			action = action ?? testKey3 (Direction.LEFT, KeyCode.LeftArrow, KeyCode.A, KeyCode.H);
-			action = action ?? testKey3 (Direction.RIGHT, KeyCode.RightArrow, KeyCode.D, KeyCode.L);
-			action = action ?? testKey3 (Direction.DOWN, KeyCode.DownArrow, KeyCode.S, KeyCode.J);
-			action = action ?? testKey3 (Direction.UP, KeyCode.UpArrow, KeyCode.W, KeyCode.K);
+			action = action ?? testKey3 (Direction.W, KeyCode.LeftArrow, KeyCode.A, KeyCode.H);
+			action = action ?? testKey3 (Direction.E, KeyCode.RightArrow, KeyCode.D, KeyCode.L);
+			action = action ?? testKey3 (Direction.S, KeyCode.DownArrow, KeyCode.S, KeyCode.J);
+			action = action ?? testKey3 (Direction.N, KeyCode.UpArrow, KeyCode.W, KeyCode.K);
 
 			/* c = complete dungeon (for debugging) */
 			if (Input.GetKeyDown (KeyCode.C))
@@ -488,17 +490,17 @@ namespace MivaNia.Dungeon
 				{
 					switch (items[0].Config.itemclass)
 					{
-						case ItemClass.CLOTHING:
-							action = new PickUpItemAction (items[0].Id, ItemBagType.CLOTHING, 0);
+						case ItemClass.clothing:
+							action = new PickUpItemAction (items[0].Id, ItemBagType.Clothing, 0);
 							break;
-						case ItemClass.INVENTORY:
-							action = new PickUpItemAction (items[0].Id, ItemBagType.INVENTORY, 0);
+						case ItemClass.item:
+							action = new PickUpItemAction (items[0].Id, ItemBagType.Items, 0);
 							break;
-						case ItemClass.SPELL:
-							action = new PickUpItemAction (items[0].Id, ItemBagType.SPELLS, 0);
+						case ItemClass.magic:
+							action = new PickUpItemAction (items[0].Id, ItemBagType.Spells, 0);
 							break;
-						case ItemClass.WEAPON:
-							action = new PickUpItemAction (items[0].Id, ItemBagType.WEAPONS, 0);
+						case ItemClass.weapon:
+							action = new PickUpItemAction (items[0].Id, ItemBagType.Weapons, 0);
 							break;
 					}
 				}
@@ -553,14 +555,14 @@ namespace MivaNia.Dungeon
 		{
             TrackFTUE("tap_torch_button");
 
-            itemDragController.DisplayPickUpTutorial = !stage.Hero.HasCompletedTutorial(Tutorial.ItemDragging);
+            itemDragController.DisplayPickUpTutorial = !stage.Hero.HasCompletedTutorial(Tutorial.pick_up_item);
 
-			if (!stage.Hero.HasCompletedTutorial (Tutorial.TorchTutorial))
+			if (!stage.Hero.HasCompletedTutorial (Tutorial.torch))
 			{
 				this.dialogs.torchTutorialDialog.Open(delegate ()
 				{
 					dialogs.OpenTorchFound (GameConfigHelper.FindItem (stage.GameConfig, "torch1"), stage.Hero.Position + dir.ToIntVec2 ());
-					stage.Hero.SetTutorialCompleted (Tutorial.TorchTutorial);
+					stage.Hero.SetTutorialCompleted (Tutorial.torch);
 				});
 			}
 			else
@@ -574,7 +576,7 @@ namespace MivaNia.Dungeon
 		public void HandleEvent (StageActorGrabbedTorchEvent ev)
 		{
 			MasterAudio.PlaySoundAndForget ("TorchHandle");
-			stage.Hero.SetTutorialCompleted (Tutorial.ItemDragging);
+			stage.Hero.SetTutorialCompleted (Tutorial.pick_up_item);
 			dialogs.CloseTorchFound ();
 			RefreshUI ();
 			RefreshLayers ();
@@ -679,7 +681,7 @@ namespace MivaNia.Dungeon
 				// Every living actor other than the hero is assumed to be a Monster here. Any
 				// other subtype would throw on this cast.
 				Monster m = (Monster)actor;
-				if (m.MonsterState.ActionState != MonsterActionState.ACTIVE)
+				if (m.MonsterState.ActionState != MonsterActionState.Attack)
 					continue;
 				IntVec2[] points = m.CurrentPath.ToArray ();
 				for (int i=1; i<points.Length; i++)
@@ -704,9 +706,9 @@ namespace MivaNia.Dungeon
 			// tutorial and clears its overlay.
 			if (MoveAction.CanMoveTo (this.stage, this.stage.Hero, stage.Hero.Position + dir.ToIntVec2 ()) && !holdingDown)
 			{
-				if (!this.stage.Hero.HasCompletedTutorial (Tutorial.SwipeTutorial))
+				if (!this.stage.Hero.HasCompletedTutorial (Tutorial.swipe_to_move))
                 {
-                    this.stage.Hero.SetTutorialCompleted(Tutorial.SwipeTutorial);
+                    this.stage.Hero.SetTutorialCompleted(Tutorial.swipe_to_move);
                     TrackFTUE("swipe_to_move", stage2: false);
                 }
 
@@ -763,7 +765,7 @@ namespace MivaNia.Dungeon
 			IItemConfig itemCfg = bag.Get (slotIndex).Config;
 
             /* Prevent dropping health potions during the inventory tutorial. */
-            bool preventPotionDroppingDuringInventoryTutorial = !stage.Hero.HasCompletedTutorial (Tutorial.InventoryForFood) && GameConfigHelper.IsHealthPotion (itemCfg);
+            bool preventPotionDroppingDuringInventoryTutorial = !stage.Hero.HasCompletedTutorial (Tutorial.potion) && GameConfigHelper.IsHealthPotion (itemCfg);
             if (preventPotionDroppingDuringInventoryTutorial)
                 return;
 
@@ -805,7 +807,7 @@ namespace MivaNia.Dungeon
 
 			/* Include magic range bonus in range indication */
 			int rangeAddition = 0;
-			if (itemCfg.itemclass == ItemClass.SPELL)
+			if (itemCfg.itemclass == ItemClass.magic)
 			{
 				Abilities stats = new Abilities (stage.GameConfig, stage.Hero);
 				int magic = stats.CalcMagic ();
@@ -814,14 +816,14 @@ namespace MivaNia.Dungeon
 
 			Func<IntVec2, IntVec2, bool> highlightFunc = null;
 			bool vectorIsVisible = false;
-			if (itemCfg.itemclass == ItemClass.SPELL)
+			if (itemCfg.itemclass == ItemClass.magic)
 			{
 				// A spell on cooldown draws no trajectory at all.
 				if (stage.Hero.SpellCooldown <= 0)
 				{
 					// Single-target spells show a line only when an actor is on the target tile.
 					// The splash highlight uses effect_range plus the magic bonus.
-					if (itemCfg.target == ItemTarget.SINGLE && stage.GetActorAt (tgtPos) != null)
+					if (itemCfg.target == ItemTarget.actor && stage.GetActorAt (tgtPos) != null)
 					{
 						vectorIsVisible = true;
 						if (itemCfg.effect_range > 0)
@@ -829,7 +831,7 @@ namespace MivaNia.Dungeon
 							highlightFunc = (p, center) => ThrowHighlightFunc (p, center, itemCfg.effect_range+rangeAddition);
 						}
 					}
-					else if (itemCfg.target == ItemTarget.AREA)
+					else if (itemCfg.target == ItemTarget.area)
 					{
 						vectorIsVisible = true;
 						if (Math.Max (itemCfg.range, itemCfg.effect_range) > 0)
@@ -840,7 +842,7 @@ namespace MivaNia.Dungeon
 							highlightFunc = (p, center) => ThrowHighlightFunc (p, center, rangeAddition+(itemCfg.range > 0 ? itemCfg.range : itemCfg.effect_range));
 						}
 					}
-					else if (itemCfg.target == ItemTarget.SELF && tgtPos == stage.Hero.Position)
+					else if (itemCfg.target == ItemTarget.none && tgtPos == stage.Hero.Position)
 					{
 						vectorIsVisible = true;
 					}
@@ -850,18 +852,18 @@ namespace MivaNia.Dungeon
 			{
 				/* Allow using potion on self. */
 				vectorIsVisible = true;
-				if (itemCfg.target == ItemTarget.SINGLE && itemCfg.effect_range > 0 && stage.GetActorAt (tgtPos) != null)
+				if (itemCfg.target == ItemTarget.actor && itemCfg.effect_range > 0 && stage.GetActorAt (tgtPos) != null)
 				{
 					highlightFunc = (p, center) => ThrowHighlightFunc (p, center, itemCfg.effect_range+rangeAddition);
 				}
-				else if (itemCfg.target == ItemTarget.AREA && Math.Max (itemCfg.range, itemCfg.effect_range) > 0)
+				else if (itemCfg.target == ItemTarget.area && Math.Max (itemCfg.range, itemCfg.effect_range) > 0)
 				{
 					highlightFunc = (p, center) => ThrowHighlightFunc (p, center, rangeAddition+(itemCfg.range > 0 ? itemCfg.range : itemCfg.effect_range));
 				}
 			}
 
             /* Allow only drag-releasing potions on hero sprite itself if the player hasn't used a potion yet. */
-            bool canDisplayPotionUseTutorial = allowPotionTutorial && !stage.Hero.HasCompletedTutorial(Tutorial.InventoryForFood) && GameConfigHelper.IsHealthPotion(itemCfg);
+            bool canDisplayPotionUseTutorial = allowPotionTutorial && !stage.Hero.HasCompletedTutorial(Tutorial.potion) && GameConfigHelper.IsHealthPotion(itemCfg);
 			if (!canDisplayPotionUseTutorial)
 			{
 				if (vectorIsVisible)
@@ -919,10 +921,10 @@ namespace MivaNia.Dungeon
 
 			// Only inventory and spell slots can be used directly. Area items target the hero's
 			// tile and everything else targets the hero. Other bags are ignored.
-			if (itemBag == ItemBagType.INVENTORY || itemBag == ItemBagType.SPELLS)
+			if (itemBag == ItemBagType.Items || itemBag == ItemBagType.Spells)
 			{
 				EquippedItem item = stage.Hero.ItemBags[itemBag].Get (slotIndex);
-				if (item.Config.target == ItemTarget.AREA)
+				if (item.Config.target == ItemTarget.area)
 					SetHeroAction (new UseItemOnAreaAction (itemBag, slotIndex, item, stage.Hero.Position));
 				else
 					SetHeroAction (new UseItemOnActorAction (itemBag, slotIndex, item, stage.Hero));
@@ -975,7 +977,7 @@ namespace MivaNia.Dungeon
 						itemDragController.Reset ();
 						// The drag hint appears only when exactly one item lies here and the
 						// item-dragging tutorial is not yet done.
-						itemDragController.DisplayPickUpTutorial = !stage.Hero.HasCompletedTutorial (Tutorial.ItemDragging) && items.Length == 1;
+						itemDragController.DisplayPickUpTutorial = !stage.Hero.HasCompletedTutorial (Tutorial.pick_up_item) && items.Length == 1;
 						dialogs.OpenItemsFound (items);
 						dialogs.itemsFoundIndicatorTutorial.Close ();
                         if (ftue != FTUE.None)
@@ -999,9 +1001,9 @@ namespace MivaNia.Dungeon
 						// The trajectory is drawn only for monsters in shooting range. Their
 						// in-range marker is hidden while the line is visible and restored by the
 						// actor-info OnClose handler.
-						if (ShootAction.CanShoot (stage, stage.Hero, actor.Position))
+						if (ShootAction.CanShoot (stage, stage.Hero, actor))
 						{
-							rangedTrajectory.Set (stage, anim.transform.localPosition, ShootAction.CanShoot (stage, stage.Hero, actor.Position));
+							rangedTrajectory.Set (stage, anim.transform.localPosition, ShootAction.CanShoot (stage, stage.Hero, actor), false, null);
 							anim.SetInRangeIndicator (false);
 						}
 						MasterAudio.PlaySoundAndForget ("UITap");
@@ -1027,8 +1029,8 @@ namespace MivaNia.Dungeon
 			dialogs.CloseAll ();
 
 			Actor actor = stage.GetActor (actorId);
-			if (ShootAction.CanShoot (stage, stage.Hero, actor.Position))
-				SetHeroAction (new ShootAction (actor.Position));
+			if (ShootAction.CanShoot (stage, stage.Hero, actor))
+				SetHeroAction (new ShootAction (actor));
 		}
 		#endregion
 
@@ -1098,7 +1100,7 @@ namespace MivaNia.Dungeon
 			{
 				// While the hero has revival rage, every monster shows the fleeing state, whatever
 				// its real state.
-				anim.SetActionStateIndicator (stage.Hero.AnyBuff ((Buff buff) => { return buff.RevivalRage; }) ? MonsterActionState.FLEEING : actor.MonsterState.ActionState);
+				anim.SetActionStateIndicator (stage.Hero.AnyBuff ((Buff buff) => { return buff.RevivalRage; }) ? MonsterActionState.FleeActor : actor.MonsterState.ActionState);
 			}
 			else
 			{
@@ -1109,7 +1111,7 @@ namespace MivaNia.Dungeon
 			anim.SetHeading (actor.Heading);
 			if (!actor.IsHero && actor.HP > 0)
 			{
-				anim.SetInRangeIndicator (ShootAction.CanShoot (stage, stage.Hero, actor.Position));
+				anim.SetInRangeIndicator (ShootAction.CanShoot (stage, stage.Hero, actor));
 			}
 			RefreshSpellOfSmell (anim, actor);
 			anim.SetFreezeEffectIndicator (actor.AnyBuff ((Buff buff) => { return buff.Freeze; }));
@@ -1130,7 +1132,7 @@ namespace MivaNia.Dungeon
 		/// </summary>
 		void SetHeroActionStateIndicator (ActorAnimator anim)
 		{
-			anim.SetActionStateIndicator (stage.Hero.AnyBuff ((Buff buff) => { return buff.RevivalRage; }) ? MonsterActionState.CALM : stage.Hero.AnyBuff ((Buff buff) => { return buff.Confusion; }) ? MonsterActionState.CONFUSED : MonsterActionState.OFF);
+			anim.SetActionStateIndicator (stage.Hero.AnyBuff ((Buff buff) => { return buff.RevivalRage; }) ? MonsterActionState.Roam : stage.Hero.AnyBuff ((Buff buff) => { return buff.Confusion; }) ? MonsterActionState.Confused : MonsterActionState.Idle);
 		}
 
 		void RestoreActorAnimations (Actor actor)
@@ -1142,7 +1144,7 @@ namespace MivaNia.Dungeon
 			anim.SetLootCursor (false);
 			if (!actor.IsHero)
 			{
-				anim.SetActionStateIndicator (stage.Hero.AnyBuff ((Buff buff) => { return buff.RevivalRage; }) ? MonsterActionState.FLEEING : actor.MonsterState.ActionState);
+				anim.SetActionStateIndicator (stage.Hero.AnyBuff ((Buff buff) => { return buff.RevivalRage; }) ? MonsterActionState.FleeActor : actor.MonsterState.ActionState);
 			}
 			else
 			{
@@ -1155,7 +1157,7 @@ namespace MivaNia.Dungeon
 			anim.SetHungry (actor.IsHero && !(actor.Energy > 0));
 			if (!actor.IsHero && actor.HP > 0)
 			{
-				anim.SetInRangeIndicator (ShootAction.CanShoot (stage, stage.Hero, actor.Position));
+				anim.SetInRangeIndicator (ShootAction.CanShoot (stage, stage.Hero, actor));
 			}
 		}
 
@@ -1193,7 +1195,7 @@ namespace MivaNia.Dungeon
 			anim.SetIsLit (stage.Lighting.Get (item.Position));
 			// Traps stay hidden unless the hero is a thief or the trap has already gone off, even
 			// when the tile is visible.
-			anim.SetVisibility (stage.CanSee (stage.Hero, item.Position) && (!GameConfigHelper.IsTrap (item.Config) || stage.Hero.Skill == HeroSkill.THIEF || item.HasGoneOff));
+			anim.SetVisibility (stage.CanSee (stage.Hero, item.Position) && (!GameConfigHelper.IsTrap (item.Config) || stage.Hero.Skill == HeroSkill.thieving || item.HasGoneOff));
 			anim.SetSortingOrder (stage.Map.Height - item.Position.y, GameConfigHelper.IsProp (item.Config));
 			if (GameConfigHelper.IsBurningTorch (item.Config))
 				anim.SetTorchObject (flares.AddDynamicFlare (item.Position));
@@ -1232,18 +1234,18 @@ namespace MivaNia.Dungeon
 
 			// Up and down facings share the vertical prefab. Right facing reuses the left prefab
 			// mirrored.
-			GameObject prefab = (doorFacing == Direction.UP || doorFacing == Direction.DOWN) ? doorVerticalPrefab : doorLeftPrefab;
+			GameObject prefab = (doorFacing == Direction.N || doorFacing == Direction.S) ? doorVerticalPrefab : doorLeftPrefab;
 			GameObject instance = ObjectPool.Instance.RequestObject (prefab);
 			instance.transform.parent = doorsRoot;
 			instance.transform.localPosition = new Vector3 (0.5f + door.Position.x, door.Position.y, 0);
 			DoorAnimator anim = instance.GetComponent<DoorAnimator> ();
 			switch (door.State)
 			{
-				case DoorState.LOCKED:
+				case DoorState.Locked:
 					anim.Close (true);
 					anim.Lock ();
 					break;
-				case DoorState.UNLOCKED:
+				case DoorState.Unlocked:
 					anim.Close (true);
 					anim.Unlock ();
 					break;
@@ -1261,7 +1263,7 @@ namespace MivaNia.Dungeon
 								  Icons.Instance.doorShadowSheets[Math.Min(Icons.Instance.doorShadowSheets.Length-1,areaIndex)]);
 			anim.SetIsLit (stage.Lighting.Get (door.Position));
 			anim.SetSortingOrder (stage.Map.Height - door.Position.y);
-			anim.SetMirrored (doorFacing == Direction.RIGHT);
+			anim.SetMirrored (doorFacing == Direction.E);
 			return anim;
 		}
 
@@ -1299,7 +1301,7 @@ namespace MivaNia.Dungeon
 				if (!itemObjects.ContainsKey (item.Id))
 					continue;
 				ItemAnimator anim = itemObjects[item.Id];
-				anim.SetVisibility (stage.CanSee (stage.Hero, item.Position) && (!GameConfigHelper.IsTrap (item.Config) || stage.Hero.Skill == HeroSkill.THIEF || item.HasGoneOff));
+				anim.SetVisibility (stage.CanSee (stage.Hero, item.Position) && (!GameConfigHelper.IsTrap (item.Config) || stage.Hero.Skill == HeroSkill.thieving || item.HasGoneOff));
 				anim.SetIsLit (stage.Lighting.Get (item.Position));
 			}
 			foreach (Door door in stage.Doors)
@@ -1327,7 +1329,7 @@ namespace MivaNia.Dungeon
 
 		void RefreshOnScreenButtons ()
 		{
-			Direction torchButtonDir = Direction.UP;
+			Direction torchButtonDir = Direction.N;
 			// The torch button is hidden while camping, dead, or on a finished stage. The out
 			// parameter is written only when a torch can be grabbed.
 			bool displayTorchButton = this.stage != null
@@ -1337,7 +1339,7 @@ namespace MivaNia.Dungeon
 								   && this.stage.CanGrabTorchFrom (stage.Hero.Position, out torchButtonDir)
 									  ;
 
-			Direction weaponButtonDir = Direction.UP;
+			Direction weaponButtonDir = Direction.N;
 			// displayWeaponButton is always false here, so the return-torch branch never runs.
 			bool displayWeaponButton = false;
 
@@ -1395,7 +1397,7 @@ namespace MivaNia.Dungeon
 	void InitFTUE ()
 	{
 		ftue = FTUE.None;
-		if (!dungeon.PlayerData.Iworld_progress.Any ((IWorldMapDungeon d) => d.area == 1 && d.dungeon == 1 && d.state == WorldMapDungeonState.COMPLETED))
+		if (!dungeon.PlayerData.Iworld_progress.Any ((IWorldMapDungeon d) => d.area == 1 && d.dungeon == 1 && d.state == WorldMapDungeonState.finished))
 		{
 			if (stage.DepthInDungeon == 1)
 			{
@@ -1445,7 +1447,7 @@ namespace MivaNia.Dungeon
 			heroActor.SetTorchObject (flares.AddDynamicFlare (stage.Hero.Position));
 			// Only NORMAL stages get the HUD, camera follow and input. Planning and completion
 			// stages hide the canvas and hand the hero sprite to their screens.
-			if (ev.type == StageType.NORMAL)
+			if (ev.type == StageType.Normal)
 			{
 				canvas.enabled = true;
 				camCtl.Follow (heroActor.transform);
@@ -1456,7 +1458,7 @@ namespace MivaNia.Dungeon
 			{
 				canvas.enabled = false;
 				camCtl.Follow (null);
-				if (ev.type == StageType.PLANNING)
+				if (ev.type == StageType.StageComplete)
 				{
 					stageCompleteScreen.SetHero (heroActor.gameObject);
 					PlaylistController.InstanceByName ("PlaylistController1").FadeToVolume (0.1f, 0.4f);
@@ -1473,8 +1475,8 @@ namespace MivaNia.Dungeon
 
 			this.CreateItems ();
 			// Input is enabled only on NORMAL stages. Other stage types are purely presentational.
-			inputController.enabled = ev.type == StageType.NORMAL;
-			allowKeyInput = ev.type == StageType.NORMAL;
+			inputController.enabled = ev.type == StageType.Normal;
+			allowKeyInput = ev.type == StageType.Normal;
 			inputController.Reset ();
 
 			this.smokeBombs = new Dictionary<int,SmokeBomb> ();
@@ -1506,14 +1508,14 @@ namespace MivaNia.Dungeon
 			UpdateVisibility ();
 			RefreshSmokeBombs (false);
 
-			bool displaySwipeTutorial = !stage.Hero.HasCompletedTutorial (Tutorial.SwipeTutorial) && stage.Hero.CampingStartedAt == 0;
+			bool displaySwipeTutorial = !stage.Hero.HasCompletedTutorial (Tutorial.swipe_to_move) && stage.Hero.CampingStartedAt == 0;
 			// The go-to-exit dialog shows only on the first stage of area 1, dungeon 1, and not
 			// when the hero is resuming camp.
 			bool goToExitMessage = stage.Hero.CampingStartedAt == 0 && ev.areaIndex == 1 && ev.dungeonIndex == 1 && ev.stageIndex == 1;
-			bool randomGenMessage = !displaySwipeTutorial && !stage.Hero.HasCompletedTutorial (Tutorial.RandomGenerationMessage) && ev.areaIndex == 1 && ev.dungeonIndex == 2 && ev.stageIndex == 1;
+			bool randomGenMessage = !displaySwipeTutorial && !stage.Hero.HasCompletedTutorial (Tutorial.random_generation) && ev.areaIndex == 1 && ev.dungeonIndex == 2 && ev.stageIndex == 1;
 			// Only one of swipe, random-generation and hold tutorials is active at a time, checked
 			// in that order of priority.
-			bool displayHoldTutorial = !displaySwipeTutorial && !randomGenMessage && !stage.Hero.HasCompletedTutorial (Tutorial.HoldTutorial) && stage.Hero.CampingStartedAt == 0;
+			bool displayHoldTutorial = !displaySwipeTutorial && !randomGenMessage && !stage.Hero.HasCompletedTutorial (Tutorial.hold_to_move) && stage.Hero.CampingStartedAt == 0;
 
 			/* hide tutorial overlays (swipe) while this dialog is open */
 			if (goToExitMessage)
@@ -1540,15 +1542,15 @@ namespace MivaNia.Dungeon
 			{
 				this.dialogs.randomGenTutorialDialog.Open(delegate () {
 					if (this.stage != null)
-						this.stage.Hero.SetTutorialCompleted (Tutorial.RandomGenerationMessage);
+						this.stage.Hero.SetTutorialCompleted (Tutorial.random_generation);
 				});
 			}
 
 			/* hide dock during swipe tutorial */
 			dock.SetVisible (!displaySwipeTutorial && !displayHoldTutorial);
-			itemDragController.DisplayPotionTutorial = !stage.Hero.HasCompletedTutorial (Tutorial.InventoryForFood);
+			itemDragController.DisplayPotionTutorial = !stage.Hero.HasCompletedTutorial (Tutorial.potion);
 
-			if (ev.type == StageType.NORMAL)
+			if (ev.type == StageType.Normal)
 				MasterAudio.FireCustomEvent (Tile.IsPathway (stage.Map.Get (stage.Hero.Position)) ? "ReverbCorridor" : "ReverbRoom", heroActor.transform.position);
 
 			// The reference is cleared without stopping it, so the torch sound for the new stage
@@ -1620,7 +1622,7 @@ namespace MivaNia.Dungeon
 		{
 			// The ranged tutorial is offered only after the melee tutorial (SpellMessage) has
 			// finished and some actor can be shot within 4 tiles.
-			return stage.Hero.HasCompletedTutorial (Tutorial.SpellMessage) && stage.CanShootAnyActor (stage.Hero, 4);
+			return stage.Hero.HasCompletedTutorial (Tutorial.melee_attack) && stage.CanShootAnyActor (stage.Hero, 4);
 		}
 
 		static bool ShouldDisplayMeleeAttackTutorial (Stage stage)
@@ -1700,7 +1702,7 @@ namespace MivaNia.Dungeon
 				{
 					if (actor.HP <= 0 || actor.IsHero || !actorObjects.ContainsKey (actor.Id))
 						continue;
-					actorObjects[actor.Id].SetInRangeIndicator (ShootAction.CanShoot (stage, ev.actor, actor.Position));
+					actorObjects[actor.Id].SetInRangeIndicator (ShootAction.CanShoot (stage, ev.actor, actor));
 				}
 				dialogs.CloseItemsFoundIndicator ();
 				actorObjects[stage.Hero.Id].SetLootCursor (false);
@@ -1729,7 +1731,7 @@ namespace MivaNia.Dungeon
                         ftueHoldToMoveEventSent = true;
                         TrackFTUE("hold_to_move");
                     }
-                    if (!stage.Hero.HasCompletedTutorial (Tutorial.HoldTutorial))
+                    if (!stage.Hero.HasCompletedTutorial (Tutorial.hold_to_move))
 		            {
 			            if (!(dungeon.DungeonDesc.area == 1 && dungeon.DungeonDesc.dungeon == 1 && stage.DepthInDungeon == 1))
 			            {
@@ -1744,7 +1746,7 @@ namespace MivaNia.Dungeon
 					            stage.Hero.HoldToMoveTutorialCounter++;
 					            if (stage.Hero.HoldToMoveTutorialCounter >= stage.GameConfig.Ivariables.move_by_holding_tutorial_min_uses)
                                 {
-						            stage.Hero.SetTutorialCompleted( Tutorial.HoldTutorial);
+						            stage.Hero.SetTutorialCompleted( Tutorial.hold_to_move);
                                     TrackFTUE("hold_to_move_tutorial_completed");
                                 }
 				            }
@@ -1755,7 +1757,7 @@ namespace MivaNia.Dungeon
 			else
 			{
 				anim.SetVisibility (stage.CanSee (stage.Hero, ev.actor.Position));
-				anim.SetInRangeIndicator (ShootAction.CanShoot (stage, stage.Hero, ev.actor.Position));
+				anim.SetInRangeIndicator (ShootAction.CanShoot (stage, stage.Hero, ev.actor));
 			}
 		}
 
@@ -1809,7 +1811,7 @@ namespace MivaNia.Dungeon
 				// killed the actor.
 				Vector2 fatalHitDir = ev.killedBy != null ? (ev.actor.Position - ev.killedBy.Position).normalized : Vector2.zero;
 				if (anim.SpriteSheet != null)
-					PixelEffect.Spawn (pixelEffectPrefab, effectsRoot, anim.transform.position, anim.SpriteSheet, fatalHitDir, ev.actor.Heading == Direction.LEFT);
+					PixelEffect.Spawn (pixelEffectPrefab, effectsRoot, anim.transform.position, anim.SpriteSheet, fatalHitDir, ev.actor.Heading == Direction.W);
 			});
 
 			if (ev.actor.IsHero)
@@ -1848,16 +1850,16 @@ namespace MivaNia.Dungeon
 						GetEffects.Instance.Spawn (new Vector3 (stage.Hero.Position.x + 0.5f, stage.Hero.Position.y + 0.5f, 0), GetIcon.Gold, ev.goldBonus, true, false, 0.2f);
 					if (ev.xpBonus > 0)
 						GetEffects.Instance.Spawn (new Vector3 (stage.Hero.Position.x + 0.5f, stage.Hero.Position.y + 0.5f, 0), GetIcon.XP, ev.xpBonus, true, false, ev.goldBonus > 0 ? 0.6f : 0.2f);
-					Projectile.Spawn (harvestedSoulPrefab, effectsRoot, cam, flares, ev.actor.Position, stage.Hero, IntVec2.zero, AttackResult.HIT, delegate {
+					Projectile.Spawn (harvestedSoulPrefab, effectsRoot, cam, flares, ev.actor.Position, stage.Hero, IntVec2.zero, AttackResult.Hit, delegate {
 						if (this.stage == null || this.stage.Hero.HP <= 0)
 							return;
 						// The reward tutorial opens when the soul reaches the hero, and only once.
-						if (!stage.Hero.HasCompletedTutorial (Tutorial.TreasureAndXPDialog))
+						if (!stage.Hero.HasCompletedTutorial (Tutorial.monster_killed))
 						{
 							dialogs.ClearTopModelessQueue ();
 							dialogs.monsterKilledTutorialDialog.Open (ev.goldBonus, ev.xpBonus);
 							inputController.Reset ();
-							this.stage.Hero.SetTutorialCompleted (Tutorial.TreasureAndXPDialog);
+							this.stage.Hero.SetTutorialCompleted (Tutorial.monster_killed);
 						}
 					}, null);
 				}
@@ -2042,7 +2044,7 @@ namespace MivaNia.Dungeon
 
 		public void HandleEvent (StageActorOpenedDoorEvent ev)
 		{
-			doorObjects[ev.doorPos.y * stage.Map.Width + ev.doorPos.x].Open ();
+			doorObjects[ev.doorPos.y * stage.Map.Width + ev.doorPos.x].Open (false);
 			MasterAudio.PlaySoundAndForget ("DoorOpen");
 			RefreshLayers ();
 		}
@@ -2151,9 +2153,9 @@ namespace MivaNia.Dungeon
 					bool hasFogAbove = !stage.IsPositionCoveredBySmoke (p+new IntVec2 (0, 1));
 					SmokeBomb.TileType tileType;
 					if (effect.Damage > 0)
-						tileType = hasFogAbove ? SmokeBomb.TileType.PoisonGasWithFog : SmokeBomb.TileType.PoisonGas;
+						tileType = hasFogAbove ? SmokeBomb.TileType.GasTop : SmokeBomb.TileType.Gas;
 					else
-						tileType = hasFogAbove ? SmokeBomb.TileType.SmokeWithFog : SmokeBomb.TileType.Smoke;
+						tileType = hasFogAbove ? SmokeBomb.TileType.NormalTop : SmokeBomb.TileType.Normal;
 					// The distance to the effect centre controls the fade. For example, an offset
 					// of (3, 4) gives 5.
 					float dist = Mathf.Sqrt (((IntVec2)(effect.Center - p)).sqrMagnitude);
@@ -2208,19 +2210,19 @@ namespace MivaNia.Dungeon
 			string key = null;
 			switch (ev.speechEvent)
 			{
-				case StageActorSpeechEvent.Event.ATTACKING:
+				case StageActorSpeechEvent.Event.MonsterAttackHero:
 					key = ev.actor.RaceId + ".speech_attack";
 					break;
-				case StageActorSpeechEvent.Event.FLEEING:
+				case StageActorSpeechEvent.Event.MonsterEnterFleeState:
 					key = ev.actor.RaceId + ".speech_flee";
 					break;
-				case StageActorSpeechEvent.Event.ROAMING:
+				case StageActorSpeechEvent.Event.MonsterEnterRoamState:
 					key = ev.actor.RaceId + ".speech_roam";
 					break;
-				case StageActorSpeechEvent.Event.SUFFERING:
+				case StageActorSpeechEvent.Event.MonsterHurtByHero:
 					key = ev.actor.RaceId + ".speech_hurt";
 					break;
-				case StageActorSpeechEvent.Event.SAW:
+				case StageActorSpeechEvent.Event.MonsterNoticeHero:
 					key = ev.actor.RaceId + ".speech_notice";
 					break;
 			}
@@ -2241,7 +2243,7 @@ namespace MivaNia.Dungeon
 			attackAnimation (ev.actor, ev.tgtPos, false);
 			if (ev.actor.IsHero)
 			{
-				PlayMeleeAttackSoundsForHero (AttackResult.MISSED);
+				PlayMeleeAttackSoundsForHero (AttackResult.Miss);
 				if (!stage.Hero.Weapons.IsSlotEmpty(0) && !GameConfigHelper.IsRangedWeapon(stage.Hero.Weapons.Get(0).Config) && !GameConfigHelper.IsShield(stage.Hero.Weapons.Get(0).Config))
 					dock.FlashWeapon1 ("Attack");
 				if (!stage.Hero.Weapons.IsSlotEmpty(1) && !GameConfigHelper.IsRangedWeapon(stage.Hero.Weapons.Get(1).Config) && !GameConfigHelper.IsShield(stage.Hero.Weapons.Get(1).Config))
@@ -2252,22 +2254,22 @@ namespace MivaNia.Dungeon
 		public void HandleEvent (StageActorAttackedEvent ev)
 		{
 			// Only LUCKY_HIT plays the lucky attack animation.
-			attackAnimation (ev.actor, ev.target.Position, ev.result == AttackResult.LUCKY_HIT);
+			attackAnimation (ev.actor, ev.target.Position, ev.result == AttackResult.CriticalHit);
 			if (actorObjects.ContainsKey (ev.target.Id))
 			{
 				ActorAnimator anim = actorObjects[ev.target.Id];
-				if (ev.result == AttackResult.HIT || ev.result == AttackResult.LUCKY_HIT)
+				if (ev.result == AttackResult.Hit || ev.result == AttackResult.CriticalHit)
 				{
 					anim.TakeDamage ((ev.target.Position - ev.actor.Position).normalized);
 					if (ev.target.IsHero)
-						GetEffects.Instance.Spawn (new Vector3 (ev.target.Position.x + 0.5f, ev.target.Position.y + 0.5f, 0), GetIcon.HPNegative, -ev.damage, true, ev.result == AttackResult.LUCKY_HIT, 0);
+						GetEffects.Instance.Spawn (new Vector3 (ev.target.Position.x + 0.5f, ev.target.Position.y + 0.5f, 0), GetIcon.HPNegative, -ev.damage, true, ev.result == AttackResult.CriticalHit, 0);
 					else
 					{
 						anim.DisplayHP (ev.target.HP, ev.target.MaxHP, ev.damage);
-						GetEffects.Instance.Spawn (new Vector3 (ev.target.Position.x + 0.5f, ev.target.Position.y + 0.5f, 0), GetIcon.MonsterDamage, -ev.damage, false, ev.result == AttackResult.LUCKY_HIT, 0);
+						GetEffects.Instance.Spawn (new Vector3 (ev.target.Position.x + 0.5f, ev.target.Position.y + 0.5f, 0), GetIcon.MonsterDamage, -ev.damage, false, ev.result == AttackResult.CriticalHit, 0);
 					}
 				}
-				else if (ev.result == AttackResult.BLOCKED)
+				else if (ev.result == AttackResult.Blocked)
 				{
 					// Block direction compares rows only. The ranged and spell handlers compare
 					// the larger axis first.
@@ -2286,7 +2288,7 @@ namespace MivaNia.Dungeon
 					dock.FlashWeapon1 ("Attack");
 				if (!stage.Hero.Weapons.IsSlotEmpty(1) && !GameConfigHelper.IsRangedWeapon(stage.Hero.Weapons.Get(1).Config) && !GameConfigHelper.IsShield(stage.Hero.Weapons.Get(1).Config))
 					dock.FlashWeapon2 ("Attack");
-				if (!stage.Hero.HasCompletedTutorial (Tutorial.SpellMessage))
+				if (!stage.Hero.HasCompletedTutorial (Tutorial.melee_attack))
 				{
 					dialogs.ClearTopModelessQueue ();
 					// The follow-up melee message is queued once. The tutorial is marked complete
@@ -2294,7 +2296,7 @@ namespace MivaNia.Dungeon
 					// is shown.
 					dialogs.EnqueueTopModeless ("melee2", delegate()
 					{
-						this.stage.Hero.SetTutorialCompleted (Tutorial.SpellMessage);
+						this.stage.Hero.SetTutorialCompleted (Tutorial.melee_attack);
 						if (ev.target.HP <= 0)
 							return null;
 						dialogs.OpenModelessMessage (L10N.GetText("tutorial.melee.title2"), L10N.GetText("tutorial.melee.body2"));
@@ -2308,12 +2310,12 @@ namespace MivaNia.Dungeon
 			else if (ev.target.IsHero)
 			{
 				MasterAudio.PlaySoundAndForget ("FistAttack", 0.5f);		// Play immediately would not work here
-				if (ev.result == AttackResult.HIT || ev.result == AttackResult.LUCKY_HIT)
+				if (ev.result == AttackResult.Hit || ev.result == AttackResult.CriticalHit)
 				{
 					MasterAudio.PlaySoundAndForget ("FistHit", 0.5f, 1.0f, 0.1f);		// Play immediately would not work here
 					MasterAudio.PlaySoundAndForget ("HeroDamage", 1.0f, 1.0f, 0.3f);	// Play immediately would not work here
 				}
-				else if (ev.result == AttackResult.BLOCKED)
+				else if (ev.result == AttackResult.Blocked)
 				{
 					MasterAudio.PlaySoundAndForget ("FistBlock", 0.5f, 1.0f, 0.1f);		// Play immediately would not work here
 				}
@@ -2331,9 +2333,9 @@ namespace MivaNia.Dungeon
 			if (!holdingWeapon)
 			{
 				MasterAudio.PlaySoundAndForget ("FistAttack");		// Play immediately would not work here
-				if (attackResult == AttackResult.HIT || attackResult == AttackResult.LUCKY_HIT)
+				if (attackResult == AttackResult.Hit || attackResult == AttackResult.CriticalHit)
 					MasterAudio.PlaySoundAndForget ("FistHit", 1.0f, 1.0f, 0.1f);		// Play immediately would not work here
-				else if (attackResult == AttackResult.BLOCKED)
+				else if (attackResult == AttackResult.Blocked)
 					MasterAudio.PlaySoundAndForget ("FistBlock", 1.0f, 1.0f, 0.1f);		// Play immediately would not work here
 			}
 			else
@@ -2342,12 +2344,12 @@ namespace MivaNia.Dungeon
 					MasterAudio.PlaySoundAndForget ("TorchHandle");		// Play immediately would not work here
 				else
 					MasterAudio.PlaySoundAndForget ("SwordAttack");		// Play immediately would not work here
-				if (attackResult == AttackResult.HIT || attackResult == AttackResult.LUCKY_HIT)
+				if (attackResult == AttackResult.Hit || attackResult == AttackResult.CriticalHit)
 					MasterAudio.PlaySoundAndForget ("SwordHit", 1.0f, 1.0f, 0.1f);		// Play immediately would not work here
-				else if (attackResult == AttackResult.BLOCKED)
+				else if (attackResult == AttackResult.Blocked)
 					MasterAudio.PlaySoundAndForget ("SwordBlock", 1.0f, 1.0f, 0.1f);	// Play immediately would not work here
 			}
-			if (attackResult == AttackResult.LUCKY_HIT)
+			if (attackResult == AttackResult.CriticalHit)
 				MasterAudio.PlaySoundAndForget ("HeroLuckyAttack");		// Play immediately would not work here
 		}
 
@@ -2364,24 +2366,24 @@ namespace MivaNia.Dungeon
 				{
 					if (actor.HP <= 0 || actor.IsHero || !actorObjects.ContainsKey (actor.Id))
 						continue;
-					actorObjects[actor.Id].SetInRangeIndicator (ShootAction.CanShoot (stage, ev.actor, actor.Position));
+					actorObjects[actor.Id].SetInRangeIndicator (ShootAction.CanShoot (stage, ev.actor, actor));
 				}
 				if (!stage.Hero.Weapons.IsSlotEmpty(0) && GameConfigHelper.IsRangedWeapon(stage.Hero.Weapons.Get(0).Config))
 					dock.FlashWeapon1 ("Attack");
 				if (!stage.Hero.Weapons.IsSlotEmpty(1) && GameConfigHelper.IsRangedWeapon(stage.Hero.Weapons.Get(1).Config))
 					dock.FlashWeapon2 ("Attack");
 				/* hide this tutorial after player has used ranged weapon */
-				if (!stage.Hero.HasCompletedTutorial (Tutorial.RagedAttack1Message))
+				if (!stage.Hero.HasCompletedTutorial (Tutorial.ranged1))
 				{
 					// A ranged tutorial completes only if that same message was actually shown
 					// this stage.
 					if (displayedRangedAttackTutorial == 1)
-						stage.Hero.SetTutorialCompleted (Tutorial.RagedAttack1Message);
+						stage.Hero.SetTutorialCompleted (Tutorial.ranged1);
 				}
-				else if (!stage.Hero.HasCompletedTutorial (Tutorial.RagedAttack2Message))
+				else if (!stage.Hero.HasCompletedTutorial (Tutorial.ranged2))
 				{
 					if (displayedRangedAttackTutorial == 2)
-						stage.Hero.SetTutorialCompleted (Tutorial.RagedAttack2Message);
+						stage.Hero.SetTutorialCompleted (Tutorial.ranged2);
 				}
 				dialogs.rangedAttackTutorial.gameObject.SetActive (false);
 			}
@@ -2400,22 +2402,22 @@ namespace MivaNia.Dungeon
 				if (actorObjects.ContainsKey (ev.target.Id))
 				{
 					ActorAnimator anim = actorObjects[ev.target.Id];
-					if (ev.result == AttackResult.HIT || ev.result == AttackResult.LUCKY_HIT)
+					if (ev.result == AttackResult.Hit || ev.result == AttackResult.CriticalHit)
 					{
 						// A dead target keeps its death animation, so only living targets show the
 						// hit reaction and HP bar.
 						if (ev.target.HP > 0)
 							anim.TakeDamage ((ev.target.Position - ev.actor.Position).normalized);
 						if (ev.target.IsHero)
-							GetEffects.Instance.Spawn (new Vector3 (ev.target.Position.x + 0.5f, ev.target.Position.y + 0.5f, 0), GetIcon.HPNegative, -ev.damage, true, ev.result == AttackResult.LUCKY_HIT, 0);
+							GetEffects.Instance.Spawn (new Vector3 (ev.target.Position.x + 0.5f, ev.target.Position.y + 0.5f, 0), GetIcon.HPNegative, -ev.damage, true, ev.result == AttackResult.CriticalHit, 0);
 						else
 						{
 							if (ev.target.HP > 0)
 								anim.DisplayHP (ev.target.HP, ev.target.MaxHP, ev.damage);
-							GetEffects.Instance.Spawn (new Vector3 (ev.target.Position.x + 0.5f, ev.target.Position.y + 0.5f, 0), GetIcon.MonsterDamage, -ev.damage, false, ev.result == AttackResult.LUCKY_HIT, 0);
+							GetEffects.Instance.Spawn (new Vector3 (ev.target.Position.x + 0.5f, ev.target.Position.y + 0.5f, 0), GetIcon.MonsterDamage, -ev.damage, false, ev.result == AttackResult.CriticalHit, 0);
 						}
 					}
-					else if (ev.result == AttackResult.BLOCKED)
+					else if (ev.result == AttackResult.Blocked)
 					{
                         if (Math.Abs(ev.target.Position.x - ev.actor.Position.x) >= Math.Abs(ev.target.Position.y - ev.actor.Position.y))
                             anim.BlockAttack();
@@ -2427,14 +2429,14 @@ namespace MivaNia.Dungeon
 				}
 				if (ev.actor.IsHero || ev.target.IsHero)
 				{
-					if (ev.result == AttackResult.HIT || ev.result == AttackResult.LUCKY_HIT)
+					if (ev.result == AttackResult.Hit || ev.result == AttackResult.CriticalHit)
 						MasterAudio.PlaySoundAndForget ("RangedHit", 1.0f, 1.0f, 0.1f);		// Play immediately would not work here
-					else if (ev.result == AttackResult.BLOCKED)
+					else if (ev.result == AttackResult.Blocked)
 						MasterAudio.PlaySoundAndForget ("RangedBlock", 1.0f, 1.0f, 0.1f);	// Play immediately would not work here
 				}
 				// When the hero blocks a shot, the equipped shield and the first clothing slot
 				// flash.
-				if (ev.target.IsHero && ev.result == AttackResult.BLOCKED)
+				if (ev.target.IsHero && ev.result == AttackResult.Blocked)
 				{
 					if (!stage.Hero.Weapons.IsSlotEmpty(0) && !GameConfigHelper.IsRangedWeapon(stage.Hero.Weapons.Get(0).Config) && GameConfigHelper.IsShield(stage.Hero.Weapons.Get(0).Config))
 						dock.FlashWeapon1 ("Block");
@@ -2459,7 +2461,7 @@ namespace MivaNia.Dungeon
 				{
 					if (actor.HP <= 0 || actor.IsHero || !actorObjects.ContainsKey (actor.Id))
 						continue;
-					actorObjects[actor.Id].SetInRangeIndicator (ShootAction.CanShoot (stage, ev.actor, actor.Position));
+					actorObjects[actor.Id].SetInRangeIndicator (ShootAction.CanShoot (stage, ev.actor, actor));
 				}
 				if (!stage.Hero.Weapons.IsSlotEmpty(0) && GameConfigHelper.IsRangedWeapon(stage.Hero.Weapons.Get(0).Config))
 					dock.FlashWeapon1 ("Attack");
@@ -2472,7 +2474,7 @@ namespace MivaNia.Dungeon
 				MasterAudio.PlaySoundAndForget ("RangedAttack");		// Play immediately would not work here
 
 			GameObject projectilePrefab = GetAmmoDesc (ev.ammoType).projectilePrefab;
-			Projectile.Spawn (projectilePrefab, effectsRoot, cam, flares, ev.actor.Position, null, ev.tgtPos, AttackResult.HIT, null, null);
+			Projectile.Spawn (projectilePrefab, effectsRoot, cam, flares, ev.actor.Position, null, ev.tgtPos, AttackResult.Hit, null, null);
 		}
 
 		public void HandleEvent (StageActorThrewItemEvent ev)
@@ -2485,7 +2487,7 @@ namespace MivaNia.Dungeon
 				{
 					if (!actorObjects.ContainsKey (actor.Id) || actor.HP <= 0 || actor.IsHero)
 						continue;
-					actorObjects[actor.Id].SetInRangeIndicator (ShootAction.CanShoot (stage, ev.actor, actor.Position));
+					actorObjects[actor.Id].SetInRangeIndicator (ShootAction.CanShoot (stage, ev.actor, actor));
 				}
 			}
 
@@ -2501,7 +2503,7 @@ namespace MivaNia.Dungeon
 				if (this.stage == null)
 					return;
 				AddAttackTextToConsole (ev.result, ev.actor, ev.target, ev.damage, "threw_item_at");
-				if (ev.result == AttackResult.HIT || ev.result == AttackResult.LUCKY_HIT)
+				if (ev.result == AttackResult.Hit || ev.result == AttackResult.CriticalHit)
 				{
 					if (actorObjects.ContainsKey (ev.target.Id))
 					{
@@ -2509,19 +2511,19 @@ namespace MivaNia.Dungeon
 						if (ev.target.HP > 0)
 							anim.TakeDamage ((ev.target.Position - ev.actor.Position).normalized);
 						if (ev.target.IsHero)
-							GetEffects.Instance.Spawn (new Vector3 (ev.target.Position.x + 0.5f, ev.target.Position.y + 0.5f, 0), GetIcon.HPNegative, -ev.damage, true, ev.result == AttackResult.LUCKY_HIT, 0);
+							GetEffects.Instance.Spawn (new Vector3 (ev.target.Position.x + 0.5f, ev.target.Position.y + 0.5f, 0), GetIcon.HPNegative, -ev.damage, true, ev.result == AttackResult.CriticalHit, 0);
 						else
 						{
 							if (ev.target.HP > 0)
 								anim.DisplayHP (ev.target.HP, ev.target.MaxHP, ev.damage);
-							GetEffects.Instance.Spawn (new Vector3 (ev.target.Position.x + 0.5f, ev.target.Position.y + 0.5f, 0), GetIcon.MonsterDamage, -ev.damage, false, ev.result == AttackResult.LUCKY_HIT, 0);
+							GetEffects.Instance.Spawn (new Vector3 (ev.target.Position.x + 0.5f, ev.target.Position.y + 0.5f, 0), GetIcon.MonsterDamage, -ev.damage, false, ev.result == AttackResult.CriticalHit, 0);
 						}
 
 						if (ev.actor.IsHero || ev.target.IsHero)
 						{
-							if (ev.result == AttackResult.HIT || ev.result == AttackResult.LUCKY_HIT)
+							if (ev.result == AttackResult.Hit || ev.result == AttackResult.CriticalHit)
 								MasterAudio.PlaySoundAndForget ("RangedHit", 1.0f, 1.0f, 0.1f);		// Play immediately would not work here
-							else if (ev.result == AttackResult.BLOCKED)
+							else if (ev.result == AttackResult.Blocked)
 								MasterAudio.PlaySoundAndForget ("RangedBlock", 1.0f, 1.0f, 0.1f);	// Play immediately would not work here
 						}
 					}
@@ -2535,16 +2537,16 @@ namespace MivaNia.Dungeon
 			{
 				switch (result)
 				{
-					case AttackResult.LUCKY_HIT:
+					case AttackResult.CriticalHit:
 						this.console.Add (L10N.GetText ("console.hero_" + attackVerb + "_hero_critical"), Console.Extra (ConsoleExtra.DamageToHero, damage));
 						break;
-					case AttackResult.HIT:
+					case AttackResult.Hit:
 						this.console.Add (L10N.GetText ("console.hero_" + attackVerb + "_hero"), Console.Extra (ConsoleExtra.DamageToHero, damage));
 						break;
-					case AttackResult.MISSED:
+					case AttackResult.Miss:
 						this.console.Add (L10N.GetText ("console.hero_missed_hero"));
 						break;
-					case AttackResult.BLOCKED:
+					case AttackResult.Blocked:
 						this.console.Add (L10N.GetText ("console.hero_blocked_hero"));
 						break;
 				}
@@ -2553,16 +2555,16 @@ namespace MivaNia.Dungeon
 			{
 				switch (result)
 				{
-					case AttackResult.LUCKY_HIT:
+					case AttackResult.CriticalHit:
 						this.console.Add (L10N.GetText ("console.hero_" + attackVerb + "_monster_critical", GetMonsterName (target)), Console.Extra (ConsoleExtra.DamageFromHero, damage));
 						break;
-					case AttackResult.HIT:
+					case AttackResult.Hit:
 						this.console.Add (L10N.GetText ("console.hero_" + attackVerb + "_monster", GetMonsterName (target)), Console.Extra (ConsoleExtra.DamageFromHero, damage));
 						break;
-					case AttackResult.MISSED:
+					case AttackResult.Miss:
 						this.console.Add (L10N.GetText ("console.hero_missed_monster", GetMonsterName (target)));
 						break;
-					case AttackResult.BLOCKED:
+					case AttackResult.Blocked:
 						this.console.Add (L10N.GetText ("console.monster_blocked_hero", GetMonsterName (target)));
 						break;
 				}
@@ -2571,16 +2573,16 @@ namespace MivaNia.Dungeon
 			{
 				switch (result)
 				{
-					case AttackResult.LUCKY_HIT:
+					case AttackResult.CriticalHit:
 						this.console.Add (L10N.GetText ("console.monster_" + attackVerb + "_hero_critical", GetMonsterName (actor)), Console.Extra (ConsoleExtra.DamageToHero, damage));
 						break;
-					case AttackResult.HIT:
+					case AttackResult.Hit:
 						this.console.Add (L10N.GetText ("console.monster_" + attackVerb + "_hero", GetMonsterName (actor)), Console.Extra (ConsoleExtra.DamageToHero, damage));
 						break;
-					case AttackResult.MISSED:
+					case AttackResult.Miss:
 						this.console.Add (L10N.GetText ("console.monster_missed_hero", GetMonsterName (actor)));
 						break;
-					case AttackResult.BLOCKED:
+					case AttackResult.Blocked:
 						this.console.Add (L10N.GetText ("console.hero_blocked_monster", GetMonsterName (actor)));
 						break;
 				}
@@ -2589,16 +2591,16 @@ namespace MivaNia.Dungeon
 			{
 				switch (result)
 				{
-					case AttackResult.LUCKY_HIT:
+					case AttackResult.CriticalHit:
 						this.console.Add (L10N.GetText ("console.monster_" + attackVerb + "_monster_critical", GetMonsterName (actor), GetMonsterName (target)), Console.Extra (ConsoleExtra.DamageFromMonster, damage));
 						break;
-					case AttackResult.HIT:
+					case AttackResult.Hit:
 						this.console.Add (L10N.GetText ("console.monster_" + attackVerb + "_monster", GetMonsterName (actor), GetMonsterName (target)), Console.Extra (ConsoleExtra.DamageFromMonster, damage));
 						break;
-					case AttackResult.MISSED:
+					case AttackResult.Miss:
 						this.console.Add (L10N.GetText ("console.monster_missed_monster", GetMonsterName (actor), GetMonsterName (target)));
 						break;
-					case AttackResult.BLOCKED:
+					case AttackResult.Blocked:
 						this.console.Add (L10N.GetText ("console.monster_blocked_monster", GetMonsterName (actor), GetMonsterName (target)));
 						break;
 				}
@@ -2609,18 +2611,18 @@ namespace MivaNia.Dungeon
 		{
 			if (ev.actor.IsHero)
 			{
-				if (ev.result == SpellCastResult.SUCCESS)
+				if (ev.result == SpellCastResult.Success)
 				{
 					MasterAudio.PlaySoundAndForget ("SpellSuccess");		// Play immediately would not work here
 					this.console.Add (L10N.GetText ("console.hero_cast_spell", L10N.GetText (ev.spellCfg.id)));
 				}
-				else if (ev.result == SpellCastResult.FAIL_SOMETHING_IN_THE_WAY)
+				else if (ev.result == SpellCastResult.Fail)
 				{
 					MasterAudio.PlaySoundAndForget ("SpellFail");		// Play immediately would not work here
 					this.console.Add (L10N.GetText ("console.hero_failed_to_cast_spell", L10N.GetText (ev.spellCfg.id)));
 				}
 			}
-			GameObject animPrefab = ev.result == SpellCastResult.FAIL_SOMETHING_IN_THE_WAY ? spellFailAnimPrefab : spellSuccessOrDeflectAnimPrefab;
+			GameObject animPrefab = ev.result == SpellCastResult.Fail ? spellFailAnimPrefab : spellSuccessOrDeflectAnimPrefab;
 			GameObject instance = ObjectPool.Instance.RequestObject (animPrefab);
 			instance.SetActive (true);
 			instance.transform.parent = effectsRoot;
@@ -2629,20 +2631,20 @@ namespace MivaNia.Dungeon
 
 		public void HandleEvent (StageActorCastSpellOnActorEvent ev)
 		{
-			GameObject animPrefab = ev.result == SpellCastResult.FAIL_SOMETHING_IN_THE_WAY ? spellFailAnimPrefab : spellSuccessOrDeflectAnimPrefab;
+			GameObject animPrefab = ev.result == SpellCastResult.Fail ? spellFailAnimPrefab : spellSuccessOrDeflectAnimPrefab;
 			GameObject instance = ObjectPool.Instance.RequestObject (animPrefab);
 			instance.SetActive (true);
 			instance.transform.parent = effectsRoot;
 			instance.transform.localPosition = new Vector3 (ev.actor.Position.x + 0.5f, ev.actor.Position.y + 0.5f, 0);
 
-			if (ev.result != SpellCastResult.FAIL_SOMETHING_IN_THE_WAY)
+			if (ev.result != SpellCastResult.Fail)
 			{
 				GameObject projectilePrefab = projectileSpellPrefab;
-				if (ev.spellCfg.speciality == ItemSpeciality.SPELL_AVERAGE_DAMAGE)
+				if (ev.spellCfg.speciality == ItemSpeciality.fireball)
 					projectilePrefab = projectileFireballPrefab;
 				// Spell outcomes are mapped to projectile results: success becomes HIT and
 				// deflection becomes BLOCKED.
-				AttackResult attackResult = ev.result == SpellCastResult.SUCCESS ? AttackResult.HIT : AttackResult.BLOCKED;
+				AttackResult attackResult = ev.result == SpellCastResult.Success ? AttackResult.Hit : AttackResult.Blocked;
 				Projectile.Spawn (projectilePrefab, effectsRoot, cam, flares, ev.actor.Position, ev.target, IntVec2.zero, attackResult, delegate {
 					ActorCastSpellOnActorHelper (ev);
 				}, null);
@@ -2658,7 +2660,7 @@ namespace MivaNia.Dungeon
 			if (actorObjects.ContainsKey (ev.target.Id))
 			{
 				ActorAnimator anim = actorObjects[ev.target.Id];
-				if (ev.result == SpellCastResult.SUCCESS)
+				if (ev.result == SpellCastResult.Success)
 				{
 					if (ev.damage > 0)
 					{
@@ -2674,7 +2676,7 @@ namespace MivaNia.Dungeon
 						}
 					}
 				}
-				else if (ev.result == SpellCastResult.DEFLECTED)
+				else if (ev.result == SpellCastResult.Deflected)
 				{
 					if (Math.Abs (ev.target.Position.x - ev.actor.Position.x) >= Math.Abs (ev.target.Position.y - ev.actor.Position.y))
 						anim.BlockSpell ();
@@ -2686,55 +2688,55 @@ namespace MivaNia.Dungeon
 			}
 			if (ev.actor.IsHero)
 			{
-				if (ev.result == SpellCastResult.SUCCESS)
+				if (ev.result == SpellCastResult.Success)
 					MasterAudio.PlaySoundAndForget ("SpellSuccess");		// Play immediately would not work here
-				else if (ev.result == SpellCastResult.DEFLECTED)
+				else if (ev.result == SpellCastResult.Deflected)
 					MasterAudio.PlaySoundAndForget ("SpellDeflect");		// Play immediately would not work here
 				else
 					MasterAudio.PlaySoundAndForget ("SpellFail");			// Play immediately would not work here
 			}
 			if (ev.actor.IsHero && !ev.target.IsHero)
 			{
-				if (ev.result == SpellCastResult.SUCCESS)
+				if (ev.result == SpellCastResult.Success)
 				{
 					if (ev.damage > 0)
 						this.console.Add (L10N.GetText ("console.hero_cast_spell_at_monster", L10N.GetText (ev.spellCfg.id), GetMonsterName (ev.target)), Console.Extra (ConsoleExtra.DamageFromHero, ev.damage));
 					else
 						this.console.Add (L10N.GetText ("console.hero_cast_spell_at_monster", L10N.GetText (ev.spellCfg.id), GetMonsterName (ev.target)));
 				}
-				else if (ev.result == SpellCastResult.FAIL_SOMETHING_IN_THE_WAY)
+				else if (ev.result == SpellCastResult.Fail)
 				{
 					this.console.Add (L10N.GetText ("console.hero_failed_to_cast_spell", L10N.GetText (ev.spellCfg.id)));
 				}
-				else if (ev.result == SpellCastResult.DEFLECTED)
+				else if (ev.result == SpellCastResult.Deflected)
 				{
 					this.console.Add (L10N.GetText ("console.monster_deflected_spell_from_hero", GetMonsterName (ev.target), L10N.GetText (ev.spellCfg.id)));
 				}
 			}
 			else if (ev.actor.IsHero)
 			{
-				if (ev.result == SpellCastResult.SUCCESS)
+				if (ev.result == SpellCastResult.Success)
 				{
 					if (ev.damage > 0)
 						this.console.Add (L10N.GetText ("console.hero_cast_spell", L10N.GetText (ev.spellCfg.id)), Console.Extra (ConsoleExtra.DamageToHero, ev.damage));
 					else
 						this.console.Add (L10N.GetText ("console.hero_cast_spell", L10N.GetText (ev.spellCfg.id)));
 				}
-				else if (ev.result == SpellCastResult.FAIL_SOMETHING_IN_THE_WAY)
+				else if (ev.result == SpellCastResult.Fail)
 				{
 					this.console.Add (L10N.GetText ("console.hero_failed_to_cast_spell", L10N.GetText (ev.spellCfg.id)));
 				}
 			}
 			else if (ev.target.IsHero)
 			{
-				if (ev.result == SpellCastResult.SUCCESS)
+				if (ev.result == SpellCastResult.Success)
 				{
 					if (ev.damage > 0)
 						this.console.Add (L10N.GetText ("console.monster_cast_spell_at_hero", GetMonsterName (ev.actor), L10N.GetText (ev.spellCfg.id)), Console.Extra (ConsoleExtra.DamageToHero, ev.damage));
 					else
 						this.console.Add (L10N.GetText ("console.monster_cast_spell_at_hero", GetMonsterName (ev.actor), L10N.GetText (ev.spellCfg.id)));
 				}
-				else if (ev.result == SpellCastResult.DEFLECTED)
+				else if (ev.result == SpellCastResult.Deflected)
 				{
 					this.console.Add (L10N.GetText ("console.hero_deflected_spell_from_monster", L10N.GetText (ev.spellCfg.id), GetMonsterName (ev.actor)));
 				}
@@ -2771,7 +2773,7 @@ namespace MivaNia.Dungeon
                     break;
                 }
             }
-            bool displayTutorial = !stage.Hero.HasCompletedTutorial (Tutorial.ItemDragging);
+            bool displayTutorial = !stage.Hero.HasCompletedTutorial (Tutorial.pick_up_item);
 			// Pending touches are cleared before a dialog that needs attention, so a held swipe
 			// does not carry over into it.
 			if (displayTutorial || chestContainsMessageFromDevelopers)
@@ -2836,23 +2838,23 @@ namespace MivaNia.Dungeon
 				{
 					if (actor.HP <= 0 || actor.IsHero || !actorObjects.ContainsKey (actor.Id))
 						continue;
-					actorObjects[actor.Id].SetInRangeIndicator (ShootAction.CanShoot (stage, ev.actor, actor.Position));
+					actorObjects[actor.Id].SetInRangeIndicator (ShootAction.CanShoot (stage, ev.actor, actor));
 				}
 				RefreshUI ();
 				topHud.Refresh (stage);
 
-				if (ev.item.Config.itemclass == ItemClass.GOLD)
+				if (ev.item.Config.itemclass == ItemClass.gold)
 					console.Add (L10N.GetText ("console.hero_picked_up_gold"), Console.Extra (ConsoleExtra.Gold, ev.item.Gold));
-				else if (ev.item.Config.itemclass == ItemClass.FOOD)
+				else if (ev.item.Config.itemclass == ItemClass.food)
 					console.Add (L10N.GetText ("console.hero_ate_food", L10N.GetText (ev.item.ItemId)), Console.Extra (ConsoleExtra.Energy, ev.item.Config.energy));
-				else if (ev.item.Config.itemclass == ItemClass.CHEST)
+				else if (ev.item.Config.itemclass == ItemClass.chest)
 					console.Add (L10N.GetText ("console.hero_picked_up_item", L10N.GetText (ev.item.ItemId)));
 				else
 					console.Add (L10N.GetText ("console.hero_picked_up_item", L10N.GetText (ev.item.ItemId)));
 
-				if (ev.item.Config.itemclass == ItemClass.GOLD)
+				if (ev.item.Config.itemclass == ItemClass.gold)
 					MasterAudio.PlaySoundAndForget ("CollectGold");					// Play immediately would not work here
-				else if (ev.item.Config.itemclass == ItemClass.CHEST)
+				else if (ev.item.Config.itemclass == ItemClass.chest)
 				{
 					MasterAudio.PlaySoundAndForget ("CollectChest", 1.0f, 1.0f, 0.0f, "Collect1");			// Play immediately would not work here
 					MasterAudio.PlaySoundAndForget ("UINewStuff", 1.0f, 1.0f, 0.48f);				// Play immediately would not work here
@@ -2875,32 +2877,32 @@ namespace MivaNia.Dungeon
 				if (stage.Hero.HasTorch ())
 					StartTorchSound ();
 
-				if (ev.item.Config.itemclass == ItemClass.GOLD)
+				if (ev.item.Config.itemclass == ItemClass.gold)
 				{
 					topHud.SetGold (ev.actor.Gold);
 					GetEffects.Instance.Spawn (pos, GetIcon.Gold, ev.item.Gold);
 				}
-				else if (ev.item.Config.itemclass == ItemClass.FOOD)
+				else if (ev.item.Config.itemclass == ItemClass.food)
 				{
 					GetEffects.Instance.Spawn (pos, GetIcon.Energy, ev.item.Config.energy);
 				}
-				if (ev.item.Config.itemclass == ItemClass.FOOD)
+				if (ev.item.Config.itemclass == ItemClass.food)
 				{
 					if (dialogs.foodTutorial.gameObject.activeSelf)
-						stage.Hero.SetTutorialCompleted (Tutorial.FoodTutorial);
+						stage.Hero.SetTutorialCompleted (Tutorial.food);
 
                     // Each food type has its own one-time tutorial. Other food ids get none.
                     Tutorial? tut = null;
 					switch (ev.item.Config.id)
 					{
 						case "food1":
-                            tut = Tutorial.InventoryForFoodApple;
+                            tut = Tutorial.ate_food_1;
 							break;
 						case "food2":
-                            tut = Tutorial.InventoryForFoodMeat;
+                            tut = Tutorial.ate_food_2;
 							break;
 						case "food3":
-                            tut = Tutorial.InventoryForFoodHam;
+                            tut = Tutorial.ate_food_3;
 							break;
 					}
 					if (tut != null && !stage.Hero.HasCompletedTutorial ((Tutorial)tut))
@@ -2922,15 +2924,15 @@ namespace MivaNia.Dungeon
 				}
 				if (itemDragController.DisplayPickUpTutorial)
 				{
-					if (ev.item.Config.itemclass == ItemClass.CLOTHING || ev.item.Config.itemclass == ItemClass.SPELL || ev.item.Config.itemclass == ItemClass.WEAPON || ev.item.Config.itemclass == ItemClass.INVENTORY)
+					if (ev.item.Config.itemclass == ItemClass.clothing || ev.item.Config.itemclass == ItemClass.magic || ev.item.Config.itemclass == ItemClass.weapon || ev.item.Config.itemclass == ItemClass.item)
 					{
 						itemDragController.DisplayPickUpTutorial = false;
-						stage.Hero.SetTutorialCompleted (Tutorial.ItemDragging);
+						stage.Hero.SetTutorialCompleted (Tutorial.pick_up_item);
 					}
 				}
-                if (ev.item.Config.itemclass == ItemClass.CHEST)
+                if (ev.item.Config.itemclass == ItemClass.chest)
                 {
-                    bool displayMagicTutorial = !stage.Hero.HasCompletedTutorial(Tutorial.PickUpChestMagicMessage);
+                    bool displayMagicTutorial = !stage.Hero.HasCompletedTutorial(Tutorial.chest_picked_up);
                     if (displayMagicTutorial)
                     {
                         inputController.Reset();
@@ -2938,7 +2940,7 @@ namespace MivaNia.Dungeon
                         dialogs.chestPickedUpTutorialDialog.Open(delegate ()
                         {
                             if (this.stage != null)
-                                this.stage.Hero.SetTutorialCompleted(Tutorial.PickUpChestMagicMessage);
+                                this.stage.Hero.SetTutorialCompleted(Tutorial.chest_picked_up);
                         });
                     }
                 }
@@ -2985,7 +2987,7 @@ namespace MivaNia.Dungeon
 			{
 				if (actor.HP <= 0 || actor.IsHero || !actorObjects.ContainsKey (actor.Id))
 					continue;
-				actorObjects[actor.Id].SetInRangeIndicator (ShootAction.CanShoot (stage, ev.actor, actor.Position));
+				actorObjects[actor.Id].SetInRangeIndicator (ShootAction.CanShoot (stage, ev.actor, actor));
 			}
 			/* refresh ammo displayed on stage */
 			foreach (Item item in stage.Items)
@@ -3053,14 +3055,14 @@ namespace MivaNia.Dungeon
 					itemObjects[otherInstance.Id].HideAmmo ();
 				}
 			}
-			if (ev.actor.IsHero && ev.reason == StageActorDroppedItemEvent.Reason.THROW)
+			if (ev.actor.IsHero && ev.reason == StageActorDroppedItemEvent.Reason.Attack)
 			{
 				MasterAudio.PlaySoundAndForget ("DropItem", 1.0f, 1.0f, 0.0f, "ThrowItem");		// Play immediately would not work here
 				if (ev.item.ItemId.StartsWith ("potion"))
 					MasterAudio.PlaySoundAndForget ("DropItem", 1.0f, 1.0f, 0.1f, "DropGlass");	// Play immediately would not work here
-				else if (ev.item.Config.itemclass == ItemClass.WEAPON)
+				else if (ev.item.Config.itemclass == ItemClass.weapon)
 					MasterAudio.PlaySoundAndForget ("DropItem", 1.0f, 1.0f, 0.1f, "DropWeapon");// Play immediately would not work here
-				else if (ev.item.Config.itemclass == ItemClass.CLOTHING)
+				else if (ev.item.Config.itemclass == ItemClass.clothing)
 					MasterAudio.PlaySoundAndForget ("DropItem", 1.0f, 1.0f, 0.1f, "DropCloth");	// Play immediately would not work here
 				else
 					MasterAudio.PlaySoundAndForget ("DropItem", 1.0f, 1.0f, 0.1f, "DropItem");	// Play immediately would not work here
@@ -3104,12 +3106,12 @@ namespace MivaNia.Dungeon
 		{
 			// Items used on self, or spells, resolve at once. Items used on another tile fly there
 			// first.
-			if (actor.Position == tgtActor.Position || itemCfg.itemclass == ItemClass.SPELL)
+			if (actor.Position == tgtActor.Position || itemCfg.itemclass == ItemClass.magic)
 				OnActorUsedItemOnActorResult (actor, tgtActor, itemCfg, fromStage);
 			else
 			{
 				MasterAudio.PlaySoundAndForget ("RangedAttack");	// Play immediately would not work here
-				Projectile.Spawn (projectileThrownItemPrefab, effectsRoot, cam, flares, actor.Position, tgtActor, IntVec2.zero, AttackResult.HIT, delegate {
+				Projectile.Spawn (projectileThrownItemPrefab, effectsRoot, cam, flares, actor.Position, tgtActor, IntVec2.zero, AttackResult.Hit, delegate {
 					if (this.stage == null)
 						return;
 					OnActorUsedItemOnActorResult (actor, tgtActor, itemCfg, fromStage);
@@ -3136,7 +3138,7 @@ namespace MivaNia.Dungeon
 							console.Add (L10N.GetText ("console.hero_threw_health_potion_at_monster", L10N.GetText (itemCfg.id), GetMonsterName (tgtActor)), Console.Extra (ConsoleExtra.HP, itemCfg.hp));
 						if (tgtActor.IsHero)
 						{
-							stage.Hero.SetTutorialCompleted (Tutorial.InventoryForFood);
+							stage.Hero.SetTutorialCompleted (Tutorial.potion);
 							itemDragController.DisplayPotionTutorial = false;
 						}
 					}
@@ -3263,14 +3265,14 @@ namespace MivaNia.Dungeon
 					MasterAudio.PlaySoundAndForget ("Beartrap", 1.0f, 1.0f, 0.0f, "BeartrapDodge");	// Play immediately would not work here
 				}
 				
-				bool displayTutorial = stage.Hero.HP > 0 && !stage.Hero.HasCompletedTutorial (Tutorial.TrapTutorial);
+				bool displayTutorial = stage.Hero.HP > 0 && !stage.Hero.HasCompletedTutorial (Tutorial.trap);
 				if (displayTutorial)
 				{
 					inputController.Reset ();
 					dialogs.ClearTopModelessQueue ();
 					dialogs.trapTutorialDialog.Open (delegate () {
 						if (this.stage != null)
-							stage.Hero.SetTutorialCompleted (Tutorial.TrapTutorial);
+							stage.Hero.SetTutorialCompleted (Tutorial.trap);
 					});
 				}
 			}
@@ -3321,7 +3323,7 @@ namespace MivaNia.Dungeon
 				meleeAttackTutorialFlag = ShouldDisplayMeleeAttackTutorial (stage);
 				if (!prev && meleeAttackTutorialFlag)
 				{
-					if (!stage.Hero.HasCompletedTutorial (Tutorial.SpellMessage))
+					if (!stage.Hero.HasCompletedTutorial (Tutorial.melee_attack))
 					{
                         TrackFTUE("monster_seen");
 						dialogs.ClearTopModelessQueue ();
@@ -3337,9 +3339,9 @@ namespace MivaNia.Dungeon
 				if (!prev && rangedAttackTutorialFlag)
 				{
 					int displayTutorial = 0;
-					if (!stage.Hero.HasCompletedTutorial (Tutorial.RagedAttack1Message))
+					if (!stage.Hero.HasCompletedTutorial (Tutorial.ranged1))
 						displayTutorial = 1;
-					else if (!stage.Hero.HasCompletedTutorial (Tutorial.RagedAttack2Message))
+					else if (!stage.Hero.HasCompletedTutorial (Tutorial.ranged2))
 						displayTutorial = 2;
 					if (displayTutorial > 0)
 					{

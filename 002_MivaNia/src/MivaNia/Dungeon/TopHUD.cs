@@ -232,7 +232,7 @@ namespace MivaNia.Dungeon
             }
 
             // Special case. Don't show compass & map buttons if the player doesn't have them.
-            if (stage.Hero.Items.Any(e => e.Config.speciality == Messages.ItemSpeciality.COMPASS))
+            if (stage.Hero.Items.Any(e => e.Config.speciality == Messages.ItemSpeciality.compass))
             {
                 compass.gameObject.SetActive(true);
                 compass.Refresh(stage.Hero.Position, stage.Map.EndPos);
@@ -242,7 +242,7 @@ namespace MivaNia.Dungeon
                 compass.gameObject.SetActive(false);
             }
 
-            mapButton.gameObject.SetActive(stage.Hero.Items.Any(e => e.Config.speciality == Messages.ItemSpeciality.MAP));
+            mapButton.gameObject.SetActive(stage.Hero.Items.Any(e => e.Config.speciality == Messages.ItemSpeciality.map));
 
             // Same with chest found indicator
             chestIndicator.SetActive(stage.Hero.HasChest);
@@ -285,7 +285,7 @@ namespace MivaNia.Dungeon
             // Spell buffs
             foreach (var itemCfg in stage.GameConfig.Iitems)
             {
-                if (itemCfg.itemclass == Messages.ItemClass.SPELL)
+                if (itemCfg.itemclass == Messages.ItemClass.magic)
                 {
                     BuffUtils.FoldSpell(stage.Hero.Buffs, itemCfg.id, (v, t, max) =>
                     {

@@ -25,10 +25,10 @@ namespace MivaNia.Dungeon
 				// One bit per direction, shifted by the Direction value, so a mask test is a
 				// single AND.
 				return
-					(visibleFromNorth ? (1 << (int)Direction.North) : 0) |
-					(visibleFromSouth ? (1 << (int)Direction.South) : 0) |
-					(visibleFromWest ? (1 << (int)Direction.West) : 0) |
-					(visibleFromEast ? (1 << (int)Direction.East) : 0);
+					(visibleFromNorth ? (1 << (int)Direction.N) : 0) |
+					(visibleFromSouth ? (1 << (int)Direction.S) : 0) |
+					(visibleFromWest ? (1 << (int)Direction.W) : 0) |
+					(visibleFromEast ? (1 << (int)Direction.E) : 0);
 			}
 		}
 

@@ -23,17 +23,17 @@ namespace MivaNia.Dungeon
 		public void SetGrabCallback(System.Action<Direction> callback)
 		{
 			// Each lambda passes its own fixed direction, so one callback serves all four buttons.
-			grabSouth.onClick.AddListener(()=> callback(Direction.South));
-			grabNorth.onClick.AddListener(()=> callback(Direction.North));
-			grabWest.onClick.AddListener(()=> callback(Direction.West));
-			grabEast.onClick.AddListener(()=> callback(Direction.East));
+			grabSouth.onClick.AddListener(()=> callback(Direction.S));
+			grabNorth.onClick.AddListener(()=> callback(Direction.N));
+			grabWest.onClick.AddListener(()=> callback(Direction.W));
+			grabEast.onClick.AddListener(()=> callback(Direction.E));
 		}
 		public void SetReturnCallback(System.Action<Direction> callback)
 		{
-			returnSouth.onClick.AddListener(()=> callback(Direction.South));
-			returnNorth.onClick.AddListener(()=> callback(Direction.North));
-			returnWest.onClick.AddListener(()=> callback(Direction.West));
-			returnEast.onClick.AddListener(()=> callback(Direction.East));
+			returnSouth.onClick.AddListener(()=> callback(Direction.S));
+			returnNorth.onClick.AddListener(()=> callback(Direction.N));
+			returnWest.onClick.AddListener(()=> callback(Direction.W));
+			returnEast.onClick.AddListener(()=> callback(Direction.E));
 		}
 		#endregion
 
@@ -51,10 +51,10 @@ namespace MivaNia.Dungeon
 		public void DisplayGrab(Direction dir)
 		{
 			gameObject.SetActive(true);
-			grabSouth.gameObject.SetActive(dir == Direction.South);
-			grabNorth.gameObject.SetActive(dir == Direction.North);
-			grabWest.gameObject.SetActive(dir == Direction.West);
-			grabEast.gameObject.SetActive(dir == Direction.East);
+			grabSouth.gameObject.SetActive(dir == Direction.S);
+			grabNorth.gameObject.SetActive(dir == Direction.N);
+			grabWest.gameObject.SetActive(dir == Direction.W);
+			grabEast.gameObject.SetActive(dir == Direction.E);
 			returnSouth.gameObject.SetActive(false);
 			returnNorth.gameObject.SetActive(false);
 			returnWest.gameObject.SetActive(false);
@@ -71,10 +71,10 @@ namespace MivaNia.Dungeon
 			grabNorth.gameObject.SetActive(false);
 			grabWest.gameObject.SetActive(false);
 			grabEast.gameObject.SetActive(false);
-			returnSouth.gameObject.SetActive(dir == Direction.South);
-			returnNorth.gameObject.SetActive(dir == Direction.North);
-			returnWest.gameObject.SetActive(dir == Direction.West);
-			returnEast.gameObject.SetActive(dir == Direction.East);
+			returnSouth.gameObject.SetActive(dir == Direction.S);
+			returnNorth.gameObject.SetActive(dir == Direction.N);
+			returnWest.gameObject.SetActive(dir == Direction.W);
+			returnEast.gameObject.SetActive(dir == Direction.E);
 		}
 
 		// Testing functions

@@ -1,0 +1,441 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.Json.Nodes;
+using NUnit.Framework;
+using TorvaRio.Math;
+using UnityEngine;
+using MivaNia.Dungeon;
+using MivaNia.Messages;
+
+namespace MivaNia.Client.Tests
+{
+	/// <summary>
+	/// The dungeon jobs as a player drives them: swipes, taps, drags and the dialogs' buttons on
+	/// the dungeon screens, the shared library's dungeon behind them and the stand-in server.
+	/// </summary>
+	[TestFixture]
+	public class DungeonTests
+	{
+		DungeonScene scene;
+
+		Stage Stage { get { return scene.Stage; } }
+		Hero Hero { get { return scene.Hero; } }
+		Dock Dock { get { return scene.View.dock; } }
+		Dialogs Dialogs { get { return scene.View.dialogs; } }
+
+		[TearDown]
+		public void TearDown()
+		{
+			if (scene != null) {
+				var errors = scene.Errors.ToArray();
+				scene.Dispose();
+				scene = null;
+				Assert.IsEmpty(errors, string.Join("\n----\n", errors.Distinct().Take(5)));
+			}
+		}
+
+		static Dictionary<char, string> Items(params string[] pairs)
+		{
+			return pairs.ToDictionary(p => p[0], p => p.Substring(2));
+		}
+
+		[Test]
+		public void EntersFromWorldMapAndMovesBySwipeButNotIntoWall()
+		{
+			scene = DungeonScene.Enter(null, DungeonScene.Map("#######", "#h...x#", "#######"));
+			// The description came from the server, which took a life for the run.
+			Assert.AreEqual(1, scene.LoggedRequests("C2S_EnterDungeon"));
+			Assert.AreEqual(4, scene.Engine.PlayerData.lives);
+			Assert.AreEqual(new IntVec2(1, 1), Hero.Position);
+			Assert.AreEqual(Hero.Position, Vector2Tile(scene.Anim(Hero).transform.localPosition));
+
+			scene.Swipe(Direction.E);
+			Assert.AreEqual(new IntVec2(2, 1), Hero.Position);
+			Assert.AreEqual(49, Hero.Energy);
+			Assert.AreEqual("49", Dock.energyText.text);
+
+			scene.Swipe(Direction.N);
+			Assert.AreEqual(new IntVec2(2, 1), Hero.Position, "walked into the wall");
+			Assert.AreEqual(49, Hero.Energy);
+
+			// Held, the swipe goes on stepping until it is let go.
+			scene.Swipe(Direction.E, 40);
+			Assert.AreEqual(new IntVec2(5, 1), Hero.Position);
+			Assert.IsTrue(scene.View.goDownButton.gameObject.activeSelf, "the exit is reached");
+		}
+
+		[Test]
+		public void DoorsOpenUnlockWithPickedUpKeyAndArePicked()
+		{
+			scene = DungeonScene.Enter(null, DungeonScene.Map(Items("k key1"), "##########", "#hk+.L.Lx#", "##########"));
+			Func<int, Door> door = x => Stage.GetDoorAt(new IntVec2(x, 1));
+
+			// The key is found on the next tile; a tap on the hero lists it, and it is dragged
+			// into the backpack.
+			scene.Swipe(Direction.E);
+			Assert.IsTrue(Dialogs.itemsFoundIndicator.IsOpen);
+			scene.Tap(Hero.Position);
+			Assert.IsTrue(Dialogs.itemsFound.IsOpen);
+			scene.DragToSlot(FoundItem(0), Dock.inventory.items[2]);
+			Assert.IsTrue(Hero.HasKey());
+			Assert.IsFalse(Dialogs.itemsFound.IsOpen);
+
+			// The closed door opens when walked into.
+			scene.Swipe(Direction.E);
+			Assert.AreEqual(DoorState.Open, door(3).State);
+			Assert.AreEqual(new IntVec2(2, 1), Hero.Position);
+
+			// The key unlocks the first locked door and is used up; its lock goes away.
+			scene.Swipe(Direction.E);
+			scene.Swipe(Direction.E);
+			DoorAnimator locked = DoorView(5);
+			Assert.IsTrue(locked.lockRenderer.gameObject.activeSelf);
+			scene.Swipe(Direction.E);
+			Assert.AreEqual(DoorState.Unlocked, door(5).State);
+			Assert.IsFalse(locked.lockRenderer.gameObject.activeSelf);
+			Assert.IsFalse(Hero.HasKey());
+
+			// Without a key the second lock is picked, a little each try, with the meter shown.
+			for (int i = 0; i < 3; i++)
+				scene.Swipe(Direction.E);
+			Assert.AreEqual(new IntVec2(6, 1), Hero.Position);
+			scene.Swipe(Direction.E);
+			Assert.AreEqual(DoorState.Locked, door(7).State);
+			Assert.IsTrue(DoorView(7).lockPickMeter.gameObject.activeSelf);
+			for (int i = 0; i < 10 && door(7).State == DoorState.Locked; i++)
+				scene.Swipe(Direction.E);
+			Assert.AreEqual(DoorState.Unlocked, door(7).State);
+		}
+
+		[Test]
+		public void FightsWithBladeBowAndSpellAndShowsMonsterState()
+		{
+			scene = DungeonScene.Enter(null, DungeonScene.Map("###T###", "#.....#", "#hr.o.#", "#....x#", "#######"));
+			Monster rat = scene.Monster("rat"), orc = scene.Monster("orc");
+
+			// Melee: walking into the rat kills it, and its sprite goes once it has died.
+			scene.Swipe(Direction.E);
+			Assert.LessOrEqual(rat.HP, 0);
+			Assert.AreEqual(new IntVec2(1, 2), Hero.Position);
+			scene.Frames(40);
+			Assert.IsFalse(scene.Anim(rat).gameObject.activeSelf, "dead rat shown");
+
+			// Shoot: the orc is marked as in range; a tap on it shows its info with a shoot button.
+			ActorAnimator orcView = scene.Anim(orc);
+			int hp = orc.HP;
+			Assert.IsTrue(orcView.inRangeIndicator.activeSelf);
+			scene.Tap(orc.Position);
+			Assert.IsTrue(Dialogs.actorInfo.IsOpen);
+			Assert.IsTrue(Dialogs.actorInfo.shootButton.gameObject.activeSelf);
+			Dialogs.actorInfo.shootButton.onClick.Invoke();
+			scene.Frames(12);
+			Assert.IsFalse(Dialogs.actorInfo.IsOpen);
+			Assert.AreEqual(9, Hero.RangedAmmo);
+			Assert.Less(orc.HP, hp);
+			Assert.AreEqual(AttackResult.Hit, scene.Events.OfType<StageActorShotEvent>().Single().result);
+			// The orc attacks, and its sprite shows it.
+			Assert.AreEqual(MonsterActionState.Attack, orc.MonsterState.ActionState);
+			Assert.IsTrue(orcView.activeIndicator.activeSelf);
+
+			// Spell: the fireball is dragged from the spells onto the orc.
+			hp = orc.HP;
+			scene.DragFromSlot(Dock.spells, 0, orc.Position);
+			var cast = scene.Events.OfType<StageActorCastSpellOnActorEvent>().Single();
+			Assert.AreSame(orc, cast.target);
+			Assert.Greater(Hero.SpellCooldown, 0);
+			if (cast.result == SpellCastResult.Success)
+				Assert.Less(orc.HP, hp);
+		}
+
+		[Test]
+		public void PicksUpDropsAndUsesItemsOnSelfActorAndArea()
+		{
+			scene = DungeonScene.Enter(null, DungeonScene.Map(Items("p potion1"), "###T###", "#....o#", "#hp.r.#", "#....x#", "#######"));
+			Monster rat = scene.Monster("rat"), orc = scene.Monster("orc");
+			var here = new IntVec2(2, 2);
+
+			// A potion found on the floor, listed by a tap on the hero, will not go into a
+			// weapon slot but goes into the backpack.
+			scene.Swipe(Direction.E);
+			scene.Tap(here);
+			scene.DragToSlot(FoundItem(0), Dock.weapons.items[0]);
+			Assert.IsTrue(Hero.Items.IsSlotEmpty(2));
+			Assert.AreEqual(1, Stage.GetItemsAt(here).Count());
+			scene.DragToSlot(FoundItem(0), Dock.inventory.items[2]);
+			Assert.AreEqual("potion1", Hero.Items.Get(2).Id);
+			Assert.IsEmpty(Stage.GetItemsAt(here));
+
+			// Dragged onto the wall, it lands on the last free tile before it.
+			scene.DragFromSlot(Dock.inventory, 2, new IntVec2(2, 4));
+			Assert.IsTrue(Hero.Items.IsSlotEmpty(2));
+			Assert.AreEqual("potion1", Stage.GetItemsAt(new IntVec2(2, 3)).Single().ItemId);
+
+			// Self: the wounded hero drinks the other potion by dragging it onto himself.
+			Hero.HP = 5;
+			scene.DragFromSlot(Dock.inventory, 0, here);
+			Assert.AreEqual(15, Hero.HP);
+			Assert.IsTrue(Hero.Items.IsSlotEmpty(0));
+
+			// Actor: the poison dragged onto the orc poisons it.
+			scene.DragFromSlot(Dock.inventory, 3, orc.Position);
+			Assert.IsTrue(orc.IsPoisoned());
+			Assert.IsTrue(scene.Anim(orc).poisonedIndicator.activeSelf);
+
+			// Area: the bomb dragged onto the rat blows it up.
+			scene.DragFromSlot(Dock.inventory, 1, rat.Position);
+			CollectionAssert.Contains(scene.Events.OfType<StageBombExplodedEvent>().Single().targetActors, rat);
+			Assert.LessOrEqual(rat.HP, 0);
+			Assert.IsTrue(Hero.Items.IsSlotEmpty(1));
+		}
+
+		[Test]
+		public void GrabsTorchAndShowsMapAndCompass()
+		{
+			scene = DungeonScene.Enter(player => {
+				var items = DungeonScene.HeroOf(player)["equipped_items"].AsArray();
+				items.Add(JsonNode.Parse(@"{ ""item"": { ""id"": ""compass1"" }, ""slot_type"": ""backpack"", ""slot_index"": 2 }"));
+				items.Add(JsonNode.Parse(@"{ ""item"": { ""id"": ""map1"" }, ""slot_type"": ""backpack"", ""slot_index"": 3 }"));
+			}, DungeonScene.Map("#T####", "#h...#", "#...x#", "######"));
+
+			// Carried, the compass points at the exit and the map has its button.
+			Assert.IsTrue(scene.View.topHud.compass.gameObject.activeSelf);
+			Assert.AreEqual(360 + Mathf.Atan2(-1, 3) * Mathf.Rad2Deg, scene.View.topHud.compass.compassArrow.eulerAngles.z, 0.01);
+			scene.View.topHud.mapButton.onClick.Invoke();
+			Assert.IsTrue(Dialogs.mapPopup.IsOpen);
+			Assert.Greater(Dialogs.mapPopup.mapRect.childCount, 0);
+			Dialogs.mapPopup.bgButton.onClick.Invoke();
+
+			// The torch on the wall beside the hero gets a grab button; its dialog's torch is
+			// dragged into the first weapon slot, where it replaces the bow.
+			Assert.IsTrue(scene.View.torchButtons.IsGrabActive);
+			Assert.IsFalse(Hero.HasTorch());
+			scene.View.torchButtons.grabNorth.onClick.Invoke();
+			Assert.IsTrue(Dialogs.torchFound.IsOpen);
+			scene.DragToSlot(Dialogs.torchFound.item, Dock.weapons.items[0]);
+			Assert.IsTrue(Hero.HasTorch());
+			Assert.AreEqual("torch1", Hero.Weapons.Get(0).Id);
+			Assert.AreEqual("bow1", Stage.GetItemsAt(Hero.Position).Single().ItemId);
+			Assert.AreEqual(Tile.EmptyTorchS, Stage.Map.Get(new IntVec2(1, 3)));
+			Assert.IsTrue(scene.Anim(Hero).heldTorch.activeSelf);
+			Assert.IsFalse(scene.View.torchButtons.IsGrabActive);
+		}
+
+		[Test]
+		public void CampsWhenOutOfEnergyAndBuysItBackWithGems()
+		{
+			scene = DungeonScene.Enter(player => {
+				DungeonScene.HeroOf(player)["energy"] = 1;
+				// The camping tutorial is still to come, so the refill is not the free first one.
+				player["completed_tutorials"] = (1 << (int)Tutorial.camping) - 1;
+			}, DungeonScene.Map("#####", "#h.x#", "#####"));
+
+			// The last energy goes on a step; the hero camps in the tent, and the server hears of it.
+			scene.Swipe(Direction.E);
+			Assert.AreEqual(0, Hero.Energy);
+			Assert.Greater(Hero.CampingStartedAt, 0);
+			Assert.IsTrue(scene.View.tentObject.gameObject.activeSelf);
+			Assert.IsTrue(scene.View.topHudWhenCamping.gameObject.activeSelf);
+			Assert.AreEqual("20", scene.View.topHudWhenCamping.gemsText.text);
+			Assert.IsTrue(Dialogs.campingIndicator.IsOpen);
+			Assert.IsTrue(scene.RunUntil(() => scene.LoggedRequests("C2S_StartCamping") == 1, 5));
+
+			// The speed-up fills the energy for gems and wakes the hero.
+			Dialogs.campingIndicator.speedUpButton.onClick.Invoke();
+			scene.Frames(12);
+			Assert.AreEqual(Hero.MaxEnergy, Hero.Energy);
+			Assert.AreEqual(10, Hero.Gems);
+			Assert.AreEqual(0, Hero.CampingStartedAt);
+			Assert.IsFalse(scene.View.tentObject.gameObject.activeSelf);
+			Assert.IsFalse(scene.View.topHudWhenCamping.gameObject.activeSelf);
+			Assert.IsTrue(scene.RunUntil(() => scene.LoggedRequests("C2S_StopCamping") == 1, 5));
+			scene.Swipe(Direction.E);
+			Assert.AreEqual(new IntVec2(3, 1), Hero.Position);
+		}
+
+		[Test]
+		public void CompletesStageAndGoesOnToTheNext()
+		{
+			scene = DungeonScene.Enter(null, DungeonScene.Map("#####", "#h.x#", "#####"), DungeonScene.Map("######", "#.h.x#", "######"));
+			Stage first = Stage;
+			scene.Swipe(Direction.E);
+			scene.Swipe(Direction.E);
+
+			scene.GoDown();
+			var done = scene.Events.OfType<ShowStageCompletedScreenEvent>().Single();
+			Assert.AreEqual(new[] { 1, 2 }, new[] { done.completedStageIndex, done.dungeonStageCount });
+			Assert.AreEqual(done.finishedXp + done.goldXp + done.exploreXp + done.monsterXp, Hero.XP);
+			Assert.IsTrue(scene.RunUntil(() => Stage != null && Stage.DepthInDungeon == 2, 5));
+			Assert.AreNotSame(first, Stage);
+			Assert.AreEqual(new IntVec2(2, 1), Hero.Position);
+			Assert.IsTrue(scene.View.canvas.enabled);
+			scene.Swipe(Direction.E);
+			Assert.AreEqual(new IntVec2(3, 1), Hero.Position);
+		}
+
+		[Test]
+		public void CompletesDungeonAndTakesRewardsBackToGarage()
+		{
+			scene = DungeonScene.Enter(null, DungeonScene.Map(Items("g gold1"), "######", "#hrgx#", "######"));
+			scene.Swipe(Direction.E);
+			scene.Swipe(Direction.E);
+			scene.Swipe(Direction.E);
+			scene.Swipe(Direction.E);
+			Assert.AreEqual(new IntVec2(4, 1), Hero.Position);
+			Assert.Greater(Hero.Gold, 50);
+
+			scene.GoDown();
+			Assert.IsTrue(scene.RunUntil(() => scene.View.dungeonCompleteScreen.gameObject.activeSelf, 5));
+			var shown = scene.Events.OfType<ShowDungeonCompletedScreenEvent>().Single();
+			Assert.AreEqual(3, DungeonUtil.CountCrowns(shown));
+			Assert.IsTrue(scene.View.dungeonCompleteScreen.crowns.All(c => c.activeSelf));
+			Assert.AreEqual("100%", scene.View.dungeonCompleteScreen.percentageText.text);
+			// The screen's animator controller opens it; a tap then leaves the dungeon.
+			GameObject.Find("DungeonCompleteScreen/Canvas/View").GetComponent<Animator>().Play("Open");
+			DungeonCompleteView screen = scene.View.dungeonCompleteScreen;
+			Assert.IsTrue(scene.RunUntil(() => { if (screen.gameObject.activeSelf) screen.Esc(); return scene.ExitResponse != null; }, 5), "no exit answer");
+
+			// The server has the run's result: the dungeon finished with its crowns, the hero's xp
+			// and the gold; the engine takes the answer back to the garage, and the run's save is gone.
+			var exit = scene.Events.OfType<DungeonExitedEvent>().Single();
+			Assert.IsTrue(exit.survived);
+			Assert.AreEqual(1, scene.LoggedRequests("C2S_ExitDungeon"));
+			PlayerData player = scene.ExitResponse.player;
+			var progress = player.world_progress.Single(d => d.area == 1 && d.dungeon == 1);
+			Assert.AreEqual(WorldMapDungeonState.finished, progress.state);
+			Assert.AreEqual(3, progress.crowns);
+			Assert.AreEqual(exit.xp, player.hero_progress[0].xp);
+			Assert.AreEqual(exit.gold, player.gold);
+			Assert.AreEqual(5, player.lives);
+			Assert.IsTrue(scene.RunUntil(() => scene.Events.OfType<MivaNia.MetaGame.HeroGarageStartEvent>().Any(e => e.DungeonExitObject != null), 5));
+			Assert.IsFalse(PlayerPrefs.HasKey(Main.SaveGameKey));
+		}
+
+		[TestCase(true)]
+		[TestCase(false)]
+		public void DeadHeroIsRevivedOrGivesUp(bool revive)
+		{
+			scene = DungeonScene.Enter(player => DungeonScene.HeroOf(player)["agility"] = 0, DungeonScene.Map("######", "#hb.x#", "######"));
+			DeathScreen deathScreen = scene.View.deathScreen;
+
+			// The brute next door strikes the waiting hero down.
+			for (int i = 0; i < 10 && Hero.HP > 0; i++) {
+				Dock.skipTurnButton.onClick.Invoke();
+				scene.Frames(12);
+			}
+			Assert.LessOrEqual(Hero.HP, 0);
+			Assert.IsTrue(Dialogs.deathOverlay.gameObject.activeSelf);
+			Assert.IsTrue(PlayerPrefs.HasKey(Main.SaveGameKey), "the death is saved at once");
+
+			// A tap on the overlay, after its short guard, brings the death screen.
+			scene.Frames(70);
+			Dialogs.deathOverlay.bgButton.onClick.Invoke();
+			Assert.IsTrue(deathScreen.gameObject.activeSelf);
+			Assert.IsFalse(scene.View.gameObject.activeSelf);
+			Assert.AreEqual("brute", deathScreen.deathReasonText.text);
+			Assert.AreEqual("0", deathScreen.reviveCostText.text);
+
+			if (revive) {
+				// The first revive is free; the server hears of it, and once the revive animation
+				// ends the hero is back in a rage.
+				deathScreen.reviveButton.onClick.Invoke();
+				Assert.IsTrue(scene.RunUntil(() => deathScreen.animator.anim.GetCurrentAnimatorStateInfo(0).IsName("Revive"), 5), "no revive");
+				deathScreen.animator.ReviveAnimEnded();
+				scene.Frames(12);
+				Assert.AreEqual(1, scene.LoggedRequests("C2S_Revive"));
+				Assert.IsFalse(deathScreen.gameObject.activeSelf);
+				Assert.IsTrue(scene.View.gameObject.activeSelf);
+				Assert.AreEqual(Hero.MaxHP, Hero.HP);
+				Assert.AreEqual(5, Hero.NextReviveCost);
+				Assert.IsTrue(scene.Anim(Hero).rageIndicator.activeSelf);
+				Assert.IsFalse(Dialogs.deathOverlay.gameObject.activeSelf);
+			} else {
+				// Giving up ends the run; the server is told it was not survived.
+				deathScreen.giveUpButton.onClick.Invoke();
+				Assert.IsTrue(scene.RunUntil(() => scene.ExitResponse != null, 5), "no exit answer");
+				Assert.IsFalse(scene.Events.OfType<DungeonExitedEvent>().Single().survived);
+				Assert.AreEqual(4, scene.ExitResponse.player.lives);
+				Assert.IsFalse(PlayerPrefs.HasKey(Main.SaveGameKey));
+			}
+		}
+
+		[Test]
+		public void LeavesEarlyThroughTheDungeonMenu()
+		{
+			scene = DungeonScene.Enter(null, DungeonScene.Map("#####", "#h.x#", "#####"));
+			DungeonMenu menu = scene.View.menu;
+			scene.View.topHud.floorButton.onClick.Invoke();
+			Assert.IsTrue(menu.gameObject.activeSelf);
+			// Going on closes the menu; the second time the exit is confirmed.
+			menu.continueButton.onClick.Invoke();
+			Assert.IsFalse(menu.gameObject.activeSelf);
+			scene.Swipe(Direction.E);
+			Assert.AreEqual(new IntVec2(2, 1), Hero.Position);
+			scene.View.topHud.floorButton.onClick.Invoke();
+			menu.exitButton.onClick.Invoke();
+			Assert.IsTrue(menu.exitDialog.gameObject.activeSelf);
+			menu.exitDialog.exitButton.onClick.Invoke();
+			Assert.IsFalse(menu.gameObject.activeSelf);
+			Assert.IsTrue(scene.RunUntil(() => scene.ExitResponse != null, 5), "no exit answer");
+			Assert.IsFalse(scene.Events.OfType<DungeonExitedEvent>().Single().survived);
+			Assert.AreEqual(1, scene.LoggedRequests("C2S_ExitDungeon"));
+		}
+
+		[Test]
+		public void GhostOfAnotherPlayerHauntsTheStageAndItsKillIsReported()
+		{
+			var ghostData = new GhostData {
+				id = "other-player",
+				player_info = new PublicPlayerInfo { id = "other-player", name = "Other" },
+				hero = new HeroProgress { id = "hero1", level = 1, strength = 2, agility = 2, brains = 2, equipped_items = new List<EquippedItemConfig>() },
+			};
+			// Ghosts appear anywhere off the map's edge, so the hero starts on the edge.
+			scene = DungeonScene.Enter(null, ghostData, DungeonScene.Map("####", "h..#", "##x#", "####"));
+			Ghost ghost = Stage.Actors.OfType<Ghost>().Single();
+			Assert.AreEqual("hero1-ghost", ghost.RaceId);
+			Assert.IsTrue(scene.Anim(ghost).gameObject.activeSelf);
+
+			for (int i = 0; i < 8 && ghost.HP > 0; i++)
+				scene.Swipe(ghost.Position.x > Hero.Position.x ? Direction.E : Direction.S);
+			Assert.LessOrEqual(ghost.HP, 0);
+			Assert.IsTrue(scene.RunUntil(() => scene.LoggedRequests("C2S_GhostKilled") == 1, 5));
+		}
+
+		[Test]
+		public void RunningDungeonIsSavedAndRestoredAtNextStart()
+		{
+			// Big stages further down: the save, which holds the whole dungeon, is well over
+			// 100,000 bytes before compression.
+			var big = Enumerable.Repeat(new string('#', 200), 200).ToArray();
+			big[100] = "#h..x" + new string('#', 195);
+			scene = DungeonScene.Enter(null, DungeonScene.Map("######", "#h..x#", "######"), DungeonScene.Map(big), DungeonScene.Map(big), DungeonScene.Map(big));
+			scene.Swipe(Direction.E);
+			Assert.IsTrue(scene.RunUntil(() => PlayerPrefs.HasKey(Main.SaveGameKey), 5), "not saved");
+			var stream = new System.IO.MemoryStream();
+			SerializableDungeon.Serialize(stream, scene.Dungeon);
+			Assert.Greater(stream.Length, 100000);
+
+			scene = scene.Restart();
+			Assert.AreEqual(new IntVec2(2, 1), Hero.Position);
+			Assert.AreEqual(49, Hero.Energy);
+			Assert.AreEqual(0, scene.LoggedRequests("C2S_EnterDungeon"));
+			scene.Swipe(Direction.E);
+			Assert.AreEqual(new IntVec2(3, 1), Hero.Position);
+		}
+
+		ItemsFoundDialogItem FoundItem(int row)
+		{
+			return Dialogs.itemsFound.transform.Find("Box/ScrollArea/Panel").GetChild(row).Find("Button").GetComponent<ItemsFoundDialogItem>();
+		}
+
+		DoorAnimator DoorView(int x)
+		{
+			return scene.View.doorsRoot.GetComponentsInChildren<DoorAnimator>().Single(d => Mathf.FloorToInt(d.transform.localPosition.x) == x);
+		}
+
+		static IntVec2 Vector2Tile(Vector3 p)
+		{
+			return new IntVec2(Mathf.FloorToInt(p.x), Mathf.FloorToInt(p.y));
+		}
+	}
+}
