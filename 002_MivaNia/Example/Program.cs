@@ -17,9 +17,10 @@ namespace MivaNia.Example
 		{
 			StandInServer server = args.Contains("--no-server") ? null : StandInServer.Start();
 			try {
-				MivaNia.Main main = MainScene.Load(arrange: m => m.enableDungeonStateSaving = true);
+				MivaNia.Main main = MainScene.Load();
 				// Main's Awake chose the dummy logger; here the game's own log goes to the console.
 				Dbg.InitConsoleOutputLogger();
+				StoryAnimationController.Instance.OnFinished += () => Console.WriteLine("example: the story animation played");
 
 				if (!RunUntil(() => TitleScreen.Instance.Visible && L10N.Instance.LocalizationsAvailable, 30)) {
 					Console.WriteLine("example: no connection to the game server");

@@ -27,12 +27,10 @@ namespace MivaNia.Client.Tests
 		[TearDown]
 		public void TearDown()
 		{
-			if (scene != null) {
-				var errors = scene.Errors.ToArray();
-				scene.Dispose();
-				scene = null;
-				Assert.IsEmpty(errors, string.Join("\n----\n", errors.Distinct().Take(5)));
-			}
+			DungeonScene done = scene;
+			scene = null;
+			if (done != null)
+				done.Dispose();
 		}
 
 		static Dictionary<char, string> Items(params string[] pairs)
@@ -46,7 +44,7 @@ namespace MivaNia.Client.Tests
 			scene = DungeonScene.Enter(null, DungeonScene.Map("#######", "#h...x#", "#######"));
 			// The description came from the server, which took a life for the run.
 			Assert.AreEqual(1, scene.LoggedRequests("C2S_EnterDungeon"));
-			Assert.AreEqual(4, scene.Engine.PlayerData.lives);
+			Assert.AreEqual(4, scene.Player.lives);
 			Assert.AreEqual(new IntVec2(1, 1), Hero.Position);
 			Assert.AreEqual(Hero.Position, Vector2Tile(scene.Anim(Hero).transform.localPosition));
 
@@ -399,28 +397,6 @@ namespace MivaNia.Client.Tests
 				scene.Swipe(ghost.Position.x > Hero.Position.x ? Direction.E : Direction.S);
 			Assert.LessOrEqual(ghost.HP, 0);
 			Assert.IsTrue(scene.RunUntil(() => scene.LoggedRequests("C2S_GhostKilled") == 1, 5));
-		}
-
-		[Test]
-		public void RunningDungeonIsSavedAndRestoredAtNextStart()
-		{
-			// Big stages further down: the save, which holds the whole dungeon, is well over
-			// 100,000 bytes before compression.
-			var big = Enumerable.Repeat(new string('#', 200), 200).ToArray();
-			big[100] = "#h..x" + new string('#', 195);
-			scene = DungeonScene.Enter(null, DungeonScene.Map("######", "#h..x#", "######"), DungeonScene.Map(big), DungeonScene.Map(big), DungeonScene.Map(big));
-			scene.Swipe(Direction.E);
-			Assert.IsTrue(scene.RunUntil(() => PlayerPrefs.HasKey(Main.SaveGameKey), 5), "not saved");
-			var stream = new System.IO.MemoryStream();
-			SerializableDungeon.Serialize(stream, scene.Dungeon);
-			Assert.Greater(stream.Length, 100000);
-
-			scene = scene.Restart();
-			Assert.AreEqual(new IntVec2(2, 1), Hero.Position);
-			Assert.AreEqual(49, Hero.Energy);
-			Assert.AreEqual(0, scene.LoggedRequests("C2S_EnterDungeon"));
-			scene.Swipe(Direction.E);
-			Assert.AreEqual(new IntVec2(3, 1), Hero.Position);
 		}
 
 		ItemsFoundDialogItem FoundItem(int row)

@@ -23,10 +23,8 @@ using StandInServer = MivaNia.GameServer.GameServer;
 namespace MivaNia.Client.Tests
 {
 	/// <summary>
-	/// The meta-game scene on the Unity stand-in, driven by Main against the stand-in server on a free
-	/// port: the scene's objects are blank placeholders, plus the named children, extra components and
-	/// prefabs the screens look up (what the scene file would hold). Start ends in the garage, after the
-	/// title screen is tapped away.
+	/// Main's scene (the example's MainScene) on the Unity stand-in, driven by Main against the
+	/// stand-in server on a free port. Start ends in the garage, after the title screen is tapped away.
 	/// </summary>
 	public class MetaGameScene : IDisposable
 	{
@@ -38,6 +36,7 @@ namespace MivaNia.Client.Tests
 		readonly StringWriter serverLog = new StringWriter();
 		TextWriter consoleOut, syncLog;
 		readonly List<string> clientLog = new List<string>();
+		readonly string deviceId = "device-" + Guid.NewGuid();
 		/// <summary>
 		/// Exceptions the frame loop logged (message and first stack line), each once; Dispose fails
 		/// the test if there are any.
@@ -54,14 +53,16 @@ namespace MivaNia.Client.Tests
 		public static MetaGameScene Start(bool fakeRecapEvents = false)
 		{
 			var scene = new MetaGameScene();
-			scene.Load(fakeRecapEvents);
+			scene.Open(null, fakeRecapEvents);
 			return scene;
 		}
 
-		void Load(bool fakeRecapEvents)
+		/// <summary>
+		/// Starts the server on the data in dataDir (its own if null) and a new device's first start,
+		/// up to the garage.
+		/// </summary>
+		protected void Open(string dataDir, bool fakeRecapEvents = false)
 		{
-			UnityHost.Reset();
-			ForgetSingletons();
 			PlayerPrefs.DeleteAll();
 			PlayerPrefs.SetInt(Main.CreatePlayerPrefsKey("story"), 1);
 			consoleOut = Console.Out;
@@ -70,12 +71,26 @@ namespace MivaNia.Client.Tests
 			};
 			Application.logMessageReceived += onLog;
 			Console.SetOut(syncLog = TextWriter.Synchronized(serverLog));
-			Server = StandInServer.Start(FreePort());
+			Server = StandInServer.Start(FreePort(), StandInServer.DefaultPath, dataDir);
+			Load(fakeRecapEvents);
+			Assert.IsTrue(RunUntil(() => Garage.gameObject.activeSelf && Garage.GarageEngine != null && !Paused), "no garage");
+			// The hero wheel's opening nudge takes a second.
+			UnityHost.RunFrames(90);
+			Settle();
+		}
 
+		/// <summary>
+		/// A start of the game on this device (PlayerPrefs kept): a new scene, whose title is tapped
+		/// away once Main has connected.
+		/// </summary>
+		protected void Load(bool fakeRecapEvents = false)
+		{
+			UnityHost.Reset();
+			ForgetSingletons();
 			Main = MainScene.Load(Server.Url, debug => {
-				debug.CustomDeviceId = "device-" + Guid.NewGuid();
+				debug.CustomDeviceId = deviceId;
 				debug.FakeRecapEvents = fakeRecapEvents;
-			}, m => m.dungeonView.gameObject.SetActive(false)); // the dungeon screens are the dungeon's tests' business
+			});
 			Api = GameAPI.Instance;
 			Popup = WorldMapPopup.Instance;
 			UI = Main.metagameUI;
@@ -83,10 +98,6 @@ namespace MivaNia.Client.Tests
 
 			Assert.IsTrue(RunUntil(() => TitleScreen.Instance.gameObject.activeSelf && L10N.Instance.LocalizationsAvailable), "no connection");
 			TitleScreen.Instance.bgButton.onClick.Invoke();
-			Assert.IsTrue(RunUntil(() => Garage.gameObject.activeSelf && Garage.GarageEngine != null && !Paused), "no garage");
-			// The hero wheel's opening nudge takes a second.
-			UnityHost.RunFrames(90);
-			Settle();
 		}
 
 		public void Dispose()
@@ -220,11 +231,10 @@ namespace MivaNia.Client.Tests
 		/// </summary>
 		static void ForgetSingletons()
 		{
-			foreach (Type t in typeof(Main).Assembly.GetTypes()) {
-				Type b = t.BaseType;
-				if (b != null && b.IsGenericType && b.GetGenericTypeDefinition() == typeof(UnitySingleton<>))
-					b.GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-			}
+			foreach (Type t in typeof(Main).Assembly.GetTypes())
+				for (Type b = t.BaseType; b != null; b = b.BaseType)
+					if (b.IsGenericType && b.GetGenericTypeDefinition() == typeof(UnitySingleton<>))
+						b.GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 		}
 
 		static int FreePort()
