@@ -174,11 +174,6 @@ namespace MivaNia.Client.Tests
 				@"{ ""id"": ""map1"", ""itemclass"": ""item"", ""level"": 1, ""speciality"": ""map"" }",
 				@"{ ""id"": ""poison1"", ""itemclass"": ""item"", ""level"": 1, ""target"": ""actor"", ""speciality"": ""poison"", ""duration"": 5 }" })
 				config["items"].AsArray().Add(JsonNode.Parse(item));
-			// The library reads these spreads as fractions (0.1 is 10 %).
-			foreach (string spread in new[] { "random_default_variance_pct", "battle_xp_random_pct", "battle_gold_random_pct" })
-				config["variables"][spread] = 0.1;
-			config["variables"]["hero_attack_damage_random_pct"] = 0.2;
-			config["variables"]["monster_attack_damage_random_pct"] = 0.2;
 			write("config.json", config);
 
 			var dungeons = new JsonArray { new JsonObject { ["area"] = 1, ["dungeon"] = 1, ["stages"] = new JsonArray(stages.Select(st => st.DeepClone()).ToArray()) } };
