@@ -46,16 +46,16 @@ namespace MivaNia.Example
 		}
 
 		/// <summary>
-		/// Runs frames of 1/60 s until the condition holds or the seconds pass in real time; the
-		/// socket answers on its own threads meanwhile.
+		/// Runs frames of 1/60 s until the condition holds or the seconds pass in real time, pausing
+		/// between frames so the socket can answer on its own threads.
 		/// </summary>
-		static bool RunUntil(Func<bool> condition, double seconds)
+		public static bool RunUntil(Func<bool> condition, double seconds, int pauseMs = 16)
 		{
 			DateTime end = DateTime.UtcNow.AddSeconds(seconds);
 			while (!condition()) {
 				if (DateTime.UtcNow > end) return false;
 				UnityHost.RunFrame();
-				Thread.Sleep(16);
+				Thread.Sleep(pauseMs);
 			}
 			return true;
 		}

@@ -1,8 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
 using System.Threading;
 using NUnit.Framework;
@@ -12,6 +10,7 @@ using MivaNia.Messages;
 using MivaNia.MetaGame;
 using MivaNia.Network;
 using MivaNia.Util;
+using MivaNia.Example;
 using StandInServer = MivaNia.GameServer.GameServer;
 
 namespace MivaNia.Client.Tests
@@ -50,7 +49,7 @@ namespace MivaNia.Client.Tests
 				lock (log) log.Add(level + " " + name + ": " + message);
 			};
 
-			port = FreePort();
+			port = MetaGameScene.FreePort();
 			server = StandInServer.Start(port);
 			UnityHost.LoadScene<DebugSettings>().CustomDeviceId = "device-" + Guid.NewGuid();
 			UnityHost.LoadScene<ConnectingDialog>();
@@ -141,19 +140,9 @@ namespace MivaNia.Client.Tests
 			lock (log) return log.Exists(line => line.Contains(text));
 		}
 
-		/// <summary>
-		/// Runs frames until the condition holds or the real-time limit passes; the socket answers
-		/// on its own threads, so each frame also gives it a moment.
-		/// </summary>
 		static bool RunUntil(Func<bool> condition, double seconds)
 		{
-			DateTime end = DateTime.UtcNow.AddSeconds(seconds);
-			while (!condition()) {
-				if (DateTime.UtcNow > end) return false;
-				UnityHost.RunFrame();
-				Thread.Sleep(5);
-			}
-			return true;
+			return Program.RunUntil(condition, seconds, 5);
 		}
 
 		bool RunUntilDone(Coroutine request, double seconds)
@@ -175,15 +164,6 @@ namespace MivaNia.Client.Tests
 		static void ForgetInstance<T>() where T : Component
 		{
 			typeof(UnitySingleton<T>).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-		}
-
-		static int FreePort()
-		{
-			var listener = new TcpListener(IPAddress.Loopback, 0);
-			listener.Start();
-			int freePort = ((IPEndPoint)listener.LocalEndpoint).Port;
-			listener.Stop();
-			return freePort;
 		}
 	}
 }

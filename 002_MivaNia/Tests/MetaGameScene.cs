@@ -122,19 +122,9 @@ namespace MivaNia.Client.Tests
 
 		bool Paused { get { return (bool)typeof(Main).GetField("isPaused", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Main); } }
 
-		/// <summary>
-		/// Runs frames until the condition holds or the real-time limit passes; the socket answers on
-		/// its own threads, so each frame also gives it a moment.
-		/// </summary>
 		public bool RunUntil(Func<bool> condition, double seconds = 10)
 		{
-			DateTime end = DateTime.UtcNow.AddSeconds(seconds);
-			while (!condition()) {
-				if (DateTime.UtcNow > end) return false;
-				UnityHost.RunFrame();
-				Thread.Sleep(2);
-			}
-			return true;
+			return Program.RunUntil(condition, seconds, 2);
 		}
 
 		/// <summary>
@@ -237,7 +227,7 @@ namespace MivaNia.Client.Tests
 						b.GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 		}
 
-		static int FreePort()
+		internal static int FreePort()
 		{
 			var listener = new TcpListener(IPAddress.Loopback, 0);
 			listener.Start();
