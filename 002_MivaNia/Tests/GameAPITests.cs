@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
-using System.Threading;
 using NUnit.Framework;
 using TorvaRio.Debug;
 using UnityEngine;
