@@ -122,9 +122,18 @@ namespace MivaNia.Client.Tests
 
 		bool Paused { get { return (bool)typeof(Main).GetField("isPaused", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Main); } }
 
+		/// <summary>
+		/// Runs frames until the condition holds; gives up only once the seconds have passed both in real
+		/// time and in game time (1/60 s a frame), so a loaded machine that runs fewer frames a second
+		/// still gets them all.
+		/// </summary>
 		public bool RunUntil(Func<bool> condition, double seconds = 10)
 		{
-			return Program.RunUntil(condition, seconds, 2);
+			bool met = false;
+			int frames = 0;
+			DateTime end = DateTime.UtcNow.AddSeconds(seconds);
+			Program.RunUntil(() => (met = condition()) || ++frames > seconds * 60 && DateTime.UtcNow > end, seconds * 10, 2);
+			return met;
 		}
 
 		/// <summary>
@@ -134,7 +143,7 @@ namespace MivaNia.Client.Tests
 		public void Settle()
 		{
 			string seen = null;
-			DateTime end = DateTime.UtcNow.AddSeconds(10);
+			DateTime end = DateTime.UtcNow.AddSeconds(30);
 			for (int quiet = 0; quiet < 30 && DateTime.UtcNow < end; ) {
 				string log = ServerLog;
 				bool answered = Regex.Matches(log, " <- ").Count == Regex.Matches(log, " -> ").Count + Regex.Matches(log, "not answered").Count;
