@@ -58,7 +58,8 @@ namespace MivaNia.GameServer
 
 		/// <summary>
 		/// Switching it on sends the text frame maintenance_mode to every connection; while it is on,
-		/// each new connection gets that frame and no request is answered.
+		/// no request is answered, and a new connection gets that frame in answer to its first
+		/// request (a frame sent while the client is still in its open handler can be lost).
 		/// </summary>
 		public bool MaintenanceMode {
 			get { return maintenanceMode; }
@@ -182,6 +183,7 @@ namespace MivaNia.GameServer
 			readonly Session session = new Session();
 			readonly MemoryStream compressed = new MemoryStream();
 			readonly ZLibStream zlib;
+			bool requested;
 
 			public Connection()
 			{
@@ -192,9 +194,6 @@ namespace MivaNia.GameServer
 			{
 				session.Name = "[" + ID.Substring(0, 8) + "]";
 				Log(session.Name + " connected");
-				if (Server.MaintenanceMode) {
-					Send(MaintenanceText);
-				}
 			}
 
 			protected override void OnMessage(MessageEventArgs e)
@@ -203,6 +202,10 @@ namespace MivaNia.GameServer
 					Log(session.Name + " <- text frame, ignored");
 					return;
 				}
+				if (!requested && Server.MaintenanceMode) {
+					Send(MaintenanceText);
+				}
+				requested = true;
 				byte[] reply;
 				try {
 					reply = Server.Answer(session, e.RawData);
