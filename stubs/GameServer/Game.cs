@@ -27,6 +27,7 @@ namespace MivaNia.GameServer
 	{
 		readonly GameData data;
 		readonly Dictionary<string, PlayerData> players = new Dictionary<string, PlayerData>();
+		readonly List<GhostData> ghosts = new List<GhostData>();
 		readonly Random random = new Random();
 
 		public Game(GameData data)
@@ -324,9 +325,17 @@ namespace MivaNia.GameServer
 			return new S2C_DonateEnergy { player = player, world_map = WorldMap(player) };
 		}
 
+		/// <summary>
+		/// Each asked dungeon's entries: the players that finished it, best completion first.
+		/// </summary>
 		public S2C_DungeonLeaderboards Answer(Session session, C2S_DungeonLeaderboards request)
 		{
-			return new S2C_DungeonLeaderboards { leaderboards = new List<DungeonLeaderboard>() };
+			return new S2C_DungeonLeaderboards { leaderboards = request.locations.Select(l => new DungeonLeaderboard {
+				location = l,
+				entries = players.Values.SelectMany(p => p.world_progress.Where(d => d.area == l.area && d.dungeon == l.dungeon && d.state == WorldMapDungeonState.finished)
+					.Select(d => new DungeonLeaderboardEntry { player_info = Info(p), completion_percentage = d.completion_percentage }))
+					.OrderByDescending(e => e.completion_percentage).ToList()
+			}).ToList() };
 		}
 
 		public S2C_FriendProgress Answer(Session session, C2S_FriendProgress request)
@@ -370,7 +379,8 @@ namespace MivaNia.GameServer
 		/// Takes the run's result into the player: the hero's xp (and level), energy and items, the
 		/// gold, the souls and tutorials; gems only as far as the run spent them. A hero that came out
 		/// alive gets the life back, finishes the dungeon (crowns, completion) and opens a carried
-		/// chest: a random chest item of the hero's level, added to the free shop copies.
+		/// chest: a random chest item of the hero's level, added to the free shop copies. A hero that
+		/// died leaves the player's ghost in the dungeon (one per player and dungeon).
 		/// </summary>
 		public S2C_ExitDungeon Answer(Session session, C2S_ExitDungeon request)
 		{
@@ -396,6 +406,9 @@ namespace MivaNia.GameServer
 			player.location.camping = false;
 			if (!request.survived) {
 				player.stats.failed_dungeons++;
+				ghosts.RemoveAll(g => g.id == player.id && g.location.area == request.area && g.location.dungeon == request.dungeon);
+				ghosts.Add(new GhostData { id = player.id, hero = Hero(Clone(player), hero.id), player_info = Info(player),
+					location = new DungeonLocation { area = request.area, dungeon = request.dungeon, stage = request.stage } });
 				return reply;
 			}
 			player.stats.completed_dungeons++;
@@ -452,8 +465,13 @@ namespace MivaNia.GameServer
 			return new S2C_CheckEnergyRefill { energy_refilled = false };
 		}
 
+		/// <summary>
+		/// Removes the ghost of that player from the dungeon the killer is in.
+		/// </summary>
 		public S2C_GhostKilled Answer(Session session, C2S_GhostKilled request)
 		{
+			DungeonLocation at = Player(session).location.current_dungeon;
+			ghosts.RemoveAll(g => g.id == request.ghost_id && g.location.area == at.area && g.location.dungeon == at.dungeon);
 			return new S2C_GhostKilled();
 		}
 
@@ -499,8 +517,9 @@ namespace MivaNia.GameServer
 		}
 
 		/// <summary>
-		/// The world map with the player's progress: a dungeon not yet entered is unlocked when the
-		/// one before it is finished and the player has the crowns its area asks for.
+		/// The world map with the player's progress and the other players' ghosts: a dungeon not yet
+		/// entered is unlocked when the one before it is finished and the player has the crowns its
+		/// area asks for.
 		/// </summary>
 		WorldMapData WorldMap(PlayerData player)
 		{
@@ -523,7 +542,7 @@ namespace MivaNia.GameServer
 							completion_percentage = progress == null ? 0 : progress.completion_percentage,
 							attempts = progress == null ? 0 : progress.attempts,
 							crowns = progress == null ? 0 : progress.crowns,
-							ghosts = new List<GhostData>(),
+							ghosts = this.ghosts.Where(g => g.id != player.id && g.location.area == d.area && g.location.dungeon == d.dungeon).ToList(),
 							inhabitants = new List<GhostData>()
 						};
 					}).ToList()
@@ -675,6 +694,11 @@ namespace MivaNia.GameServer
 				stream.Position = 0;
 				return PlayerData.Deserialize(stream);
 			}
+		}
+
+		static PublicPlayerInfo Info(PlayerData player)
+		{
+			return new PublicPlayerInfo { id = player.id, name = player.name, gc_id = player.social.gc_id, gc_name = player.social.gc_name, fb_id = player.social.fb_id };
 		}
 
 		static List<RecapEvent> FakeRecapEvents()
