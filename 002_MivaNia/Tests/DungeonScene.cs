@@ -74,30 +74,35 @@ namespace MivaNia.Client.Tests
 		/// </summary>
 		public static DungeonScene Enter(Action<JsonObject> editPlayer, params JsonObject[] stages)
 		{
-			return Enter(editPlayer, null, stages);
-		}
-
-		/// <summary>
-		/// As Enter, with a ghost (another player's dead hero) haunting the dungeon, as the world
-		/// map data of a real server would carry it.
-		/// </summary>
-		public static DungeonScene Enter(Action<JsonObject> editPlayer, GhostData ghost, params JsonObject[] stages)
-		{
 			var scene = new DungeonScene();
 			string dataDir = WriteData(editPlayer, stages);
 			scene.Open(dataDir);
 			// The server has read its data.
 			Directory.Delete(dataDir, true);
-			scene.Watch();
-			scene.GoToWorldMap();
-			if (ghost != null)
-				((WorldMapData)scene.Main.GameEngine.WorldMap).areas[0].dungeons[0].ghosts.Add(ghost);
-			DungeonIcon icon;
-			Assert.IsTrue(scene.WorldMap.TryGetIcon(1, 1, out icon));
-			scene.Click(icon.GetComponent<Button>());
-			scene.Click(scene.Popup.enter);
-			scene.WaitForStage();
+			scene.EnterDungeon();
 			return scene;
+		}
+
+		/// <summary>
+		/// Another device's first start against the same server, which enters dungeon 1-1 as Enter does.
+		/// </summary>
+		public void AnotherDeviceEnters()
+		{
+			StartAnotherDevice();
+			Events.Clear();
+			ExitResponse = null;
+			EnterDungeon();
+		}
+
+		void EnterDungeon()
+		{
+			Watch();
+			GoToWorldMap();
+			DungeonIcon icon;
+			Assert.IsTrue(WorldMap.TryGetIcon(1, 1, out icon));
+			Click(icon.GetComponent<Button>());
+			Click(Popup.enter);
+			WaitForStage();
 		}
 
 		/// <summary>

@@ -382,13 +382,18 @@ namespace MivaNia.Client.Tests
 		[Test]
 		public void GhostOfAnotherPlayerHauntsTheStageAndItsKillIsReported()
 		{
-			var ghostData = new GhostData {
-				id = "other-player",
-				player_info = new PublicPlayerInfo { id = "other-player", name = "Other" },
-				hero = new HeroProgress { id = "hero1", level = 1, strength = 2, agility = 2, brains = 2, equipped_items = new List<EquippedItemConfig>() },
-			};
 			// Ghosts appear anywhere off the map's edge, so the hero starts on the edge.
-			scene = DungeonScene.Enter(null, ghostData, DungeonScene.Map("####", "h..#", "##x#", "####"));
+			scene = DungeonScene.Enter(null, DungeonScene.Map("####", "h..#", "##x#", "####"));
+			// This device's hero does not come out: the run ends through the dungeon menu.
+			scene.View.topHud.floorButton.onClick.Invoke();
+			scene.View.menu.exitButton.onClick.Invoke();
+			scene.View.menu.exitDialog.exitButton.onClick.Invoke();
+			Assert.IsTrue(scene.RunUntil(() => scene.ExitResponse != null, 5), "no exit answer");
+
+			// Another device's map shows the tombstone, and its run meets the ghost.
+			scene.AnotherDeviceEnters();
+			MivaNia.MetaGame.DungeonIcon icon;
+			Assert.IsTrue(scene.WorldMap.TryGetIcon(1, 1, out icon) && icon.Social.tombstone.gameObject.activeSelf);
 			Ghost ghost = Stage.Actors.OfType<Ghost>().Single();
 			Assert.AreEqual("hero1-ghost", ghost.RaceId);
 			Assert.IsTrue(scene.Anim(ghost).gameObject.activeSelf);

@@ -36,7 +36,7 @@ namespace MivaNia.Client.Tests
 		readonly StringWriter serverLog = new StringWriter();
 		TextWriter consoleOut, syncLog;
 		readonly List<string> clientLog = new List<string>();
-		readonly string deviceId = "device-" + Guid.NewGuid();
+		string deviceId = "device-" + Guid.NewGuid();
 		/// <summary>
 		/// Exceptions the frame loop logged (message and first stack line), each once; Dispose fails
 		/// the test if there are any.
@@ -63,8 +63,6 @@ namespace MivaNia.Client.Tests
 		/// </summary>
 		protected void Open(string dataDir, bool fakeRecapEvents = false)
 		{
-			PlayerPrefs.DeleteAll();
-			PlayerPrefs.SetInt(Main.CreatePlayerPrefsKey("story"), 1);
 			consoleOut = Console.Out;
 			onLog = (message, stack, type) => {
 				if (type == LogType.Exception) Exceptions.Add(message + " @ " + stack.Trim().Split('\n')[0]);
@@ -72,6 +70,22 @@ namespace MivaNia.Client.Tests
 			Application.logMessageReceived += onLog;
 			Console.SetOut(syncLog = TextWriter.Synchronized(serverLog));
 			Server = StandInServer.Start(FreePort(), StandInServer.DefaultPath, dataDir);
+			FirstStart(fakeRecapEvents);
+		}
+
+		/// <summary>
+		/// Another device's first start against the same server, in place of this device's scene.
+		/// </summary>
+		public void StartAnotherDevice()
+		{
+			deviceId = "device-" + Guid.NewGuid();
+			FirstStart();
+		}
+
+		void FirstStart(bool fakeRecapEvents = false)
+		{
+			PlayerPrefs.DeleteAll();
+			PlayerPrefs.SetInt(Main.CreatePlayerPrefsKey("story"), 1);
 			Load(fakeRecapEvents);
 			Assert.IsTrue(RunUntil(() => Garage.gameObject.activeSelf && Garage.GarageEngine != null && !Paused), "no garage");
 			// The hero wheel's opening nudge takes a second.
@@ -203,12 +217,14 @@ namespace MivaNia.Client.Tests
 		}
 
 		/// <summary>
-		/// Plays a dungeon run's end as the dungeon screens report it: the hero came out (dead) with
-		/// this energy, so the player is no longer a first-timer.
+		/// Plays a dungeon run's end as the dungeon screens report it: the hero came out of dungeon 1-1
+		/// (dead, or alive having done all of it) with this energy, so the player is no longer a
+		/// first-timer.
 		/// </summary>
-		public void PlayedADungeon(string heroId, int energy)
+		public void PlayedADungeon(string heroId, int energy, bool survived = false)
 		{
-			var request = Api.ExitDungeon(new C2S_ExitDungeon { hero = heroId, energy = energy, gold = Player.gold, gems = Player.gems, xp = Hero(heroId).xp,
+			var request = Api.ExitDungeon(new C2S_ExitDungeon { area = 1, dungeon = 1, survived = survived, completion_percentage = 100,
+				hero = heroId, energy = energy, gold = Player.gold, gems = Player.gems, xp = Hero(heroId).xp,
 				equipped_items = Hero(heroId).Iequipped_items.Cast<EquippedItemConfig>().ToList(), soul_counters = new List<SoulCounter>() });
 			Send(request.Start());
 			Main.GameEngine.UpdatePlayer(request.Response.Value.player);

@@ -12,8 +12,7 @@ namespace MivaNia.Client.Tests
 	/// <summary>
 	/// The world map as a player uses it, through the world map engine and the stand-in server. The
 	/// server's map has area 1 with dungeon 1-1 and boss dungeon 1-2, which needs a crown. The stand-in
-	/// has no other players, so the friends, campers, gold drops and leaderboard entries another
-	/// player would make are put on the map here.
+	/// has no other players' friends, campers or gold drops, so those are put on the map here.
 	/// </summary>
 	[TestFixture]
 	public class MetaGameWorldMapTests
@@ -72,16 +71,16 @@ namespace MivaNia.Client.Tests
 		[Test]
 		public void ShowsADungeonsLeaderboardInItsPopup()
 		{
-			StringAssert.Contains("S2C_DungeonLeaderboards", scene.ServerLog);
-			Icon(1).SetLeaderboard(new DungeonLeaderboard {
-				location = new DungeonLocation { area = 1, dungeon = 1 },
-				entries = new List<DungeonLeaderboardEntry> { new DungeonLeaderboardEntry { completion_percentage = 80, player_info = Friend() } }
-			});
+			// This device finishes dungeon 1-1; another device's map lists its result.
+			scene.PlayedADungeon("hero1", 100, true);
+			scene.StartAnotherDevice();
+			scene.GoToWorldMap();
+			map = scene.WorldMap;
 			scene.Click(Icon(1).GetComponent<Button>());
 
 			Transform row = scene.Popup.highscoresTemplate.transform.parent.Cast<Transform>().First(t => t.gameObject.activeSelf && t.Find("Position") != null);
 			Assert.AreEqual("1.", row.Find("Position").GetComponent<Text>().text);
-			Assert.AreEqual("80%", row.Find("Portrait/Score").GetComponent<Text>().text);
+			Assert.AreEqual("100%", row.Find("Portrait/Score").GetComponent<Text>().text);
 		}
 
 		[Test]
