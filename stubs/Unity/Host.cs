@@ -15,7 +15,7 @@ namespace UnityEngine
 		/// <summary>
 		/// One frame, as Unity's player runs it: time advances by deltaTime; Start for behaviours not yet started;
 		/// FixedUpdate once per whole fixedDeltaTime passed; Update; coroutines waiting for null, WaitForSeconds or
-		/// a Coroutine; LateUpdate; coroutines waiting for WaitForEndOfFrame; then the objects Destroy was called on go.
+		/// a Coroutine; the animators; LateUpdate; coroutines waiting for WaitForEndOfFrame; then the objects Destroy was called on go.
 		/// </summary>
 		public static void RunFrame(float deltaTime = DefaultDeltaTime)
 		{
@@ -39,10 +39,12 @@ namespace UnityEngine
 				}
 				Send(list, "Update");
 				RunCoroutines(false);
+				foreach (Animator a in Runtime.animators.ToArray()) a.Advance(deltaTime);
 				Send(list, "LateUpdate");
 				RunCoroutines(true);
 				Runtime.FlushDestroyed();
 				Runtime.coroutines.RemoveAll(c => c.done);
+				Runtime.animators.RemoveAll(a => a.destroyed);
 			} finally {
 				Runtime.inFrame = false;
 			}
@@ -98,6 +100,7 @@ namespace UnityEngine
 			Runtime.objects.Clear();
 			Runtime.behaviours.Clear();
 			Runtime.coroutines.Clear();
+			Runtime.animators.Clear();
 			Time.timeNow = Time.realtimeNow = 0;
 			Time.deltaTime = 0;
 			Time.frameCount = 0;

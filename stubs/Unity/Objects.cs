@@ -138,10 +138,8 @@ namespace UnityEngine
 			var c = (Component)Activator.CreateInstance(componentType, true);
 			c.gameObject = this;
 			components.Add(c);
-			if (c is MonoBehaviour mb) {
-				Runtime.behaviours.Add(mb);
-				mb.RefreshState();
-			}
+			if (c is MonoBehaviour mb) Runtime.behaviours.Add(mb);
+			if (c is Behaviour b) b.RefreshState();
 			return c;
 		}
 
@@ -196,11 +194,14 @@ namespace UnityEngine
 			set {
 				if (isEnabled == value) return;
 				isEnabled = value;
-				if (this is MonoBehaviour mb) mb.RefreshState();
+				RefreshState();
 			}
 		}
 
 		public bool isActiveAndEnabled { get { return isEnabled && gameObject.activeInHierarchy; } }
+
+		/// <summary>Follows the object's and this behaviour's state: see MonoBehaviour and Animator.</summary>
+		internal virtual void RefreshState() { }
 	}
 
 	/// <summary>
@@ -215,7 +216,7 @@ namespace UnityEngine
 		[NonSerialized] internal bool started;
 
 		/// <summary>Runs the Awake/OnEnable/OnDisable that the object's and this behaviour's state call for.</summary>
-		internal void RefreshState()
+		internal override void RefreshState()
 		{
 			if (destroyed || Runtime.suspended > 0) return;
 			bool activeGo = gameObject.activeInHierarchy;

@@ -1,4 +1,4 @@
-// Stand-in for Unity's rendering, animation and physics components and assets: they hold the values they are given and draw, play or simulate nothing.
+// Stand-in for Unity's rendering, animation and physics components and assets: they hold the values they are given and draw or simulate nothing; the Animator plays its controller's states, clip times and events (no curves).
 using System;
 using System.Collections.Generic;
 
@@ -148,46 +148,135 @@ namespace UnityEngine
 	}
 
 	/// <summary>
-	/// Without a controller: Play(state) makes that the current state, played as a nominal one-second clip
-	/// (normalizedTime counts the seconds since, times speed); parameters are only kept.
+	/// An animator controller asset as far as the game relies on it, without curves: the default state, each
+	/// state's clip (its length in seconds, its animation events as time and method, the state its end leads
+	/// to; without one the state holds its last frame) and the transitions a parameter's value takes. A state
+	/// it does not describe plays as a nominal one-second clip without events.
+	/// </summary>
+	public sealed class RuntimeAnimatorController : Object
+	{
+		internal sealed class Clip
+		{
+			internal float length = 1f;
+			internal string next;
+			internal (float time, string method)[] events = new (float, string)[0];
+		}
+
+		internal static readonly Clip nominal = new Clip();
+		internal readonly string defaultState;
+		internal readonly Dictionary<string, Clip> clips = new Dictionary<string, Clip>();
+		internal readonly List<(string from, string to, string parameter, object value)> transitions = new List<(string, string, string, object)>();
+
+		public RuntimeAnimatorController(string defaultState) { this.defaultState = defaultState; }
+
+		public RuntimeAnimatorController State(string name, float length, string next = null, params (float time, string method)[] events)
+		{
+			clips[name] = new Clip { length = length, next = next, events = events };
+			return this;
+		}
+
+		/// <summary>From one state to another once the parameter has the value (a bool or int; null for a trigger, which the transition resets).</summary>
+		public RuntimeAnimatorController Transition(string from, string to, string parameter, object value = null)
+		{
+			transitions.Add((from, to, parameter, value));
+			return this;
+		}
+	}
+
+	/// <summary>
+	/// Plays its controller's states: once active and enabled it enters the default state; each frame the host
+	/// (UnityHost.RunFrame) advances the state's time by deltaTime times speed, sends the clip's events that fall
+	/// due to the object's behaviours by name (as SendMessage does), and follows the first transition whose
+	/// parameter holds, else at the clip's end its next state. Play(state) enters a state at once. Without a
+	/// controller every state is the nominal one-second clip.
 	/// </summary>
 	public sealed class Animator : Behaviour
 	{
+		static readonly object trigger = new object();
 		readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
-		string state = "";
-		double stateStart = Time.timeNow;
+		RuntimeAnimatorController controller;
+		[NonSerialized] string state = "";
+		[NonSerialized] float time;
+		[NonSerialized] bool playing;
+
+		Animator() { Runtime.animators.Add(this); }
 
 		public float speed { get; set; } = 1f;
+
+		public RuntimeAnimatorController runtimeAnimatorController
+		{
+			get { return controller; }
+			set {
+				controller = value;
+				playing = false;
+				RefreshState();
+			}
+		}
 
 		public void Play(string stateName)
 		{
 			state = stateName;
-			stateStart = Time.timeNow;
+			time = 0;
+		}
+
+		RuntimeAnimatorController.Clip Clip
+		{
+			get { return controller != null && controller.clips.TryGetValue(state, out var clip) ? clip : RuntimeAnimatorController.nominal; }
 		}
 
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
 		{
-			return new AnimatorStateInfo(state, (float)(Time.timeNow - stateStart) * speed);
+			return new AnimatorStateInfo(state, time / Clip.length, Clip.length);
 		}
 
 		public void SetInteger(string name, int value) { parameters[name] = value; }
 		public void SetBool(string name, bool value) { parameters[name] = value; }
-		public void SetTrigger(string name) { parameters[name] = true; }
+		public void SetTrigger(string name) { parameters[name] = trigger; }
+
+		internal override void RefreshState()
+		{
+			if (destroyed || Runtime.suspended > 0) return;
+			bool on = isActiveAndEnabled;
+			if (on && !playing) Play(controller == null ? "" : controller.defaultState);
+			playing = on;
+		}
+
+		internal void Advance(float deltaTime)
+		{
+			if (!playing) return;
+			RuntimeAnimatorController.Clip clip = Clip;
+			string current = state;
+			float from = time;
+			time += deltaTime * speed;
+			foreach (var e in clip.events)
+				if (from <= e.time && e.time < time && playing && state == current)
+					foreach (Component c in gameObject.components.ToArray())
+						if (c is MonoBehaviour b && !b.destroyed) Runtime.Send(b, e.method);
+			if (!playing || state != current || controller == null) return;
+			foreach (var t in controller.transitions)
+				if (t.from == state && parameters.TryGetValue(t.parameter, out object value) && Equals(value, t.value ?? trigger)) {
+					if (t.value == null) parameters.Remove(t.parameter);
+					Play(t.to);
+					return;
+				}
+			if (clip.next != null && time > clip.length) Play(clip.next);
+		}
 	}
 
 	public struct AnimatorStateInfo
 	{
 		readonly string state;
 
-		internal AnimatorStateInfo(string state, float normalizedTime)
+		internal AnimatorStateInfo(string state, float normalizedTime, float length)
 		{
 			this.state = state;
 			this.normalizedTime = normalizedTime;
+			this.length = length;
 		}
 
 		public bool IsName(string name) { return state == name; }
 		public float normalizedTime { get; }
-		public float length { get { return 1f; } }
+		public float length { get; }
 	}
 
 	/// <summary>

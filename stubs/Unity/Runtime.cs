@@ -11,6 +11,7 @@ namespace UnityEngine
 		internal static readonly List<GameObject> objects = new List<GameObject>();
 		internal static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
 		internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
+		internal static readonly List<Animator> animators = new List<Animator>();
 		/// <summary>While above zero, new components get no messages (the object is still being built).</summary>
 		internal static int suspended;
 		internal static bool inFrame;
@@ -44,7 +45,7 @@ namespace UnityEngine
 		internal static void Refresh(GameObject go)
 		{
 			foreach (Component c in go.components.ToArray())
-				if (c is MonoBehaviour mb) mb.RefreshState();
+				if (c is Behaviour b) b.RefreshState();
 			foreach (Transform child in go.transform.children.ToArray())
 				Refresh(child.gameObject);
 		}
