@@ -1,7 +1,7 @@
 // The scene that Unity would load for the client, made on the Unity stand-in without a scene file:
 // Main and the singletons it and its screens find, each with blank placeholders for what the scene
-// would hold, plus the named children, extra components and prefabs the meta-game and dungeon
-// screens look up.
+// would hold, plus the named children, extra components, animator controllers and prefabs the
+// meta-game and dungeon screens look up.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -35,7 +35,7 @@ namespace MivaNia.Example
 			UnityHost.LoadScene<EventSystem>(1, e => e.gameObject.AddComponent<InputModule>());
 			foreach (Type t in new[] { typeof(ConnectingDialog), typeof(TitleScreen), typeof(StoryAnimationController), typeof(Achievements),
 				typeof(L10N), typeof(LocalNotifications), typeof(PushNotification), typeof(VersionUpgradeDialog), typeof(ObjectPool),
-				typeof(SoulCircleInfo), typeof(ClientSettings), typeof(UnarmedDialog), typeof(FacebookDialog), typeof(MaintenanceModeDialog) })
+				typeof(SoulCircleInfo), typeof(ClientSettings), typeof(UnarmedDialog), typeof(FacebookDialog), typeof(MaintenanceModeDialog), typeof(ClientErrorReporter) })
 				typeof(UnityHost).GetMethod("LoadScene").MakeGenericMethod(t).Invoke(null, new object[] { 8, null });
 			UnityHost.LoadScene<Icons>(8, icons => {
 				var sheet = new Texture2D(1, 1);
@@ -51,7 +51,10 @@ namespace MivaNia.Example
 					unlock.SetParent(group);
 				}
 			});
-			UnityHost.LoadScene<LoadingScreen>(arrange: l => { Add<Animator>(l.decrunch); Add<Animator>(l.shuffle); });
+			UnityHost.LoadScene<LoadingScreen>(arrange: l => {
+				Add<Animator>(l.decrunch).runtimeAnimatorController = new RuntimeAnimatorController("Idle").State("MetaGame_loading_in", 0.5f).State("MetaGame_loading_out", 0.5f, "Idle");
+				Add<Animator>(l.shuffle);
+			});
 			UnityHost.LoadScene<SoulCircleDialog>(arrange: d => { Add<Canvas>(d.gameObject); Child<Button>(d.transform, "Tutorial/BgButton"); });
 			UnityHost.LoadScene<RecapScreen>(arrange: r => {
 				r.dismiss = new[] { Child<Button>(r.transform, "Dismiss") };
@@ -78,6 +81,12 @@ namespace MivaNia.Example
 				screen.gameObject.SetActive(false);
 				screen.gameObject.SetActive(true);
 			}
+			// A soul-circle slot's flash is an animator on the slot, whose clip ends the slot's soul step.
+			foreach (SoulCircleOctagram octagram in new[] { main.metagameUI.soulCircle.octagramTemplate, SoulCircleDialog.Instance.octagramTemplate })
+				foreach (SoulCircleEnemy enemy in octagram.GetComponentsInChildren<SoulCircleEnemy>(true)) {
+					enemy.flash = Add<Animator>(enemy.gameObject);
+					enemy.flash.runtimeAnimatorController = new RuntimeAnimatorController("Flash").State("Flash", 0.5f, null, (0.5f, "EndCallback"));
+				}
 			return main;
 		}
 
@@ -93,7 +102,9 @@ namespace MivaNia.Example
 			Add<Animator>(g.herostatsSection.gameObject);
 			Add<Button>(g.skillInfo);
 			Add<CanvasGroup>(ui.garageOpenDialog.gameObject);
-			Add<Animator>(ui.dungeonRewardsDialog.gameObject);
+			Add<Animator>(ui.dungeonRewardsDialog.gameObject).runtimeAnimatorController = new RuntimeAnimatorController("DungeonRewards")
+				.State("DungeonRewards", 2f, null, (0.5f, "GoldBagCallback"), (1f, "XPBagCallback"), (2f, "EndCallback"));
+			Add<Animator>(ui.chestDialog.gameObject).runtimeAnimatorController = new RuntimeAnimatorController("TreasureChest").State("TreasureChestOpen", 1f);
 			foreach (string path in new[] { "Box1/XPBag/Amount", "Box1/GoldBag/Amount", "Box2/Text" })
 				Child<Text>(ui.dungeonRewardsDialog.transform, path);
 			ui.newItems.dismissButtons = new[] { Child<Button>(ui.newItems.transform, "Dismiss") };
@@ -177,6 +188,7 @@ namespace MivaNia.Example
 
 		static void ArrangeSoulIcon(SoulIcon icon)
 		{
+			Add<Button>(icon.gameObject);
 			icon.slots = Enumerable.Range(0, 8).Select(i => new SoulIconSlot {
 				slot = Child<Image>(icon.transform, "Slot" + i),
 				slotOpen = Child<Image>(icon.transform, "SlotOpen" + i),
@@ -193,9 +205,10 @@ namespace MivaNia.Example
 
 		/// <summary>
 		/// What the scene file holds beyond the placeholders: the components beside the screens'
-		/// own (canvas groups, animators), the named children they look up, the slots of the
-		/// dock's popups, the prefabs, and the end and death screens in canvases of their own
-		/// (the stage view goes inactive while they show).
+		/// own (canvas groups, animators and their controllers), the named children they look up,
+		/// the console's views and rows, the slots of the dock's popups, the prefabs, the menu's
+		/// exit dialog inactive until opened, and the end and death screens in canvases of their
+		/// own (the stage view goes inactive while they show).
 		/// </summary>
 		static void ArrangeStageView(StageView view)
 		{
@@ -211,12 +224,16 @@ namespace MivaNia.Example
 			// The scene's rows rise into view within a second.
 			stageComplete.heroDropSpeed = 10;
 			Root(view.dungeonCompleteScreen, "DungeonCompleteScreen");
-			Child(view.dungeonCompleteScreen, "Canvas/View").AddComponent<Animator>();
+			Child(view.dungeonCompleteScreen, "Canvas/View").AddComponent<Animator>().runtimeAnimatorController = new RuntimeAnimatorController("Idle").State("Open", 1f).Transition("Idle", "Open", "Open", true);
 			var body = view.dungeonCompleteScreen.GetComponent<MonsterDropper>().monsterDropperBodyPrefab;
 			body.AddComponent<SpriteRenderer>();
 			body.AddComponent<Rigidbody2D>();
 			body.AddComponent<BoxCollider2D>();
 			Root(view.deathScreen, "DeathScreen");
+			DeathScreenAnimator death = view.deathScreen.animator;
+			death.anim = Add<Animator>(death.gameObject);
+			death.anim.runtimeAnimatorController = new RuntimeAnimatorController("Idle")
+				.State("Revive", 1.5f, null, (0.3f, "LightningStrike"), (0.6f, "LightningStrikeOver"), (0.6f, "SplitStone"), (1.5f, "ReviveAnimEnded"));
 			view.actorsRoot.name = "Actors";
 			foreach (string wall in new[] { "Floor", "Ceiling", "Left", "Right" })
 				Child(view, "CorpseColliders/" + wall).AddComponent<BoxCollider2D>();
@@ -251,8 +268,16 @@ namespace MivaNia.Example
 			view.topHud.buffItemPrefab = Child<TopHUDBuffItem>(view.topHud, "buffItem", depth: 2).gameObject;
 			view.gameViewConsole.itemPrefab = Child<ConsoleItem>(view.gameViewConsole, "item", depth: 1).gameObject;
 			view.gameViewConsole.itemPrefab.AddComponent<CanvasGroup>();
+			view.console.consoleViews = new[] { view.gameViewConsole };
+			view.gameViewConsole.itemPrefab.GetComponent<ConsoleItem>().extraItems = Enumerable.Range(0, 2).Select(i => {
+				GameObject extra = Child(view.gameViewConsole.itemPrefab.transform, "Extra" + i);
+				Child<Image>(extra.transform, "Icon/Image");
+				Child<Text>(extra.transform, "Text");
+				return extra;
+			}).ToArray();
 			view.dialogs.itemsFoundIndicator.gameObject.AddComponent<Animator>();
-			view.dialogs.monsterKilledTutorialDialog.gameObject.AddComponent<Animator>();
+			view.dialogs.monsterKilledTutorialDialog.gameObject.AddComponent<Animator>().runtimeAnimatorController = new RuntimeAnimatorController("MonsterKilled")
+				.State("MonsterKilled", 2f, null, (1f, "WaitForTapCallback"), (2f, "EndCallback"));
 			var found = view.dialogs.itemsFound;
 			found.itemObj0 = Child(found, "Box/ScrollArea/Panel/Row");
 			Child(found, "Box/ScrollArea/Panel").AddComponent<VerticalLayoutGroup>();
@@ -269,6 +294,7 @@ namespace MivaNia.Example
 			view.dialogs.torchFound.item.itemsFoundDialog = view.dialogs.torchFound;
 			Child(view.dialogs.modelessMessage, "Box/Texts/Caption").AddComponent<Text>();
 			Child(view.dialogs.modelessMessage, "Box/Texts/Text").AddComponent<Text>();
+			view.menu.exitDialog.gameObject.SetActive(false);
 
 			view.actorPrefab = view.bossPrefab = Prefab<ActorAnimator>(2);
 			view.itemPrefab = Prefab<ItemAnimator>(2, item => item.ammoIcon.sharedMaterial = material);

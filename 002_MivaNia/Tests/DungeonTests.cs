@@ -5,6 +5,7 @@ using System.Text.Json.Nodes;
 using NUnit.Framework;
 using TorvaRio.Math;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using MivaNia.Dungeon;
 using MivaNia.Messages;
 
@@ -118,6 +119,7 @@ namespace MivaNia.Client.Tests
 			Assert.AreEqual(new IntVec2(1, 2), Hero.Position);
 			scene.Frames(40);
 			Assert.IsFalse(scene.Anim(rat).gameObject.activeSelf, "dead rat shown");
+			Assert.AreEqual("The rat dies.", scene.View.gameViewConsole.itemPrefab.GetComponent<ConsoleItem>().text.text);
 
 			// Shoot: the orc is marked as in range; a tap on it shows its info with a shoot button.
 			ActorAnimator orcView = scene.Anim(orc);
@@ -288,8 +290,7 @@ namespace MivaNia.Client.Tests
 			Assert.AreEqual(3, DungeonUtil.CountCrowns(shown));
 			Assert.IsTrue(scene.View.dungeonCompleteScreen.crowns.All(c => c.activeSelf));
 			Assert.AreEqual("100%", scene.View.dungeonCompleteScreen.percentageText.text);
-			// The screen's animator controller opens it; a tap then leaves the dungeon.
-			GameObject.Find("DungeonCompleteScreen/Canvas/View").GetComponent<Animator>().Play("Open");
+			// Once the screen has opened, a tap leaves the dungeon.
 			DungeonCompleteView screen = scene.View.dungeonCompleteScreen;
 			Assert.IsTrue(scene.RunUntil(() => { if (screen.gameObject.activeSelf) screen.Esc(); return scene.ExitResponse != null; }, 5), "no exit answer");
 
@@ -307,6 +308,37 @@ namespace MivaNia.Client.Tests
 			Assert.AreEqual(5, player.lives);
 			Assert.IsTrue(scene.RunUntil(() => scene.Events.OfType<MivaNia.MetaGame.HeroGarageStartEvent>().Any(e => e.DungeonExitObject != null), 5));
 			Assert.IsFalse(PlayerPrefs.HasKey(Main.SaveGameKey));
+		}
+
+		[Test]
+		public void AChestBroughtHomeIsShownOpenedAndClosedInTheGarage()
+		{
+			scene = DungeonScene.Enter(null, DungeonScene.Map(Items("c chest1"), "#####", "#hcx#", "#####"));
+			scene.Swipe(Direction.E);
+			scene.Swipe(Direction.E);
+			Assert.IsTrue(Hero.HasChest);
+			scene.GoDown();
+			DungeonCompleteView screen = scene.View.dungeonCompleteScreen;
+			Assert.IsTrue(scene.RunUntil(() => { if (screen.gameObject.activeSelf) screen.Esc(); return scene.ExitResponse != null; }), "no exit answer");
+
+			// The chest falls in; a tap opens it, which tells of its new item, and a tap closes it.
+			var chest = scene.UI.chestDialog;
+			Assert.IsTrue(scene.RunUntil(() => chest.gameObject.activeSelf), "no chest");
+			Assert.AreEqual(scene.ExitResponse.received_chest_item, chest.itemIcon.itemId);
+			Tap(chest);
+			Assert.IsTrue(scene.RunUntil(() => chest.itemIsNewDialog.activeSelf), "not opened");
+			Tap(chest);
+			Assert.IsFalse(chest.gameObject.activeSelf);
+
+			// The rewards follow; once they are dismissed the garage takes input again.
+			var rewards = scene.UI.dungeonRewardsDialog;
+			Assert.IsTrue(scene.RunUntil(() => rewards.gameObject.activeSelf), "no rewards");
+			Assert.IsTrue(scene.RunUntil(() => { Tap(rewards); return !scene.UI.inputBlocker.activeSelf; }), "garage blocked");
+		}
+
+		static void Tap(Component target)
+		{
+			((IPointerClickHandler)target).OnPointerClick(new PointerEventData(EventSystem.current));
 		}
 
 		[TestCase(true)]
@@ -338,8 +370,8 @@ namespace MivaNia.Client.Tests
 				// ends the hero is back in a rage.
 				deathScreen.reviveButton.onClick.Invoke();
 				Assert.IsTrue(scene.RunUntil(() => deathScreen.animator.anim.GetCurrentAnimatorStateInfo(0).IsName("Revive"), 5), "no revive");
-				deathScreen.animator.ReviveAnimEnded();
-				scene.Frames(12);
+				// The clip is well within the screen's 5 s timeout.
+				scene.Frames(100);
 				Assert.AreEqual(1, scene.LoggedRequests("C2S_Revive"));
 				Assert.IsFalse(deathScreen.gameObject.activeSelf);
 				Assert.IsTrue(scene.View.gameObject.activeSelf);
@@ -372,6 +404,8 @@ namespace MivaNia.Client.Tests
 			scene.View.topHud.floorButton.onClick.Invoke();
 			menu.exitButton.onClick.Invoke();
 			Assert.IsTrue(menu.exitDialog.gameObject.activeSelf);
+			scene.Frames(1);
+			Assert.AreEqual("Leaving now ends the run.", menu.exitDialog.warning.text);
 			menu.exitDialog.exitButton.onClick.Invoke();
 			Assert.IsFalse(menu.gameObject.activeSelf);
 			Assert.IsTrue(scene.RunUntil(() => scene.ExitResponse != null, 5), "no exit answer");

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using NUnit.Framework;
 using UnityEngine;
@@ -134,7 +135,6 @@ namespace MivaNia.Client.Tests
 			scene.UI.HandleEvent(new HeroGarageStartEvent { Engine = garage.GarageEngine, Config = scene.Main.GameConfig, DungeonExitObject = exit });
 
 			Assert.IsTrue(scene.RunUntil(() => scene.UI.dungeonRewardsDialog.gameObject.activeSelf));
-			scene.UI.dungeonRewardsDialog.EndCallback();
 			LevelUpDialog levelUp = scene.UI.levelUp;
 			Assert.IsTrue(scene.RunUntil(() => levelUp.gameObject.activeSelf));
 			Assert.AreEqual("5", levelUp.level.text);
@@ -149,6 +149,14 @@ namespace MivaNia.Client.Tests
 			Assert.IsTrue(scene.RunUntil(() => !scene.UI.inputBlocker.activeSelf));
 			Assert.AreEqual("5", garage.levelValue.text);
 			Assert.IsTrue(garage.upgradeTraitButtonContainer.activeSelf);
+		}
+
+		[Test]
+		public void APlayerWithACollectedSoulGoesToTheWorldMapAndBack()
+		{
+			scene.Cheat(new C2S_Cheat { soul_counters = new List<SoulCounter> { new SoulCounter { race_id = "rat", souls_collected = 1 } } });
+			scene.ReopenGarage();
+			Assert.IsEmpty(scene.Exceptions);
 		}
 
 		[Test]

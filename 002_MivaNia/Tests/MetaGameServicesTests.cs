@@ -124,8 +124,6 @@ namespace MivaNia.Client.Tests
 		public void ClientExceptionsAreReportedToTheServer()
 		{
 			scene = MetaGameScene.Start();
-			UnityHost.LoadScene<MivaNia.ClientErrorReporter>();
-			UnityHost.RunFrame();
 			Debug.LogException(new InvalidOperationException("boom"));
 
 			Assert.IsTrue(scene.RunUntil(() => scene.ServerLog.Contains("client error: InvalidOperationException: boom")));

@@ -39,6 +39,7 @@ namespace MivaNia.Client.Tests
 			Assert.AreEqual("dungeon1", Icon(2).GetComponent<Image>().sprite.name);
 			Assert.AreEqual("0", MapText("Content/Area-1-Crowns/Amount"));
 			Assert.AreEqual("1", MapText("Content/Counter-1-0/Bg/Amount"));
+			Assert.IsFalse(LoadingScreen.Instance.decrunch.activeSelf, "the loading screen stays");
 
 			scene.Click(Icon(2).GetComponent<Button>());
 			Assert.IsTrue(scene.Popup.locked.gameObject.activeSelf);
