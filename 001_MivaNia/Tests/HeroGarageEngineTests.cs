@@ -113,8 +113,10 @@ namespace MivaNia.Test
 			garage.EquipItem(Item("ranged1"));
 			garage.EquipItem(Item("clothing1"));
 
-			garage.CalculateHeroStats();
-			HeroGarageStatsChangeEvent stats = Next<HeroGarageStatsChangeEvent>();
+			// The selection and each item bring the stats anew; the last have all three items.
+			HeroGarageStatsChangeEvent stats = null;
+			for (int i = 0; i < 4; i++)
+				stats = Next<HeroGarageStatsChangeEvent>();
 			Assert.AreEqual(1 + 1, stats.MeleeHurt);
 			Assert.AreEqual(1 + 2, stats.RangedHurt);
 			Assert.AreEqual(2, stats.Magic);

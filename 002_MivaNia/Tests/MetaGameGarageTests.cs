@@ -50,6 +50,9 @@ namespace MivaNia.Client.Tests
 
 			Assert.AreEqual("hero2", garage.GarageEngine.SelectedHero.id);
 			Assert.AreEqual("1", garage.strenghtValue.text);
+			// The combat stats are hero2's, as the dungeon reckons them.
+			Assert.AreEqual("3", garage.accuracyValue.text);
+			Assert.AreEqual("1", garage.meleeHurtValue.text);
 			Assert.IsTrue(garage.heroLockedOverlay.gameObject.activeSelf);
 		}
 
@@ -62,6 +65,7 @@ namespace MivaNia.Client.Tests
 
 			Assert.IsTrue(garage.gameObject.activeSelf);
 			Assert.AreEqual("shield1", Icon(garage.rightArm));
+			Assert.AreEqual("2", garage.armorValue.text);
 			Assert.AreEqual(35, scene.Player.gold);
 
 			scene.GoToWorldMap();

@@ -61,6 +61,7 @@ namespace MivaNia.MetaGame
 		{
 			selectedHero = heroConfig;
 			QueueEvent(new HeroGarageSelectHeroEvent { Hero = heroConfig });
+			CalculateHeroStats();
 		}
 
 		public void SelectEquipSlot(EquipSlotType slotType, int index)
@@ -95,6 +96,7 @@ namespace MivaNia.MetaGame
 			Progress.equipped_items.Add(equipped);
 			GetAction().equip.Add(equipped);
 			QueueEvent(new HeroGarageEquipEvent { Item = equipped.item, SlotType = equipped.slot_type, SlotIndex = index });
+			CalculateHeroStats();
 		}
 
 		/// <summary>
@@ -119,6 +121,7 @@ namespace MivaNia.MetaGame
 				player.gold += item.gold;
 			}
 			QueueEvent(new HeroGarageUnequipEvent { Item = equipped.item, SlotType = equipped.slot_type, SlotIndex = equipped.slot_index });
+			CalculateHeroStats();
 		}
 
 		/// <summary>

@@ -51,6 +51,8 @@ namespace MivaNia.Test
 			// A dungeon's first completion gives five times the normal xp. For example, 20 xp
 			// becomes 100, which is exactly enough to reach player level 2.
 			config.dungeon_first_complete_xp_multiplier = 5;
+			// None set: the hero the garage builds for its stats reads them, and a revive costs 1 gem.
+			config.revive_costs = new List<int>();
 
 			return config;
 		}
