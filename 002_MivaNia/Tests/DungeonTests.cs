@@ -238,7 +238,9 @@ namespace MivaNia.Client.Tests
 			Assert.IsTrue(Dialogs.campingIndicator.IsOpen);
 			Assert.IsTrue(scene.RunUntil(() => scene.LoggedRequests("C2S_StartCamping") == 1, 5));
 
-			// The speed-up fills the energy for gems and wakes the hero.
+			// The speed-up fills the energy for gems and wakes the hero, also one idle for longer than
+			// camping's initial delay (half a minute), as after a while in the tent.
+			Hero.LastActionPerformedAt -= 60;
 			Dialogs.campingIndicator.speedUpButton.onClick.Invoke();
 			scene.Frames(12);
 			Assert.AreEqual(Hero.MaxEnergy, Hero.Energy);

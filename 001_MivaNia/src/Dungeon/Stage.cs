@@ -871,11 +871,13 @@ namespace MivaNia.Dungeon
                 {
                     // The stop is applied only if the speed-up actually left the hero with energy
                     // and the hero was camping. The request flag is cleared below either way, so
-                    // it never carries over to a later pass.
+                    // it never carries over to a later pass. The idle time counts anew from the
+                    // stop, so camping does not start again before the initial delay has passed.
                     if (heroStopCampingAfterSpeedUpRequested
                             && CurrentActor.Energy > 0
                             && CurrentActor.CampingStartedAt > 0)
                     {
+                        CurrentActor.LastActionPerformedAt = CurrentTimeInSeconds;
                         CurrentActor.CampingStartedAt = 0;
                         CurrentActor.LastEnergyReplenishedAt = 0;
                         events.Add(
