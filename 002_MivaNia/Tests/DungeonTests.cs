@@ -315,10 +315,10 @@ namespace MivaNia.Client.Tests
 		[TestCase(false)]
 		public void DeadHeroIsRevivedOrGivesUp(bool revive)
 		{
-			scene = DungeonScene.Enter(player => DungeonScene.HeroOf(player)["agility"] = 0, DungeonScene.Map("######", "#hb.x#", "######"));
+			scene = DungeonScene.Enter(player => DungeonScene.HeroOf(player)["agility"] = 0, DungeonScene.Map("###T####", "#....o.#", "#hb...x#", "#......#", "########"));
 			DeathScreen deathScreen = scene.View.deathScreen;
 
-			// The brute next door strikes the waiting hero down.
+			// The brute next door strikes the waiting hero down, while the orc comes nearer.
 			for (int i = 0; i < 10 && Hero.HP > 0; i++) {
 				Dock.skipTurnButton.onClick.Invoke();
 				scene.Frames(12);
@@ -349,6 +349,10 @@ namespace MivaNia.Client.Tests
 				Assert.AreEqual(5, Hero.NextReviveCost);
 				Assert.IsTrue(scene.Anim(Hero).rageIndicator.activeSelf);
 				Assert.IsFalse(Dialogs.deathOverlay.gameObject.activeSelf);
+				// The orc, whose turn came after the brute's, has stepped on: every actor is drawn
+				// on its tile.
+				foreach (Actor actor in Stage.Actors)
+					Assert.AreEqual(actor.Position, Vector2Tile(scene.Anim(actor).transform.localPosition), actor.Id);
 			} else {
 				// Giving up ends the run; the server is told it was not survived.
 				deathScreen.giveUpButton.onClick.Invoke();

@@ -11,8 +11,8 @@ namespace MivaNia.Dungeon
 	/// <summary>
 	/// Shown after the dead hero's overlay is tapped: the reason of death, and a choice between
 	/// reviving for gems and giving up the run. A revive is told to the server first, then the
-	/// dungeon revives the hero and the screen hides after the revive animation. Giving up ends the
-	/// run.
+	/// screen hides after the revive animation and the dungeon revives the hero, so that the stage
+	/// view, active again, animates what follows. Giving up ends the run.
 	/// </summary>
 	public class DeathScreen : MonoBehaviour
 	{
@@ -73,13 +73,14 @@ namespace MivaNia.Dungeon
 				busy = false;
 				yield break;
 			}
-			dungeon.RevivePlayer();
 			reviveAnimationEnded = false;
 			animator.Revive();
 			float start = Time.time;
 			while (!reviveAnimationEnded && Time.time - start < reviveAnimationTimeout)
 				yield return null;
+			Dungeon revived = dungeon;
 			Hide();
+			revived.RevivePlayer();
 			OnRevive();
 		}
 
