@@ -48,6 +48,19 @@ namespace MivaNia.Client.Tests
 		}
 
 		[Test]
+		public void TheOpenMapFollowsAPlayerUpdate()
+		{
+			// Meanwhile dungeon 1-1 was finished with its three crowns on the server; the client gets
+			// the player anew when its lost connection comes back.
+			scene.Send(scene.Api.Cheat(new C2S_Cheat { crown_area = 1, crown_dungeon = 1 }).Start());
+			scene.Server.Silent = true;
+			scene.Api.RequestTimeoutSeconds = 0.5f;
+			scene.Send(scene.Api.Ping(new C2S_Ping()).Start());
+			scene.Server.Silent = false;
+			Assert.IsTrue(scene.RunUntil(() => MapText("Content/Area-1-Crowns/Amount") == "3"));
+		}
+
+		[Test]
 		public void EntersTheSelectedDungeon()
 		{
 			scene.Click(Icon(1).GetComponent<Button>());

@@ -54,6 +54,7 @@ namespace MivaNia.MetaGame
             eventDispatcher.Register(shop);
             eventDispatcher.Register(statusBar);
             eventDispatcher.Register(soulCircle);
+            eventDispatcher.Register(worldMap);
 
             garage.Setup(gameEngine);
         }

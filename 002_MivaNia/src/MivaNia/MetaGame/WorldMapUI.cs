@@ -91,9 +91,10 @@ namespace MivaNia.MetaGame
 
         public void HandleEvent(GamePlayerDataUpdatedEvent eventData)
         {
-            // Rebuilds only while the map is shown.
+            // Rebuilds only while the map is shown, with the updated player.
             if (gameObject.activeSelf && IsVisible)
             {
+                playerData = eventData.Player;
                 Setup();
             }
         }
