@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using NUnit.Framework;
 using TorvaRio.Math;
 using UnityEngine;
@@ -29,6 +30,13 @@ namespace MivaNia.Client.Tests
 				Assert.AreSame(scene.Player, scene.Garage.GarageEngine.PlayerData);
 				Assert.IsFalse(TitleScreen.Instance.Visible);
 			}
+		}
+
+		[Test]
+		public void StartSendsThisDevicesPushTokenOnce()
+		{
+			using (MetaGameScene scene = MetaGameScene.Start())
+				Assert.AreEqual(1, Regex.Matches(scene.ServerLog, @"push token of player-\d+ \(google\): \w+").Count);
 		}
 
 		[Test]

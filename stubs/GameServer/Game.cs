@@ -27,6 +27,8 @@ namespace MivaNia.GameServer
 	{
 		readonly GameData data;
 		readonly Dictionary<string, PlayerData> players = new Dictionary<string, PlayerData>();
+		// Each player's push token, by player id; PlayerData has no field for it.
+		readonly Dictionary<string, C2S_PushTokens> pushTokens = new Dictionary<string, C2S_PushTokens>();
 		readonly Random random = new Random();
 
 		public Game(GameData data)
@@ -119,6 +121,9 @@ namespace MivaNia.GameServer
 
 		public S2C_PushTokens Answer(Session session, C2S_PushTokens request)
 		{
+			PlayerData player = Player(session);
+			pushTokens[player.id] = request;
+			GameServer.Log(session.Name + " push token of " + player.id + " (" + request.token_type + "): " + request.token);
 			return new S2C_PushTokens();
 		}
 

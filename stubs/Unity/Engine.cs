@@ -65,7 +65,7 @@ namespace UnityEngine
 		public static string GetString(string key, string defaultValue) { return values.TryGetValue(key, out object v) && v is string s ? s : defaultValue; }
 	}
 
-	public enum RuntimePlatform { LinuxPlayer = 13, Android = 11 }
+	public enum RuntimePlatform { LinuxPlayer = 13, Android = 11, IPhonePlayer = 8 }
 
 	public enum LogType { Error, Assert, Warning, Log, Exception }
 

@@ -1,4 +1,6 @@
 using System.Collections;
+using System.Threading.Tasks;
+using Firebase.Messaging;
 using MivaNia.Messages;
 using MivaNia.Network;
 using MivaNia.Util;
@@ -12,6 +14,23 @@ namespace MivaNia
     {
         public void RefreshToken()
         {
+            StartCoroutine(SendToken());
+        }
+
+        /// <summary>
+        /// Waits for this device's push token from the notification service and sends it with the
+        /// platform's token type.
+        /// </summary>
+        private IEnumerator SendToken()
+        {
+            Task<string> token = FirebaseMessaging.GetTokenAsync();
+            while (!token.IsCompleted)
+                yield return null;
+            if (token.Status == TaskStatus.RanToCompletion)
+                yield return MakePushTokenRequest(new C2S_PushTokens {
+                    token = token.Result,
+                    token_type = Application.platform == RuntimePlatform.IPhonePlayer ? PushTokenType.apple : PushTokenType.google
+                });
         }
 
         /// <summary>
