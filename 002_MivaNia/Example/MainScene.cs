@@ -52,7 +52,7 @@ namespace MivaNia.Example
 				}
 			});
 			UnityHost.LoadScene<LoadingScreen>(arrange: l => { Add<Animator>(l.decrunch); Add<Animator>(l.shuffle); });
-			UnityHost.LoadScene<SoulCircleDialog>(arrange: d => { Add<Canvas>(d.gameObject); Child<Button>(d.transform, "Tutorial/BgButton"); });
+			UnityHost.LoadScene<SoulCircleDialog>(arrange: d => { Add<Canvas>(d.gameObject); Child<Button>(d.transform, "Tutorial/BgButton"); EnemySlots(d.octagramTemplate); });
 			UnityHost.LoadScene<RecapScreen>(arrange: r => {
 				r.dismiss = new[] { Child<Button>(r.transform, "Dismiss") };
 				Add<LayoutElement>(r.entryTemplate);
@@ -97,6 +97,9 @@ namespace MivaNia.Example
 			foreach (string path in new[] { "Box1/XPBag/Amount", "Box1/GoldBag/Amount", "Box2/Text" })
 				Child<Text>(ui.dungeonRewardsDialog.transform, path);
 			ui.newItems.dismissButtons = new[] { Child<Button>(ui.newItems.transform, "Dismiss") };
+			Add<LayoutElement>(ui.newItems.itemRow);
+			Child<Text>(ui.newItems.itemRow.transform, "Text");
+			Child<ItemIcon>(ui.newItems.itemRow.transform, "Image");
 			Child<Text>(g.upgradeTraitButton.transform, "Text");
 			Child<Text>(g.sellItemUI.sellButton.transform, "Text");
 			foreach (GarageSlotBehaviour slot in new[] { g.body, g.leftArm, g.rightArm })
@@ -151,7 +154,7 @@ namespace MivaNia.Example
 			SoulCircleUI circles = ui.soulCircle;
 			Add<LayoutElement>(circles.octagramTemplate.gameObject);
 			Add<Canvas>(circles.octagramTemplate.gameObject);
-			circles.octagramTemplate.enemySlots = Enumerable.Range(0, 7).Select(i => Child<SoulCircleEnemy>(circles.octagramTemplate.transform, "Enemy" + i)).ToArray();
+			EnemySlots(circles.octagramTemplate);
 			circles.pageNaviIcons = new[] { Child<Image>(circles.transform, "Page1") };
 			circles.pageNaviButtons = new[] { Child<Button>(circles.transform, "Page1Button") };
 
@@ -173,6 +176,11 @@ namespace MivaNia.Example
 		{
 			slot.GetComponent<Button>().targetGraphic = Add<Image>(slot.gameObject);
 			Child<ItemIcon>(slot.transform, "Icon");
+		}
+
+		static void EnemySlots(SoulCircleOctagram octagram)
+		{
+			octagram.enemySlots = Enumerable.Range(0, 7).Select(i => Child<SoulCircleEnemy>(octagram.transform, "Enemy" + i)).ToArray();
 		}
 
 		static void ArrangeSoulIcon(SoulIcon icon)

@@ -20,9 +20,9 @@ namespace MivaNia.Client.Tests
 {
 	/// <summary>
 	/// The dungeon screens of Main's scene on the Unity stand-in, driven by Main against the game
-	/// server stand-in, whose data is its own with dungeon 1-1 drawn by the test (see WriteData):
-	/// the player goes from the garage to the world map and enters dungeon 1-1. The engine's events
-	/// are recorded as Main's dispatcher hands them out.
+	/// server stand-in, whose data is its own with dungeon 1-1 (or another of area 1, alone on the
+	/// map) drawn by the test (see WriteData): the player goes from the garage to the world map and
+	/// enters it. The engine's events are recorded as Main's dispatcher hands them out.
 	/// </summary>
 	class DungeonScene : MetaGameScene, IGameEventHandler
 	{
@@ -83,8 +83,16 @@ namespace MivaNia.Client.Tests
 		/// </summary>
 		public static DungeonScene Enter(Action<JsonObject> editPlayer, GhostData ghost, params JsonObject[] stages)
 		{
+			return Enter(1, editPlayer, ghost, stages);
+		}
+
+		/// <summary>
+		/// As Enter, with the stages as dungeon 1-N.
+		/// </summary>
+		public static DungeonScene Enter(int dungeon, Action<JsonObject> editPlayer, GhostData ghost, params JsonObject[] stages)
+		{
 			var scene = new DungeonScene();
-			string dataDir = WriteData(editPlayer, stages);
+			string dataDir = WriteData(dungeon, editPlayer, stages);
 			scene.Open(dataDir);
 			// The server has read its data.
 			Directory.Delete(dataDir, true);
@@ -93,7 +101,7 @@ namespace MivaNia.Client.Tests
 			if (ghost != null)
 				((WorldMapData)scene.Main.GameEngine.WorldMap).areas[0].dungeons[0].ghosts.Add(ghost);
 			DungeonIcon icon;
-			Assert.IsTrue(scene.WorldMap.TryGetIcon(1, 1, out icon));
+			Assert.IsTrue(scene.WorldMap.TryGetIcon(1, dungeon, out icon));
 			scene.Click(icon.GetComponent<Button>());
 			scene.Click(scene.Popup.enter);
 			scene.WaitForStage();
@@ -140,10 +148,10 @@ namespace MivaNia.Client.Tests
 		}
 
 		/// <summary>
-		/// The stand-in's data with the test's dungeon 1-1, monsters and items, and a hero whose
+		/// The stand-in's data with the test's dungeon 1-N, monsters and items, and a hero whose
 		/// blows always land, carrying a bow, a potion, a bomb, poison and a fireball.
 		/// </summary>
-		static string WriteData(Action<JsonObject> editPlayer, JsonObject[] stages)
+		static string WriteData(int dungeon, Action<JsonObject> editPlayer, JsonObject[] stages)
 		{
 			string source = Path.Combine(AppContext.BaseDirectory, "Data");
 			string dataDir = Path.Combine(Path.GetTempPath(), "dungeon-scene-" + Guid.NewGuid());
@@ -176,9 +184,9 @@ namespace MivaNia.Client.Tests
 				config["items"].AsArray().Add(JsonNode.Parse(item));
 			write("config.json", config);
 
-			var dungeons = new JsonArray { new JsonObject { ["area"] = 1, ["dungeon"] = 1, ["stages"] = new JsonArray(stages.Select(st => st.DeepClone()).ToArray()) } };
+			var dungeons = new JsonArray { new JsonObject { ["area"] = 1, ["dungeon"] = dungeon, ["stages"] = new JsonArray(stages.Select(st => st.DeepClone()).ToArray()) } };
 			write("dungeons.json", dungeons);
-			write("world_map.json", JsonNode.Parse(@"{ ""areas"": [ { ""area"": 1, ""dungeons"": [ { ""area"": 1, ""dungeon"": 1 } ], ""crown_requirements"": [] } ] }"));
+			write("world_map.json", JsonNode.Parse(@"{ ""areas"": [ { ""area"": 1, ""dungeons"": [ { ""area"": 1, ""dungeon"": " + dungeon + @" } ], ""crown_requirements"": [] } ] }"));
 
 			JsonObject player = read("new_player.json").AsObject();
 			// Every tutorial is done, so no tutorial dialog waits on the way.

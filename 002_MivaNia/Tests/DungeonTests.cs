@@ -5,8 +5,11 @@ using System.Text.Json.Nodes;
 using NUnit.Framework;
 using TorvaRio.Math;
 using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
 using MivaNia.Dungeon;
 using MivaNia.Messages;
+using MivaNia.MetaGame;
 
 namespace MivaNia.Client.Tests
 {
@@ -276,7 +279,12 @@ namespace MivaNia.Client.Tests
 		[Test]
 		public void CompletesDungeonAndTakesRewardsBackToGarage()
 		{
-			scene = DungeonScene.Enter(null, DungeonScene.Map(Items("g gold1"), "######", "#hrgx#", "######"));
+			// Dungeon 1-2, past the first, in an area whose soul circle takes rats; the hero is 10 xp
+			// short of level 2, which brings new items to the shop.
+			scene = DungeonScene.Enter(2, player => {
+				DungeonScene.HeroOf(player)["xp"] = 90;
+				player["soul_circles"] = JsonNode.Parse(@"[ { ""area"": 1, ""counters"": [] } ]");
+			}, null, DungeonScene.Map(Items("g gold1"), "######", "#hrgx#", "######"));
 			scene.Swipe(Direction.E);
 			scene.Swipe(Direction.E);
 			scene.Swipe(Direction.E);
@@ -301,7 +309,7 @@ namespace MivaNia.Client.Tests
 			Assert.IsTrue(exit.survived);
 			Assert.AreEqual(1, scene.LoggedRequests("C2S_ExitDungeon"));
 			PlayerData player = scene.ExitResponse.player;
-			var progress = player.world_progress.Single(d => d.area == 1 && d.dungeon == 1);
+			var progress = player.world_progress.Single(d => d.area == 1 && d.dungeon == 2);
 			Assert.AreEqual(WorldMapDungeonState.finished, progress.state);
 			Assert.AreEqual(3, progress.crowns);
 			Assert.AreEqual(exit.xp, player.hero_progress[0].xp);
@@ -309,6 +317,25 @@ namespace MivaNia.Client.Tests
 			Assert.AreEqual(5, player.lives);
 			Assert.IsTrue(scene.RunUntil(() => scene.Events.OfType<MivaNia.MetaGame.HeroGarageStartEvent>().Any(e => e.DungeonExitObject != null), 5));
 			Assert.IsFalse(PlayerPrefs.HasKey(Main.SaveGameKey));
+
+			// The garage shows the rat's soul in the circle, the rewards counting up to the level-up,
+			// and the new items of level 2; then the server's gold and level.
+			Assert.IsTrue(scene.RunUntil(() => SoulCircleDialog.Instance.IsVisible), "no soul circle");
+			scene.Click(SoulCircleDialog.Instance.backButton);
+			MetaGameUI ui = scene.UI;
+			Assert.IsTrue(scene.RunUntil(() => ui.dungeonRewardsDialog.IsRunning));
+			ui.dungeonRewardsDialog.EndCallback(); // until #13
+			Assert.IsTrue(scene.RunUntil(() => ui.levelUp.gameObject.activeSelf), "no level-up");
+			Assert.AreEqual("2", ui.levelUp.level.text);
+			// The dialog stays up a few seconds before a tap closes it.
+			UnityHost.RunFrames(240);
+			((IPointerClickHandler)ui.levelUp).OnPointerClick(new PointerEventData(EventSystem.current));
+			Assert.IsTrue(ui.newItems.gameObject.activeSelf);
+			UnityHost.RunFrames(40);
+			scene.Click(ui.newItems.dismissButtons[0]);
+			Assert.IsTrue(scene.RunUntil(() => !ui.inputBlocker.activeSelf));
+			Assert.AreEqual("2", scene.Garage.levelValue.text);
+			Assert.AreEqual(player.gold.ToString(), ui.statusBar.transform.Find("Gold/Amount").GetComponent<Text>().text);
 		}
 
 		[TestCase(true)]

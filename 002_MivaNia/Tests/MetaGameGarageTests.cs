@@ -1,9 +1,7 @@
 using System.Linq;
 using NUnit.Framework;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using MivaNia.Dungeon;
-using MivaNia.Engine;
 using MivaNia.Messages;
 using MivaNia.MetaGame;
 using MivaNia.Util;
@@ -124,35 +122,6 @@ namespace MivaNia.Client.Tests
 			Assert.AreEqual(abilities.CalcArmor().ToString(), garage.armorValue.text);
 			Assert.AreEqual(abilities.CalcAccuracy().ToString(), garage.accuracyValue.text);
 			Assert.AreEqual(51, scene.Player.gold);
-		}
-
-		[Test]
-		public void ReturningWithAHeroAtTheTopLevelShowsTheLevelUp()
-		{
-			scene.Cheat(new C2S_Cheat { hero_id = "hero1", xp = 1100 });
-			scene.PlayedADungeon("hero1", 100);
-			var exit = new DungeonExitObject {
-				exitEvent = new DungeonExitedEvent { survived = true, areaIndex = 1, dungeonIndex = 1, xpBeforeDungeon = 600, levelBeforeDungeon = 4, xp = 1100, goldBeforeDungeon = scene.Player.gold, gold = scene.Player.gold },
-				exitResponse = new S2C_ExitDungeon()
-			};
-			scene.UI.HandleEvent(new HeroGarageStartEvent { Engine = garage.GarageEngine, Config = scene.Main.GameConfig, DungeonExitObject = exit });
-
-			Assert.IsTrue(scene.RunUntil(() => scene.UI.dungeonRewardsDialog.gameObject.activeSelf));
-			scene.UI.dungeonRewardsDialog.EndCallback();
-			LevelUpDialog levelUp = scene.UI.levelUp;
-			Assert.IsTrue(scene.RunUntil(() => levelUp.gameObject.activeSelf));
-			Assert.AreEqual("5", levelUp.level.text);
-			Assert.AreEqual("5", levelUp.hpUpgrade.text);
-
-			// The dialog stays up a few seconds before a tap closes it.
-			UnityHost.RunFrames(240);
-			((IPointerClickHandler)levelUp).OnPointerClick(new PointerEventData(EventSystem.current));
-			Assert.IsTrue(scene.UI.newItems.gameObject.activeSelf);
-			UnityHost.RunFrames(40);
-			scene.Click(scene.UI.newItems.dismissButtons[0]);
-			Assert.IsTrue(scene.RunUntil(() => !scene.UI.inputBlocker.activeSelf));
-			Assert.AreEqual("5", garage.levelValue.text);
-			Assert.IsTrue(garage.upgradeTraitButtonContainer.activeSelf);
 		}
 
 		[Test]

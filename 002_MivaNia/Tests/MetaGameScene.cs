@@ -204,15 +204,15 @@ namespace MivaNia.Client.Tests
 
 		/// <summary>
 		/// Plays a dungeon run's end as the dungeon screens report it: the hero came out (dead) with
-		/// this energy, so the player is no longer a first-timer.
+		/// this energy, so the player is no longer a first-timer. The garage hears of it on leaving:
+		/// it goes to the map and back.
 		/// </summary>
 		public void PlayedADungeon(string heroId, int energy)
 		{
 			var request = Api.ExitDungeon(new C2S_ExitDungeon { hero = heroId, energy = energy, gold = Player.gold, gems = Player.gems, xp = Hero(heroId).xp,
 				equipped_items = Hero(heroId).Iequipped_items.Cast<EquippedItemConfig>().ToList(), soul_counters = new List<SoulCounter>() });
 			Send(request.Start());
-			Main.GameEngine.UpdatePlayer(request.Response.Value.player);
-			Settle();
+			ReopenGarage();
 		}
 
 		public void Send(Coroutine request)

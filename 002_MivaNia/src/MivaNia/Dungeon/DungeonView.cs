@@ -13,8 +13,8 @@ namespace MivaNia.Dungeon
 	/// <summary>
 	/// The dungeon side of Main. It registers the dungeon screens with the dispatcher, fetches the
 	/// dungeon description from the server when a new run waits for it, and at the end of a run
-	/// removes the run's save, reports the result to the server and raises OnDungeonExited with the
-	/// server's answer.
+	/// removes the run's save, reports the result to the server, takes the player it sends back and
+	/// raises OnDungeonExited with the server's answer.
 	/// </summary>
 	public class DungeonView : MonoBehaviour, IGameEventHandler
 	{
@@ -133,6 +133,7 @@ namespace MivaNia.Dungeon
 				var request = GameAPI.Instance.ExitDungeon(message);
 				yield return request.Start();
 				if (request.Response.Ok) {
+					gameEngine.UpdatePlayer(request.Response.Value.player);
 					OnDungeonExited(ev, request.Response.Value);
 					yield break;
 				}
