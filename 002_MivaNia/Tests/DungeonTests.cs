@@ -6,8 +6,10 @@ using NUnit.Framework;
 using TorvaRio.Math;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.UI;
 using MivaNia.Dungeon;
 using MivaNia.Messages;
+using MivaNia.MetaGame;
 
 namespace MivaNia.Client.Tests
 {
@@ -240,7 +242,9 @@ namespace MivaNia.Client.Tests
 			Assert.IsTrue(Dialogs.campingIndicator.IsOpen);
 			Assert.IsTrue(scene.RunUntil(() => scene.LoggedRequests("C2S_StartCamping") == 1, 5));
 
-			// The speed-up fills the energy for gems and wakes the hero.
+			// The speed-up fills the energy for gems and wakes the hero, also one idle for longer than
+			// camping's initial delay (half a minute), as after a while in the tent.
+			Hero.LastActionPerformedAt -= 60;
 			Dialogs.campingIndicator.speedUpButton.onClick.Invoke();
 			scene.Frames(12);
 			Assert.AreEqual(Hero.MaxEnergy, Hero.Energy);
@@ -276,7 +280,12 @@ namespace MivaNia.Client.Tests
 		[Test]
 		public void CompletesDungeonAndTakesRewardsBackToGarage()
 		{
-			scene = DungeonScene.Enter(null, DungeonScene.Map(Items("g gold1"), "######", "#hrgx#", "######"));
+			// Dungeon 1-2, past the first, in an area whose soul circle takes rats; the hero is 10 xp
+			// short of level 2, which brings new items to the shop.
+			scene = DungeonScene.Enter(2, player => {
+				DungeonScene.HeroOf(player)["xp"] = 90;
+				player["soul_circles"] = JsonNode.Parse(@"[ { ""area"": 1, ""counters"": [] } ]");
+			}, DungeonScene.Map(Items("g gold1"), "######", "#hrgx#", "######"));
 			scene.Swipe(Direction.E);
 			scene.Swipe(Direction.E);
 			scene.Swipe(Direction.E);
@@ -300,7 +309,7 @@ namespace MivaNia.Client.Tests
 			Assert.IsTrue(exit.survived);
 			Assert.AreEqual(1, scene.LoggedRequests("C2S_ExitDungeon"));
 			PlayerData player = scene.ExitResponse.player;
-			var progress = player.world_progress.Single(d => d.area == 1 && d.dungeon == 1);
+			var progress = player.world_progress.Single(d => d.area == 1 && d.dungeon == 2);
 			Assert.AreEqual(WorldMapDungeonState.finished, progress.state);
 			Assert.AreEqual(3, progress.crowns);
 			Assert.AreEqual(exit.xp, player.hero_progress[0].xp);
@@ -308,6 +317,24 @@ namespace MivaNia.Client.Tests
 			Assert.AreEqual(5, player.lives);
 			Assert.IsTrue(scene.RunUntil(() => scene.Events.OfType<MivaNia.MetaGame.HeroGarageStartEvent>().Any(e => e.DungeonExitObject != null), 5));
 			Assert.IsFalse(PlayerPrefs.HasKey(Main.SaveGameKey));
+
+			// The garage shows the rat's soul in the circle, the rewards counting up to the level-up,
+			// and the new items of level 2; then the server's gold and level.
+			Assert.IsTrue(scene.RunUntil(() => SoulCircleDialog.Instance.IsVisible), "no soul circle");
+			scene.Click(SoulCircleDialog.Instance.backButton);
+			MetaGameUI ui = scene.UI;
+			Assert.IsTrue(scene.RunUntil(() => ui.dungeonRewardsDialog.IsRunning));
+			Assert.IsTrue(scene.RunUntil(() => ui.levelUp.gameObject.activeSelf), "no level-up");
+			Assert.AreEqual("2", ui.levelUp.level.text);
+			// The dialog stays up a few seconds before a tap closes it.
+			UnityHost.RunFrames(240);
+			((IPointerClickHandler)ui.levelUp).OnPointerClick(new PointerEventData(EventSystem.current));
+			Assert.IsTrue(ui.newItems.gameObject.activeSelf);
+			UnityHost.RunFrames(40);
+			scene.Click(ui.newItems.dismissButtons[0]);
+			Assert.IsTrue(scene.RunUntil(() => !ui.inputBlocker.activeSelf));
+			Assert.AreEqual("2", scene.Garage.levelValue.text);
+			Assert.AreEqual(player.gold.ToString(), ui.statusBar.transform.Find("Gold/Amount").GetComponent<Text>().text);
 		}
 
 		[Test]
@@ -345,10 +372,10 @@ namespace MivaNia.Client.Tests
 		[TestCase(false)]
 		public void DeadHeroIsRevivedOrGivesUp(bool revive)
 		{
-			scene = DungeonScene.Enter(player => DungeonScene.HeroOf(player)["agility"] = 0, DungeonScene.Map("######", "#hb.x#", "######"));
+			scene = DungeonScene.Enter(player => DungeonScene.HeroOf(player)["agility"] = 0, DungeonScene.Map("###T####", "#....o.#", "#hb...x#", "#......#", "########"));
 			DeathScreen deathScreen = scene.View.deathScreen;
 
-			// The brute next door strikes the waiting hero down.
+			// The brute next door strikes the waiting hero down, while the orc comes nearer.
 			for (int i = 0; i < 10 && Hero.HP > 0; i++) {
 				Dock.skipTurnButton.onClick.Invoke();
 				scene.Frames(12);
@@ -379,6 +406,10 @@ namespace MivaNia.Client.Tests
 				Assert.AreEqual(5, Hero.NextReviveCost);
 				Assert.IsTrue(scene.Anim(Hero).rageIndicator.activeSelf);
 				Assert.IsFalse(Dialogs.deathOverlay.gameObject.activeSelf);
+				// The orc, whose turn came after the brute's, has stepped on: every actor is drawn
+				// on its tile.
+				foreach (Actor actor in Stage.Actors)
+					Assert.AreEqual(actor.Position, Vector2Tile(scene.Anim(actor).transform.localPosition), actor.Id);
 			} else {
 				// Giving up ends the run; the server is told it was not survived.
 				deathScreen.giveUpButton.onClick.Invoke();

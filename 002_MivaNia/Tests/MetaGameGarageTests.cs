@@ -2,9 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using NUnit.Framework;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using MivaNia.Dungeon;
-using MivaNia.Engine;
 using MivaNia.Messages;
 using MivaNia.MetaGame;
 using MivaNia.Util;
@@ -51,6 +49,9 @@ namespace MivaNia.Client.Tests
 
 			Assert.AreEqual("hero2", garage.GarageEngine.SelectedHero.id);
 			Assert.AreEqual("1", garage.strenghtValue.text);
+			// The combat stats are hero2's, as the dungeon reckons them.
+			Assert.AreEqual("3", garage.accuracyValue.text);
+			Assert.AreEqual("1", garage.meleeHurtValue.text);
 			Assert.IsTrue(garage.heroLockedOverlay.gameObject.activeSelf);
 		}
 
@@ -63,6 +64,7 @@ namespace MivaNia.Client.Tests
 
 			Assert.IsTrue(garage.gameObject.activeSelf);
 			Assert.AreEqual("shield1", Icon(garage.rightArm));
+			Assert.AreEqual("2", garage.armorValue.text);
 			Assert.AreEqual(35, scene.Player.gold);
 
 			scene.GoToWorldMap();
@@ -121,34 +123,6 @@ namespace MivaNia.Client.Tests
 			Assert.AreEqual(abilities.CalcArmor().ToString(), garage.armorValue.text);
 			Assert.AreEqual(abilities.CalcAccuracy().ToString(), garage.accuracyValue.text);
 			Assert.AreEqual(51, scene.Player.gold);
-		}
-
-		[Test]
-		public void ReturningWithAHeroAtTheTopLevelShowsTheLevelUp()
-		{
-			scene.Cheat(new C2S_Cheat { hero_id = "hero1", xp = 1100 });
-			scene.PlayedADungeon("hero1", 100);
-			var exit = new DungeonExitObject {
-				exitEvent = new DungeonExitedEvent { survived = true, areaIndex = 1, dungeonIndex = 1, xpBeforeDungeon = 600, levelBeforeDungeon = 4, xp = 1100, goldBeforeDungeon = scene.Player.gold, gold = scene.Player.gold },
-				exitResponse = new S2C_ExitDungeon()
-			};
-			scene.UI.HandleEvent(new HeroGarageStartEvent { Engine = garage.GarageEngine, Config = scene.Main.GameConfig, DungeonExitObject = exit });
-
-			Assert.IsTrue(scene.RunUntil(() => scene.UI.dungeonRewardsDialog.gameObject.activeSelf));
-			LevelUpDialog levelUp = scene.UI.levelUp;
-			Assert.IsTrue(scene.RunUntil(() => levelUp.gameObject.activeSelf));
-			Assert.AreEqual("5", levelUp.level.text);
-			Assert.AreEqual("5", levelUp.hpUpgrade.text);
-
-			// The dialog stays up a few seconds before a tap closes it.
-			UnityHost.RunFrames(240);
-			((IPointerClickHandler)levelUp).OnPointerClick(new PointerEventData(EventSystem.current));
-			Assert.IsTrue(scene.UI.newItems.gameObject.activeSelf);
-			UnityHost.RunFrames(40);
-			scene.Click(scene.UI.newItems.dismissButtons[0]);
-			Assert.IsTrue(scene.RunUntil(() => !scene.UI.inputBlocker.activeSelf));
-			Assert.AreEqual("5", garage.levelValue.text);
-			Assert.IsTrue(garage.upgradeTraitButtonContainer.activeSelf);
 		}
 
 		[Test]

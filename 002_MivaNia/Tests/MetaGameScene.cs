@@ -219,7 +219,7 @@ namespace MivaNia.Client.Tests
 		/// <summary>
 		/// Plays a dungeon run's end as the dungeon screens report it: the hero came out of dungeon 1-1
 		/// (dead, or alive having done all of it) with this energy, so the player is no longer a
-		/// first-timer.
+		/// first-timer. The garage hears of it on leaving: it goes to the map and back.
 		/// </summary>
 		public void PlayedADungeon(string heroId, int energy, bool survived = false)
 		{
@@ -227,8 +227,7 @@ namespace MivaNia.Client.Tests
 				hero = heroId, energy = energy, gold = Player.gold, gems = Player.gems, xp = Hero(heroId).xp,
 				equipped_items = Hero(heroId).Iequipped_items.Cast<EquippedItemConfig>().ToList(), soul_counters = new List<SoulCounter>() });
 			Send(request.Start());
-			Main.GameEngine.UpdatePlayer(request.Response.Value.player);
-			Settle();
+			ReopenGarage();
 		}
 
 		public void Send(Coroutine request)
