@@ -322,7 +322,7 @@ namespace MivaNia.GameServer
 		}
 
 		/// <summary>
-		/// There are no other players, so there is no camper to give energy to.
+		/// The stand-in lists no campers on the map, so there is no camper to give energy to.
 		/// </summary>
 		public S2C_DonateEnergy Answer(Session session, C2S_DonateEnergy request)
 		{
