@@ -328,7 +328,7 @@ namespace MivaNia.Client.Tests
 			Assert.AreEqual("2", ui.levelUp.level.text);
 			// The dialog stays up a few seconds before a tap closes it.
 			UnityHost.RunFrames(240);
-			((IPointerClickHandler)ui.levelUp).OnPointerClick(new PointerEventData(EventSystem.current));
+			Tap(ui.levelUp);
 			Assert.IsTrue(ui.newItems.gameObject.activeSelf);
 			UnityHost.RunFrames(40);
 			scene.Click(ui.newItems.dismissButtons[0]);
