@@ -226,7 +226,6 @@ namespace MivaNia.Dungeon
             int hurt = Actor.CalcTotalStrength() + itemDamage;
             if (Actor.Skill == HeroSkill.ranged)
             {
-                accuracy += Stage.GameConfig.Ivariables.skill_ranged_bonus_accuracy;
                 hurt += Stage.GameConfig.Ivariables.skill_ranged_bonus_hurt;
             }
 
