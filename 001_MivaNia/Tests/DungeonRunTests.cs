@@ -114,6 +114,18 @@ namespace MivaNia.Test
 		}
 
 		[Test]
+		public void PropAgainstWallIsHitUntilItsHPRunOut()
+		{
+			Enter(null, TestDungeons.Stage("#####", "#xhb#", "#####"));
+
+			// Strength 50 against the barrel's 100 HP: the first hit leaves it standing.
+			Assert.AreEqual(50, Move(Direction.E).OfType<StageActorHitPropEvent>().Single().damage);
+			Assert.AreEqual(50, Stage.GetItemsAt(new IntVec2(3, 1)).Single().HP);
+			Assert.IsNotEmpty(Move(Direction.E).OfType<StageActorBreakPropEvent>());
+			Assert.IsEmpty(Stage.GetItemsAt(new IntVec2(3, 1)));
+		}
+
+		[Test]
 		public void DoorsOpenUnlockWithKeyAndPick()
 		{
 			Enter(null, TestDungeons.Stage("##########", "#hk+.L.Lx#", "##########"));

@@ -49,7 +49,8 @@ namespace MivaNia.Test
 				new ItemConfig { id = "bomb1", itemclass = ItemClass.item, target = ItemTarget.area, damage = 5, range = 1 },
 				new ItemConfig { id = "poison1", itemclass = ItemClass.item, target = ItemTarget.actor, speciality = ItemSpeciality.poison, duration = 5 },
 				new ItemConfig { id = "bow1", itemclass = ItemClass.weapon, damage = 2, range = 5, ammo = 20, speciality = ItemSpeciality.poison, duration = 3 },
-				new ItemConfig { id = "dagger1", itemclass = ItemClass.weapon, damage = 1, speciality = ItemSpeciality.poison, duration = 3 }
+				new ItemConfig { id = "dagger1", itemclass = ItemClass.weapon, damage = 1, speciality = ItemSpeciality.poison, duration = 3 },
+				new ItemConfig { id = "barrel1", itemclass = ItemClass.prop, hp = 100 }
 			});
 			return config;
 		}
@@ -95,7 +96,7 @@ namespace MivaNia.Test
 		/// <summary>
 		/// Rows run from north to south (y = 0 is the last row). '#' wall, 'T' torch lighting the tile
 		/// south of it, '+' closed door, 'L' locked door; any other character is room floor, where 'h'
-		/// is the start, 'x' the exit, 'r' a rat, 'o' an orc, 'k' a key and 'p' an energy potion.
+		/// is the start, 'x' the exit, 'r' a rat, 'o' an orc, 'k' a key, 'p' an energy potion and 'b' a barrel.
 		/// </summary>
 		public static StageDescription Stage(params string[] rows)
 		{
@@ -114,8 +115,8 @@ namespace MivaNia.Test
 						stage.end_pos = pos;
 					else if (c == 'r' || c == 'o')
 						stage.monsters.Add(new MonsterDescription { position = pos, race_id = c == 'r' ? "rat" : "orc", loot_items = new List<string>() });
-					else if (c == 'k' || c == 'p')
-						stage.items.Add(new ItemDescription { position = pos, item_id = c == 'k' ? "key1" : "potion14" });
+					else if (c == 'k' || c == 'p' || c == 'b')
+						stage.items.Add(new ItemDescription { position = pos, item_id = c == 'k' ? "key1" : c == 'p' ? "potion14" : "barrel1" });
 				}
 			}
 			return stage;

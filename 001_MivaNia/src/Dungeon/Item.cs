@@ -24,10 +24,10 @@ namespace MivaNia.Dungeon
             Ticks = ticks;
 
             // These assignments override the placeholder values set above, so a new item always
-            // starts with Weight 0, WeightForMonster 3 and HP 20, whatever itemConfig.hp holds.
+            // starts with Weight 0, WeightForMonster 3 and the HP given by itemConfig.hp.
             Weight = 0;
             WeightForMonster = 3;
-            HP = 20;
+            HP = itemConfig.hp;
 
             // Config is set last; nothing above reads it.
             Config = itemConfig;
