@@ -1171,9 +1171,10 @@ namespace MivaNia.Dungeon
 
         private ActionBase AttackBlind(Direction dir)
         {
-            // Looks for a victim at the shape's far corner plus one step in the given direction.
+            // Looks for a victim one step beyond the shape's edge that faces the given direction.
             // Example: a 2x2 monster at (5,5) attacking E checks (7,6).
-            var tgt = stage.GetActorAt(Position + new IntVec2(Shape.Width - 1, Shape.Height - 1) + dir.ToIntVec2());
+            var step = dir.ToIntVec2();
+            var tgt = stage.GetActorAt(Position + new IntVec2(step.x < 0 ? 0 : Shape.Width - 1, step.y < 0 ? 0 : Shape.Height - 1) + step);
             if(tgt != null)
             {
                 return new AttackAction(dir, tgt);
