@@ -99,7 +99,6 @@ namespace MivaNia.Dungeon
 			int strength = Actor.CalcTotalStrength();
 			if (Actor.Skill == Messages.HeroSkill.ranged)
 			{
-				accuracy += Stage.GameConfig.Ivariables.skill_ranged_bonus_accuracy;
 				strength += Stage.GameConfig.Ivariables.skill_ranged_bonus_hurt;
 			}
 
