@@ -798,6 +798,10 @@ namespace MivaNia.Dungeon
                             actions.Insert(0, a);
                             ret = PerformAction(a, events);
                         }
+                        else
+                        {
+                            ret = new ActionResult { done = false, succeeded = false };
+                        }
                     }
                         
                     // Hero events are processed, which updates line of sight, before visibility is
