@@ -209,6 +209,19 @@ namespace MivaNia.Test
 		}
 
 		[Test]
+		public void FireballKillsItsTargetOnce()
+		{
+			Enter(h => h.equipped_items.Add(new EquippedItemConfig { item = config.items.Find(i => i.id == "fireball1"), slot_type = EquipSlotType.magic, slot_index = 0 }),
+				TestDungeons.Stage("#####", "#hrx#", "#####"));
+			Monster rat = Monster("rat");
+
+			var events = Act(new UseItemOnActorAction(ItemBagType.Spells, 0, Hero.ItemBags[ItemBagType.Spells].Get(0), rat));
+			Assert.AreSame(rat, events.OfType<StageActorDiedEvent>().Single().actor);
+			Assert.AreEqual(10, Hero.XP);
+			CollectionAssert.AreEqual(new[] { "rat" }, Hero.ActorsKilled);
+		}
+
+		[Test]
 		public void ShotHitsAndPoisonsMonsterThatThenComesCloser()
 		{
 			Enter(null, TestDungeons.Stage("###T###", "#.....#", "#h..o.#", "#....x#", "#######"));

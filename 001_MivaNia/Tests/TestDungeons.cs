@@ -50,7 +50,8 @@ namespace MivaNia.Test
 				new ItemConfig { id = "poison1", itemclass = ItemClass.item, target = ItemTarget.actor, speciality = ItemSpeciality.poison, duration = 5 },
 				new ItemConfig { id = "bow1", itemclass = ItemClass.weapon, damage = 2, range = 5, ammo = 20, speciality = ItemSpeciality.poison, duration = 3 },
 				new ItemConfig { id = "dagger1", itemclass = ItemClass.weapon, damage = 1, speciality = ItemSpeciality.poison, duration = 3 },
-				new ItemConfig { id = "barrel1", itemclass = ItemClass.prop, hp = 100 }
+				new ItemConfig { id = "barrel1", itemclass = ItemClass.prop, hp = 100 },
+				new ItemConfig { id = "fireball1", itemclass = ItemClass.magic, target = ItemTarget.actor, speciality = ItemSpeciality.fireball, damage = 5 }
 			});
 			return config;
 		}

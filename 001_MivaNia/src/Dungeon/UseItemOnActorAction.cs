@@ -89,9 +89,9 @@ namespace MivaNia.Dungeon
                 item = item,
                 tgtActor = tgtActor
             });
-            // A fireball can already have run death handling inside ApplySpellToActor, so this
-            // check can run OnActorDeath a second time for the same target.
-            if (tgtActor.HP <= 0)
+            // A spell's fireball or blast already runs death handling inside ApplySpellToActor,
+            // so it is left out here for spells.
+            if (tgtActor.HP <= 0 && item.Config.itemclass != MivaNia.Messages.ItemClass.magic)
                 OnActorDeath(Stage, tgtActor, Actor, events, null, ActorDeathType.AppliedItem);
 
             return Success();
@@ -135,10 +135,9 @@ namespace MivaNia.Dungeon
                     int buffDuration = itemCfg.duration + (int)Math.Round((double)(casterMagic * stage.GameConfig.Ivariables.magic_duration_addition_per_caster_magic_point));
                     if (actor.Id != tgtActor.Id)
                     {
-                        // The per-point target bonus is rounded before it is multiplied by
-                        // targetMagic. For example, 0.4 rounds to 0 and adds nothing, while 0.6
-                        // rounds to 1 and adds targetMagic.
-                        buffDuration += targetMagic * (int)Math.Round((double)stage.GameConfig.Ivariables.magic_duration_addition_per_target_magic_point);
+                        // The per-point target bonus is multiplied by targetMagic and the product
+                        // is rounded.
+                        buffDuration += (int)Math.Round((double)(targetMagic * stage.GameConfig.Ivariables.magic_duration_addition_per_target_magic_point));
                     }
                     if (itemCfg.speciality == MivaNia.Messages.ItemSpeciality.repulsiveness)
                     {
