@@ -64,7 +64,7 @@ namespace MivaNia.Messages
 		public int dungeon {get;set;}
 		public global::System.Collections.Generic.List<StageDescription> stages {get;set;}
 		// Helper that returns stages in the required interface format.
-		public global::System.Collections.Generic.IEnumerable<IStageDescription> Istages { get { return stages.ToArray(); } }
+		public global::System.Collections.Generic.IEnumerable<IStageDescription> Istages { get { return stages == null ? null : stages.ToArray(); } }
 		
 		/// <summary>
 		/// Reads fields until end of stream, so the stream must hold exactly one message with no
