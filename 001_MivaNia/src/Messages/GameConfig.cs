@@ -36,8 +36,8 @@ namespace MivaNia.Messages {
         SilentOrbit.ProtocolBuffers.ProtocolParser.WriteStringX(stream, instance.hash);
       }
       if (instance.Ilevels != null) {
-        // The Ilevels getter calls ToArray on levels, so levels must be non-null whenever this
-        // runs. The same holds for every list field below.
+        // The Ilevels getter returns null when levels is unset, so the field is then left out.
+        // The same holds for every list field below.
         foreach (var element in instance.Ilevels) {
           // Key byte 82 is field 10 with wire type 2 (10 << 3 | 2). Each element gets its own key
           // and length.
@@ -222,27 +222,27 @@ namespace MivaNia.Messages {
     public System.Collections.Generic.IEnumerable<IPlayerLevelConfig> Ilevels {
       // Returns a fresh array copy of the list. Enumerating it during Serialize is not affected by
       // later changes to the list.
-      get { return levels.ToArray(); }
+      get { return levels == null ? null : levels.ToArray(); }
     }
     
     public System.Collections.Generic.List<HeroConfig> heros { get; set; }
     public System.Collections.Generic.IEnumerable<IHeroConfig> Iheros {
-      get { return heros.ToArray(); }
+      get { return heros == null ? null : heros.ToArray(); }
     }
     
     public System.Collections.Generic.List<ItemConfig> items { get; set; }
     public System.Collections.Generic.IEnumerable<IItemConfig> Iitems {
-      get { return items.ToArray(); }
+      get { return items == null ? null : items.ToArray(); }
     }
     
     public System.Collections.Generic.List<MonsterConfig> monsters { get; set; }
     public System.Collections.Generic.IEnumerable<IMonsterConfig> Imonsters {
-      get { return monsters.ToArray(); }
+      get { return monsters == null ? null : monsters.ToArray(); }
     }
     
     public System.Collections.Generic.List<L10NConfig> localizations { get; set; }
     public System.Collections.Generic.IEnumerable<IL10NConfig> Ilocalizations {
-      get { return localizations.ToArray(); }
+      get { return localizations == null ? null : localizations.ToArray(); }
     }
     
     /// <summary>
@@ -256,17 +256,17 @@ namespace MivaNia.Messages {
     
     public System.Collections.Generic.List<TraitUpgradeConfig> trait_upgrades { get; set; }
     public System.Collections.Generic.IEnumerable<ITraitUpgradeConfig> Itrait_upgrades {
-      get { return trait_upgrades.ToArray(); }
+      get { return trait_upgrades == null ? null : trait_upgrades.ToArray(); }
     }
     
     public System.Collections.Generic.List<SoulCircleConfig> soul_circles { get; set; }
     public System.Collections.Generic.IEnumerable<ISoulCircleConfig> Isoul_circles {
-      get { return soul_circles.ToArray(); }
+      get { return soul_circles == null ? null : soul_circles.ToArray(); }
     }
     
     public System.Collections.Generic.List<ShopCoinItemConfig> shop_coin_items { get; set; }
     public System.Collections.Generic.IEnumerable<IShopCoinItemConfig> Ishop_coin_items {
-      get { return shop_coin_items.ToArray(); }
+      get { return shop_coin_items == null ? null : shop_coin_items.ToArray(); }
     }
     
     public static GameConfig Deserialize(System.IO.Stream stream) {
