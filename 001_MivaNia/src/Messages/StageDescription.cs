@@ -157,10 +157,10 @@ namespace MivaNia.Messages
 		public IStagePosition Iend_pos { get { return end_pos; } }
 		public global::System.Collections.Generic.List<MonsterDescription> monsters {get;set;}
 		// Helper that returns monsters in the required interface format.
-		public global::System.Collections.Generic.IEnumerable<IMonsterDescription> Imonsters { get { return monsters.ToArray(); } }
+		public global::System.Collections.Generic.IEnumerable<IMonsterDescription> Imonsters { get { return monsters == null ? null : monsters.ToArray(); } }
 		public global::System.Collections.Generic.List<ItemDescription> items {get;set;}
 		// Helper that returns items in the required interface format.
-		public global::System.Collections.Generic.IEnumerable<IItemDescription> Iitems { get { return items.ToArray(); } }
+		public global::System.Collections.Generic.IEnumerable<IItemDescription> Iitems { get { return items == null ? null : items.ToArray(); } }
 		
 		public static StageDescription Deserialize(global::System.IO.Stream stream)
 		{
