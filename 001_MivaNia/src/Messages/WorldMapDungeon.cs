@@ -45,7 +45,7 @@ namespace MivaNia.Messages
 
 		/// <summary>
 		/// Every scalar is always written, even at its default. Ghosts, inhabitants and monsters
-		/// must be non-null because their I-properties call ToArray.
+		/// may be null, in which case they are not written.
 		/// </summary>
 		public static void Serialize(Stream stream, IWorldMapDungeon instance)
 		{
@@ -174,8 +174,8 @@ namespace MivaNia.Messages
 		{ 
 			get
 			{
-				// Snapshot copy. A null ghosts list throws during Serialize.
-				return ghosts.ToArray();
+				// Snapshot copy. A null ghosts list gives null.
+				return ghosts == null ? null : ghosts.ToArray();
 			}
 		}
 
@@ -185,7 +185,7 @@ namespace MivaNia.Messages
 		{ 
 			get
 			{
-				return inhabitants.ToArray();
+				return inhabitants == null ? null : inhabitants.ToArray();
 			}
 		}
 		public bool key_master { get; set; }
@@ -198,7 +198,7 @@ namespace MivaNia.Messages
 		{ 
 			get
 			{
-				return monsters.ToArray();
+				return monsters == null ? null : monsters.ToArray();
 			}
 		}
 		public int attempts { get; set; }
