@@ -28,6 +28,7 @@ public class DoorAnimator : MonoBehaviour
         private Animator animator;
         private Vector2[] vertices;
         private ushort[] triangles;
+        private Sprite doorSpriteCopy;
         private bool lockPickAnimating;
         private float lockPickCurrentValue;
         private float lockPickTargetValue;
@@ -43,6 +44,10 @@ public class DoorAnimator : MonoBehaviour
         private void Awake()
         {
             animator = GetComponent<Animator>();
+
+            // The door gets its own sprite copy so cropping it leaves other doors untouched.
+            doorSpriteCopy = Instantiate(doorRenderer.sprite);
+            doorRenderer.sprite = doorSpriteCopy;
 
             // Quad in sprite pixel space covering the whole rect, drawn as triangles 0-1-2 and
             // 0-2-3.
@@ -111,10 +116,16 @@ public class DoorAnimator : MonoBehaviour
                 vertices[1] = new Vector2(rect.width, Mathf.Clamp(-yOffset * pixelsPerUnit, 0, rect.height));
                 vertices[2] = new Vector2(rect.width, rect.height);
                 vertices[3] = new Vector2(0, rect.height);
-                // OverrideGeometry changes the Sprite object itself, so every renderer using this
-                // sprite gets the cropped shape.
+                // OverrideGeometry changes the Sprite object itself; this door uses its own copy
+                // made in Awake.
                 doorRenderer.sprite.OverrideGeometry(vertices, triangles);
             }
+        }
+
+        private void OnDestroy()
+        {
+            if (doorSpriteCopy != null)
+                Destroy(doorSpriteCopy);
         }
 
         /// <summary>
