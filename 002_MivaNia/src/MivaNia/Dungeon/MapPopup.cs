@@ -63,7 +63,7 @@ namespace MivaNia.Dungeon
                     {
                         // Names are the zero-padded pool index, e.g. 0007.
                         GameObject go = new GameObject(string.Format("{0:D4}", tilePtr));
-                        go.transform.SetParent(mapRect);
+                        go.transform.SetParent(mapRect, false);
                         image = go.AddComponent<Image>();
                         tiles.Add(image);
                     }
