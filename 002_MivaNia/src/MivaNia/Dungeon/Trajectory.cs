@@ -117,9 +117,9 @@ public class Trajectory : MonoBehaviour {
 		}
 
 		if (highlightRoot != null) {
-			// The highlight function is called only on this path, so it must be non-null whenever
-			// the target is hidden because it is obstructed.
-			if (unobstructedTarget && highlightFunc == null) {
+			// The highlight function is called only on this path, and only when the target is
+			// shown and a function is supplied.
+			if (!unobstructedTarget || highlightFunc == null) {
 				highlightRoot.gameObject.SetActive(false);
 			} else {
 				highlightRoot.gameObject.SetActive(true);
