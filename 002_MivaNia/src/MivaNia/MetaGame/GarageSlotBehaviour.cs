@@ -60,6 +60,7 @@ namespace MivaNia.MetaGame {
         public void SetIcon(string itemId) {
             if (string.IsNullOrEmpty(itemId)) {
                 itemIcon.gameObject.SetActive(false);
+                itemIcon.itemId = itemId;
                 UpdateSprites(sprites.up, sprites.down);
                 slotPlus.enabled = true;
             } else {
