@@ -415,13 +415,14 @@ namespace MivaNia.MetaGame
         int ItemClosestTo(float pos)
         {
             int attemptedSlotIndex = Mathf.FloorToInt(pos / slotSize.x);
+            int heroCount = heroConfigs != null ? heroConfigs.Count : icons.Count - 2 * padding;
             if (attemptedSlotIndex < padding)
             {
                 return padding;
             }
-            else if (attemptedSlotIndex > icons.Count - 1 - padding)
+            else if (attemptedSlotIndex > heroCount - 1 + padding)
             {
-                return icons.Count - 1 - padding;
+                return heroCount - 1 + padding;
             }
             return attemptedSlotIndex;
         }
