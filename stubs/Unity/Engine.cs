@@ -181,6 +181,8 @@ namespace UnityEngine
 		public string error { get { return "no network"; } }
 		public Texture2D texture { get { return null; } }
 
+		public void Dispose() { }
+
 		bool IEnumerator.MoveNext() { return false; }
 		object IEnumerator.Current { get { return null; } }
 		void IEnumerator.Reset() { }

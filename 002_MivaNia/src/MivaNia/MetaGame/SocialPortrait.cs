@@ -133,19 +133,23 @@ namespace MivaNia.MetaGame
             
             yield return www;
             
+            var downloaded = www.error == null ? www.texture : null;
             if (www.error != null)
             {
             }
-            else if (www.texture != null)
+            else if (downloaded != null)
             {
                 // Copies the pixels into a texture owned here, so the cache does not keep the
                 // download's texture.
-                var tex = new Texture2D(www.texture.width, www.texture.height);
-                tex.SetPixels32(www.texture.GetPixels32());
+                var tex = new Texture2D(downloaded.width, downloaded.height);
+                tex.SetPixels32(downloaded.GetPixels32());
                 tex.Apply();
+                Destroy(downloaded);
                 
                 portraits[id] = tex;
             }
+
+            www.Dispose();
 
             // Runs on failure too, so a broken URL leaves the queue instead of blocking it.
             pendingGooglePlayPictureRequests.Remove(id);
