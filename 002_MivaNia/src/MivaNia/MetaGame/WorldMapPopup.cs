@@ -205,6 +205,11 @@ namespace MivaNia.MetaGame
                 soulsArea.SetActive(false);
             }
 
+            foreach (var action in onHide) {
+                action();
+            }
+            onHide.Clear();
+
             // A null leaderboard or one with no entries hides the whole highscores block.
             if (leaderboard != null && leaderboard.entries.Any()) {
                 highscores.gameObject.SetActive(true);
@@ -229,8 +234,8 @@ namespace MivaNia.MetaGame
                         portrait.Clear();
                     }
 
-                    // Each clone is destroyed on Hide. Calling Setup again while visible, as a
-                    // localization change does, adds a second set of rows until the next Hide.
+                    // Each clone is destroyed on Hide, or when Setup runs again before rebuilding
+                    // the rows.
                     onHide.Add(() => { Destroy(entryObj); });
                     place++;
                 }
