@@ -775,7 +775,7 @@ namespace MivaNia.MetaGame
                 IDungeonLocation location = goldDrop.Ilocation;
                 var player = friendProgress.friends.Where(f => goldDrop.Iplayer_info != null && f.id == goldDrop.Iplayer_info.id).FirstOrDefault();
                 if (player == null) continue;
-                if (location == null)
+                if (location == null && player.location != null)
                 {
                     location = player.location.current_dungeon;
                     if (location == null) location = player.location.last_dungeon_finished;
