@@ -28,8 +28,14 @@ public class SplineBehaviour : MonoBehaviour {
 			
 			// Extra end knots are extrapolated so the curve passes through the first and last
 			// child. Example: children at x 0, 10, 20 give knots[0] at x -5.
-			knots[0] = knots[1] - (knots[2] + 0.5f * (knots[2] - knots[3]) - knots[1]);
-			knots[knotsLength - 1] = knots[knotsLength - 2] - (knots[knotsLength - 3] + 0.5f * (knots[knotsLength - 3] - knots[knotsLength - 4]) - knots[knotsLength - 2]);
+			if (knotsLength == 4) {
+				knots[0] = knots[1] - (knots[2] - knots[1]);
+				knots[3] = knots[2] + (knots[2] - knots[1]);
+			}
+			else {
+				knots[0] = knots[1] - (knots[2] + 0.5f * (knots[2] - knots[3]) - knots[1]);
+				knots[knotsLength - 1] = knots[knotsLength - 2] - (knots[knotsLength - 3] + 0.5f * (knots[knotsLength - 3] - knots[knotsLength - 4]) - knots[knotsLength - 2]);
+			}
 		}
 		
 		float steppedT = Mathf.Clamp01(t);
@@ -66,8 +72,14 @@ public class SplineBehaviour : MonoBehaviour {
 
 		var knotsLength = knots.Length;
 
-		knots[0] = knots[1] - (knots[2] + 0.5f * (knots[2] - knots[3]) - knots[1]);
-		knots[knotsLength - 1] = knots[knotsLength - 2] - (knots[knotsLength - 3] + 0.5f * (knots[knotsLength - 3] - knots[knotsLength - 4]) - knots[knotsLength - 2]);
+		if (knotsLength == 4) {
+			knots[0] = knots[1] - (knots[2] - knots[1]);
+			knots[3] = knots[2] + (knots[2] - knots[1]);
+		}
+		else {
+			knots[0] = knots[1] - (knots[2] + 0.5f * (knots[2] - knots[3]) - knots[1]);
+			knots[knotsLength - 1] = knots[knotsLength - 2] - (knots[knotsLength - 3] + 0.5f * (knots[knotsLength - 3] - knots[knotsLength - 4]) - knots[knotsLength - 2]);
+		}
 
 		Gizmos.color = Color.white;
 		// Knots are anchored positions added to this world position, so the drawing assumes those
