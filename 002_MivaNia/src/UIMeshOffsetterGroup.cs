@@ -12,8 +12,9 @@ public class UIMeshOffsetterGroup : MonoBehaviour {
 		// Includes inactive children; graphics added after Awake get no offsetter.
 		var graphics = GetComponentsInChildren<Graphic> (true);
 		foreach (var g in graphics) {
-			var comp = g.gameObject.GetComponent<UIMeshOffsetter> () ??
-				g.gameObject.AddComponent<UIMeshOffsetter> ();
+			var comp = g.gameObject.GetComponent<UIMeshOffsetter> ();
+			if (comp == null)
+				comp = g.gameObject.AddComponent<UIMeshOffsetter> ();
 			comp.offset = offset;
 		}
 		prevOffset = offset;
