@@ -611,7 +611,7 @@ namespace MivaNia.Messages
         }
 
         // The `.ToArray()` prevents odd errors when nothing is in the colleciton
-        public System.Collections.Generic.IEnumerable<ISerializableBuff> IBuffs { get { return Buffs.ToArray(); } }
+        public System.Collections.Generic.IEnumerable<ISerializableBuff> IBuffs { get { return Buffs == null ? null : Buffs.ToArray(); } }
 
         public SerializableMonsterState MonsterState
         {
@@ -643,9 +643,9 @@ namespace MivaNia.Messages
         }
 
         /// <summary>
-        /// Gives an array copy of ActorsKilled, like IBuffs. ActorsKilled must be set.
+        /// Gives an array copy of ActorsKilled, like IBuffs, or null when it is unset.
         /// </summary>
-        public System.Collections.Generic.IEnumerable<string> IActorsKilled { get { return ActorsKilled.ToArray(); } }
+        public System.Collections.Generic.IEnumerable<string> IActorsKilled { get { return ActorsKilled == null ? null : ActorsKilled.ToArray(); } }
 
         public int GoldCollected
         {

@@ -181,7 +181,7 @@ namespace MivaNia.Messages {
         stream.WriteByte(176);
         stream.WriteByte(1);
         global::SilentOrbit.ProtocolBuffers.ProtocolParser.WriteUInt64(stream, (ulong)instance.initial_lives);
-        // initial_name is the only field that can be left out entirely. When it is null nothing is
+        // initial_name, like a null list, can be left out entirely. When it is null nothing is
         // written, and a reader then keeps whatever initial_name its target instance already had,
         // which is null for a fresh one.
         if (instance.initial_name != null) {
@@ -580,9 +580,8 @@ namespace MivaNia.Messages {
     }
     
     /// <summary>
-    /// The constructor leaves all six lists null; only the Deserialize methods create them. An
-    /// instance built with new and filled by hand needs these lists assigned before Serialize runs,
-    /// because the I-prefixed getters call ToArray on them.
+    /// The constructor leaves all six lists null; only the Deserialize methods create them. A list
+    /// left null is not written by Serialize.
     /// </summary>
     public VariableConfig() {}
 
@@ -603,15 +602,15 @@ namespace MivaNia.Messages {
     /// Returns an array copy of the list, so Serialize enumerates a snapshot of it.
     /// </summary>
     public global::System.Collections.Generic.IEnumerable<int> Iprop_health {
-      get { return prop_health.ToArray(); }
+      get { return prop_health == null ? null : prop_health.ToArray(); }
     }
     public global::System.Collections.Generic.List<int> prop_strength { get; set; }
     public global::System.Collections.Generic.IEnumerable<int> Iprop_strength {
-      get { return prop_strength.ToArray(); }
+      get { return prop_strength == null ? null : prop_strength.ToArray(); }
     }
     public global::System.Collections.Generic.List<int> prop_strength_monster { get; set; }
     public global::System.Collections.Generic.IEnumerable<int> Iprop_strength_monster {
-      get { return prop_strength_monster.ToArray(); }
+      get { return prop_strength_monster == null ? null : prop_strength_monster.ToArray(); }
     }
     public int energy_cost_movement { get; set; }
     public int energy_cost_attack { get; set; }
@@ -653,7 +652,7 @@ namespace MivaNia.Messages {
     public float monster_ranged_flee_probability_per_distance { get; set; }
     public global::System.Collections.Generic.List<int> monster_loot_amount_chances { get; set; }
     public global::System.Collections.Generic.IEnumerable<int> Imonster_loot_amount_chances {
-      get { return monster_loot_amount_chances.ToArray(); }
+      get { return monster_loot_amount_chances == null ? null : monster_loot_amount_chances.ToArray(); }
     }
     public int monster_loot_max_level_below { get; set; }
     public float monster_speech_chance { get; set; }
@@ -686,7 +685,7 @@ namespace MivaNia.Messages {
     public int purchase_lives_price_gems { get; set; }
     public global::System.Collections.Generic.List<int> revive_costs { get; set; }
     public global::System.Collections.Generic.IEnumerable<int> Irevive_costs {
-      get { return revive_costs.ToArray(); }
+      get { return revive_costs == null ? null : revive_costs.ToArray(); }
     }
     public int door_monster_brains_requirement { get; set; }
     public int door_pick_target_value { get; set; }
@@ -694,7 +693,7 @@ namespace MivaNia.Messages {
     public float door_pick_lockpick_item_factor { get; set; }
     public global::System.Collections.Generic.List<float> door_pick_brains_factor { get; set; }
     public global::System.Collections.Generic.IEnumerable<float> Idoor_pick_brains_factor {
-      get { return door_pick_brains_factor.ToArray(); }
+      get { return door_pick_brains_factor == null ? null : door_pick_brains_factor.ToArray(); }
     }
     public float door_pick_lockpick_skill_factor { get; set; }
     public int torch_ticks { get; set; }

@@ -23,8 +23,7 @@ namespace MivaNia.Messages
 
 		/// <summary>
 		/// The area id is always written, even when it is 0. The order is area id, then dungeons,
-		/// then crown requirements. Both lists must be non-null because their I-properties call
-		/// ToArray.
+		/// then crown requirements. A null list is not written.
 		/// </summary>
 		public static void Serialize(Stream stream, IWorldMapArea instance)
 		{
@@ -101,8 +100,8 @@ namespace MivaNia.Messages
 		{ 
 			get
 			{
-				// Snapshot copy of the list. A null dungeons list throws here.
-				return dungeons.ToArray();
+				// Snapshot copy of the list. A null dungeons list gives null.
+				return dungeons == null ? null : dungeons.ToArray();
 			}
 		}
 		public List<WorldMapCrownRequirement> crown_requirements { get; set; }
@@ -111,7 +110,7 @@ namespace MivaNia.Messages
 		{ 
 			get
 			{
-				return crown_requirements.ToArray();
+				return crown_requirements == null ? null : crown_requirements.ToArray();
 			}
 		}
 

@@ -20,8 +20,7 @@ namespace MivaNia.Messages
 		public const int gold_dropsFieldID = 2;
 
 		/// <summary>
-		/// Writes every area, then every gold drop. Each list must be non-null, because the
-		/// I-properties call ToArray on the backing list.
+		/// Writes every area, then every gold drop. A null list is not written.
 		/// </summary>
 		public static void Serialize(Stream stream, IWorldMapData instance)
 		{
@@ -92,8 +91,8 @@ namespace MivaNia.Messages
 			get
 			{
 				// ToArray returns a snapshot, so changes to the list during a later enumeration do
-				// not affect it. A null list throws here.
-				return areas.ToArray();
+				// not affect it. A null list gives null.
+				return areas == null ? null : areas.ToArray();
 			}
 		}
 		public List<GoldDropData> gold_drops { get; set; }
@@ -102,7 +101,7 @@ namespace MivaNia.Messages
 		{ 
 			get
 			{
-				return gold_drops.ToArray();
+				return gold_drops == null ? null : gold_drops.ToArray();
 			}
 		}
 
