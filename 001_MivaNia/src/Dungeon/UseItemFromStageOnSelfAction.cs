@@ -66,8 +66,8 @@ namespace MivaNia.Dungeon
                 });
             }
             // Self-harm such as poison or damage can kill the user. The death is recorded as
-            // caused by the user.
-            if (Actor.HP <= 0)
+            // caused by the user. A spell already runs death handling inside ApplySpellToActor.
+            if (Actor.HP <= 0 && item.Config.itemclass != MivaNia.Messages.ItemClass.magic)
                 OnActorDeath(Stage, Actor, Actor, events, null, ActorDeathType.AppliedItem);
 
             return Success();
