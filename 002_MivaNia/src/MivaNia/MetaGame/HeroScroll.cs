@@ -111,6 +111,7 @@ namespace MivaNia.MetaGame
                 icon.HeroId = "";
                 newSlot.name = string.Format("Slot {0}", i);
                 newSlot.transform.SetParent(scrollContent);
+                newSlot.transform.localScale = Vector3.one;
 
                 var gradient = newSlot.transform.FindChild("ImageContainer/Gradient").GetComponent<Image>();
                 gradient.gameObject.SetActive(false);

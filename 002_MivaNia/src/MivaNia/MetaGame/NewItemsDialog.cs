@@ -56,6 +56,7 @@ namespace MivaNia.MetaGame {
 				itemRows.Add(row);
 
 				rowTransform.SetParent(itemRow.transform.parent);
+				rowTransform.localScale = Vector3.one;
 
 				rowTransform.Find("Text").GetComponent<Text>().text = L10N.GetText(item.id);
 				rowTransform.Find("Image").GetComponent<ItemIcon>().itemId = item.id;

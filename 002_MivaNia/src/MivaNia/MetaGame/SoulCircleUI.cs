@@ -107,6 +107,7 @@ namespace MivaNia.MetaGame
                 var octagram = octagramGo.GetComponent<SoulCircleOctagram>();
                 octagram.Setup(playerData, gameConfig, circle.area, playerData.GetCircleData(circle.area), ShowHeroPopup);
                 octagram.transform.SetParent(octagramTemplate.transform.parent);
+                octagram.transform.localScale = Vector3.one;
                 octagramGo.name = string.Format("SoulCircle-{0}", circle.area);
                 var element = octagramGo.GetComponent<LayoutElement>();
                 var rt = octagramGo.GetComponent<RectTransform>();

@@ -225,6 +225,7 @@ namespace MivaNia.MetaGame
                     entryObj.gameObject.SetActive(true);
                     Transform pos = entryObj.transform;
                     pos.SetParent(highscoresTemplate.transform.parent);
+                    pos.localScale = Vector3.one;
                     pos.Find("Position").GetComponent<Text>().text = string.Format("{0}.", place);
                     pos.Find("Portrait/Score").GetComponent<Text>().text = string.Format("{0}%", entry.completion_percentage);
                     var portrait = pos.Find("Portrait").GetComponent<SocialPortrait>();
