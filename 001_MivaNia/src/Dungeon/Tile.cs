@@ -30,7 +30,7 @@ namespace MivaNia.Dungeon
         public static bool IsWalkable(this byte type)
         {
             // Doors 100 and 101 block movement, while door 102 and pathway tiles stay walkable.
-            return type != 0 && !IsTorch(type) && !IsEmptyTorch(type) && !IsLantern(type) && type != 101 && type != 100;
+            return type != 0 && !IsTorch(type) && !IsEmptyTorch(type) && !IsLantern(type) && type != DOOR_CLOSED && type != DOOR_LOCKED;
         }
 
         public static bool IsRoom(this byte type)
@@ -41,7 +41,7 @@ namespace MivaNia.Dungeon
         public static bool IsWall(byte type)
         {
             // Doors 100 and 101 are excluded, so they count as neither walkable nor wall.
-            return ! IsWalkable(type) && type != 100 && type != 101;
+            return ! IsWalkable(type) && type != DOOR_LOCKED && type != DOOR_CLOSED;
         }
 
         public static bool IsPathway(byte type)
@@ -51,22 +51,22 @@ namespace MivaNia.Dungeon
 
         public static bool IsTorch(byte type)
         {
-            return type == 32 || type == 33 || type == 34 || type == 35;
+            return type == TorchW || type == TorchE || type == TorchS || type == TorchN;
         }
         
         public static bool IsEmptyTorch(byte type)
         {
-            return type == 48 || type == 49 || type == 50 || type == 51;
+            return type == EmptyTorchW || type == EmptyTorchE || type == EmptyTorchS || type == EmptyTorchN;
         }
 
         public static bool IsLantern(byte type)
         {
-            return type == 64 || type == 65 || type == 66 || type == 67;
+            return type == LanternW || type == LanternE || type == LanternS || type == LanternN;
         }
 
         public static bool IsDoor(byte type)
         {
-            return type == 100 || type == 101 || type == 102;
+            return type == DOOR_LOCKED || type == DOOR_CLOSED || type == DOOR_OPEN;
         }
 
         public static byte GetTorchTile(Direction dir)
