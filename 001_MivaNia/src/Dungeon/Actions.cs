@@ -112,11 +112,11 @@ namespace MivaNia.Dungeon
 			{
 				return Fail();
 			}
-			else if (Stage.Map.Get(fr) == 101)
+			else if (Stage.Map.Get(fr) == Tile.DOOR_CLOSED)
 			{
 				return Alternative(new OpenDoorAction(fr));
 			}
-			else if (Stage.Map.Get(fr) == 100)
+			else if (Stage.Map.Get(fr) == Tile.DOOR_LOCKED)
 			{
 				return Alternative(new UnlockDoorAction(fr));
 			}

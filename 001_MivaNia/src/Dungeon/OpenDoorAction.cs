@@ -24,7 +24,7 @@ namespace MivaNia.Dungeon
         public override ActionResult Perform(List<EventBase> events)
         {
             // Test if door is closed
-            if (this.Stage.Map.Get(doorPos) != 101)
+            if (this.Stage.Map.Get(doorPos) != Tile.DOOR_CLOSED)
             {
                 return Fail();
             }
@@ -36,7 +36,7 @@ namespace MivaNia.Dungeon
             }
 
             // The map tile and the Door object are updated together so they agree.
-            this.Stage.Map.Set(doorPos, 102);
+            this.Stage.Map.Set(doorPos, Tile.DOOR_OPEN);
             this.Stage.GetDoorAt(doorPos).Open();
             events.Add(new StageActorOpenedDoorEvent
             {

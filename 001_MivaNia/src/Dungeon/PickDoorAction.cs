@@ -25,7 +25,7 @@ namespace MivaNia.Dungeon
         public override ActionResult Perform(List<EventBase> events)
         {
             // Test if door is locked
-            if (this.Stage.Map.Get(doorPos) != 100)
+            if (this.Stage.Map.Get(doorPos) != Tile.DOOR_LOCKED)
             {
                 return Fail();
             }
@@ -65,7 +65,7 @@ namespace MivaNia.Dungeon
             // the pick always applies to a locked door.
             if (door.PickCount <= 0)
             {
-                this.Stage.Map.Set(doorPos, 101);
+                this.Stage.Map.Set(doorPos, Tile.DOOR_CLOSED);
                 door.Unlock();
                 events.Add(new StageActorUnlockedDoorEvent
                 {

@@ -25,7 +25,7 @@ namespace MivaNia.Dungeon
         public override ActionResult Perform(List<EventBase> events)
         {
             // Test if door is locked
-            if (this.Stage.Map.Get(doorPos) != 100)
+            if (this.Stage.Map.Get(doorPos) != Tile.DOOR_LOCKED)
             {
                 return Fail();
             }
@@ -39,7 +39,7 @@ namespace MivaNia.Dungeon
             }
 
             // The key is removed after the unlock; only the first key slot found is consumed.
-            this.Stage.Map.Set(doorPos, 101);
+            this.Stage.Map.Set(doorPos, Tile.DOOR_CLOSED);
             this.Stage.GetDoorAt(doorPos).Unlock();
 
             // Remove a key from actor
