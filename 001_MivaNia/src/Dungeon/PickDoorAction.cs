@@ -20,7 +20,7 @@ namespace MivaNia.Dungeon
             this.doorPos = doorPos;
         }
 
-        public override int EnergyCost => (int) this.Stage.GameConfig.Ivariables.energy_cost_pick_door;
+        public override int EnergyCost => this.Stage.GameConfig.Ivariables.energy_cost_pick_door;
 
         public override ActionResult Perform(List<EventBase> events)
         {
