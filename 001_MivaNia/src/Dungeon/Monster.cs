@@ -221,9 +221,7 @@ namespace MivaNia.Dungeon
                     {
                         continue;
                     }
-                    // The buff's float repulsiveness is cut down to an int radius before the
-                    // containment test.
-                    if (CircleUtil.Contains((int)buff.Repulsiveness, tgtPos - actor.Position))
+                    if (CircleUtil.Contains(buff.Repulsiveness, tgtPos - actor.Position))
                     {
                         return true;
                     }
@@ -1053,7 +1051,7 @@ namespace MivaNia.Dungeon
             }
             // The largest repulsion among the hero's buffs overrides every state except generator,
             // frozen, confused, and sitting-or-distracted, which return earlier.
-            if(repulsiveness > 0 && CircleUtil.Contains((int)repulsiveness, Position - stage.Hero.Position))
+            if(repulsiveness > 0 && CircleUtil.Contains(repulsiveness, Position - stage.Hero.Position))
             {
                 return FleeActor(stage.Hero);
             }
