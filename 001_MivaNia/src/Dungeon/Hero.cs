@@ -153,7 +153,7 @@ namespace MivaNia.Dungeon
                 EquippedItem equippedItem = equippedBag.Get(i);
                 // Only filled slots are written, each with its bag's slot type and index, matching
                 // the layout the constructor reads back.
-                result.Add(new EquippedItemConfig { item = (ItemConfig)(object)equippedItem.Config, slot_type = SlotType(bag.Key), slot_index = i });
+                result.Add(new EquippedItemConfig { item = (ItemConfig)equippedItem.Config, slot_type = SlotType(bag.Key), slot_index = i });
                 }
             }
 
