@@ -110,7 +110,7 @@ namespace MivaNia.Dungeon
             int rangeAddition = (int)Math.Round(casterMagic * stage.GameConfig.Ivariables.magic_range_addition_per_magic_point);
             // The cooldown is set before the fail roll, so a failed cast still puts the caster on
             // cooldown.
-            int cooldown = itemCfg.cooldown + (int)Math.Round((double)(casterMagic * stage.GameConfig.Ivariables.magic_cooldown_addition_per_magic_point));
+            int cooldown = itemCfg.cooldown + (int)Math.Round(casterMagic * stage.GameConfig.Ivariables.magic_cooldown_addition_per_magic_point);
             if (cooldown > 0)
                 actor.SetSpellCooldown(cooldown);
             float failProbability = stage.GameConfig.Ivariables.magic_casting_fail_probability_base + casterMagic * stage.GameConfig.Ivariables.magic_casting_fail_probability_per_magic_point;
@@ -132,12 +132,12 @@ namespace MivaNia.Dungeon
             {
                 if (itemCfg.duration > 0)
                 {
-                    int buffDuration = itemCfg.duration + (int)Math.Round((double)(casterMagic * stage.GameConfig.Ivariables.magic_duration_addition_per_caster_magic_point));
+                    int buffDuration = itemCfg.duration + (int)Math.Round(casterMagic * stage.GameConfig.Ivariables.magic_duration_addition_per_caster_magic_point);
                     if (actor.Id != tgtActor.Id)
                     {
                         // The per-point target bonus is multiplied by targetMagic and the product
                         // is rounded.
-                        buffDuration += (int)Math.Round((double)(targetMagic * stage.GameConfig.Ivariables.magic_duration_addition_per_target_magic_point));
+                        buffDuration += (int)Math.Round(targetMagic * stage.GameConfig.Ivariables.magic_duration_addition_per_target_magic_point);
                     }
                     if (itemCfg.speciality == MivaNia.Messages.ItemSpeciality.repulsiveness)
                     {

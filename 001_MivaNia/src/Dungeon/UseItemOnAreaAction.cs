@@ -68,7 +68,7 @@ namespace MivaNia.Dungeon
                 int casterMagic = new Abilities(Stage.GameConfig, Actor).CalcMagic();
                 // The cooldown is set before the fail roll, so a failed area cast still costs the
                 // cooldown.
-                int cooldown = itemCfg.cooldown + (int)Math.Round((double)(casterMagic * Stage.GameConfig.Ivariables.magic_cooldown_addition_per_magic_point));
+                int cooldown = itemCfg.cooldown + (int)Math.Round(casterMagic * Stage.GameConfig.Ivariables.magic_cooldown_addition_per_magic_point);
                 if (cooldown > 0)
                     Actor.SetSpellCooldown(cooldown);
                 float failProbability = Stage.GameConfig.Ivariables.magic_casting_fail_probability_base + casterMagic * Stage.GameConfig.Ivariables.magic_casting_fail_probability_per_magic_point;
