@@ -1319,12 +1319,12 @@ namespace MivaNia.Dungeon
 
         IEnumerable<ISerializableActor> ISerializableStage.IActors
         {
-            get { return actors.Cast<ISerializableActor>(); }
+            get { return actors; }
         }
 
         IEnumerable<ISerializableItem> ISerializableStage.IItems
         {
-            get { return items.Cast<ISerializableItem>(); }
+            get { return items; }
         }
 
         byte[] ISerializableStage.Visibility
@@ -1334,7 +1334,7 @@ namespace MivaNia.Dungeon
 
         IEnumerable<ISerializableSmokeEffect> ISerializableStage.ISmokeEffects
         {
-            get { return smokeEffects.Cast<ISerializableSmokeEffect>(); }
+            get { return smokeEffects; }
         }
 
         int ISerializableStage.ItemIdCounter
@@ -1344,7 +1344,7 @@ namespace MivaNia.Dungeon
 
         IEnumerable<ISerializableDoor> ISerializableStage.IDoors
         {
-            get { return doors.Cast<ISerializableDoor>(); }
+            get { return doors; }
         }
 
         int ISerializableStage.TotalMonsterCount
