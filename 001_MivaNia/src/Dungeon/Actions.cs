@@ -107,18 +107,18 @@ namespace MivaNia.Dungeon
 		{
 			// Target origin of the actor's shape after one step, e.g. position (3,4) moving E
 			// gives (4,4).
-			IntVec2 fr = Actor.Position + dir.ToIntVec2();
-			if (!Stage.Map.Bounds.Contains(IntRect.MinSize(fr, Actor.Shape.Size)))
+			IntVec2 newPos = Actor.Position + dir.ToIntVec2();
+			if (!Stage.Map.Bounds.Contains(IntRect.MinSize(newPos, Actor.Shape.Size)))
 			{
 				return Fail();
 			}
-			else if (Stage.Map.Get(fr) == Tile.DOOR_CLOSED)
+			else if (Stage.Map.Get(newPos) == Tile.DOOR_CLOSED)
 			{
-				return Alternative(new OpenDoorAction(fr));
+				return Alternative(new OpenDoorAction(newPos));
 			}
-			else if (Stage.Map.Get(fr) == Tile.DOOR_LOCKED)
+			else if (Stage.Map.Get(newPos) == Tile.DOOR_LOCKED)
 			{
-				return Alternative(new UnlockDoorAction(fr));
+				return Alternative(new UnlockDoorAction(newPos));
 			}
 			// The footprint walkability check only runs when the current tile is walkable, so an
 			// actor standing on a non-walkable tile skips it.
@@ -126,7 +126,7 @@ namespace MivaNia.Dungeon
 			{
 				foreach (IntVec2 n in Actor.Shape.Enumerate())
 				{
-					if (!Tile.IsWalkable(Stage.Map.Get(fr + n)))
+					if (!Tile.IsWalkable(Stage.Map.Get(newPos + n)))
 					{
 						return Fail();
 					}
@@ -135,12 +135,12 @@ namespace MivaNia.Dungeon
 			// Actors are checked before props, so an occupied tile always becomes an attack, never
 			// a push.
 			List<Actor> actors = new List<Actor>();
-			actors.AddRange(Stage.GetActorsAtShape(fr, Actor.Shape, Actor));
+			actors.AddRange(Stage.GetActorsAtShape(newPos, Actor.Shape, Actor));
 			if (actors.Count > 0)
 			{
 				return Alternative(new AttackAction(dir, actors));
 			}
-			List<Item> items = Stage.GetItemsAtShape(fr, Actor.Shape, (item) => GameConfigHelper.IsProp(item.Config)).ToList();
+			List<Item> items = Stage.GetItemsAtShape(newPos, Actor.Shape, (item) => GameConfigHelper.IsProp(item.Config)).ToList();
 			if (items.Count > 0)
 			{
 				if (PushItemsAction.CanPush(Stage, Actor, dir, items))
@@ -153,7 +153,7 @@ namespace MivaNia.Dungeon
 				}
 			}
 			// Reached only when no door, actor or prop blocks the step.
-			DoMove(Stage, Actor, fr, isRepeatedMovement, events);
+			DoMove(Stage, Actor, newPos, isRepeatedMovement, events);
 			return Success();
 		}
 
@@ -489,9 +489,9 @@ namespace MivaNia.Dungeon
 
 				// Logistic hit chance: 0.5 when accuracy equals evasion; accuracy 20 vs evasion 10
 				// gives 1/(1+e^-4) ≈ 0.98. Evasion below 1 is treated as 1 in the divisor.
-				double prop = 1D / (1D + Math.Exp(-4D * (accuracy - evasion) / Math.Max(1, evasion)));
+				double hitChance = 1D / (1D + Math.Exp(-4D * (accuracy - evasion) / Math.Max(1, evasion)));
 
-				bool hit = revivalRage || criticalHit || (Stage.Rnd.NextDouble() <= prop);
+				bool hit = revivalRage || criticalHit || (Stage.Rnd.NextDouble() <= hitChance);
 
 				int dmg = 0;
 				if (hit)
@@ -504,11 +504,11 @@ namespace MivaNia.Dungeon
 					}
 					// Block chance is 0.5 when hurt equals armour and falls as hurt exceeds
 					// armour, e.g. hurt 10 vs armour 6 gives about 0.12.
-					double blocked = 1 - 1 / (1 + Math.Exp(-0.5 * (hurt - finalArmor)));
+					double blockChance = 1 - 1 / (1 + Math.Exp(-0.5 * (hurt - finalArmor)));
 					bool defRevivalRage = defender.AnyBuff((buff) => buff.RevivalRage);
 					// A defender with revival rage always blocks, even against an attacker with
 					// revival rage.
-					bool blocks = defRevivalRage || (!revivalRage && Stage.Rnd.NextDouble() <= blocked);
+					bool blocks = defRevivalRage || (!revivalRage && Stage.Rnd.NextDouble() <= blockChance);
 					if (!blocks)
 					{
 						float damageRandomPct = Actor.IsHero ? Stage.GameConfig.Ivariables.hero_attack_damage_random_pct : Stage.GameConfig.Ivariables.monster_attack_damage_random_pct;
