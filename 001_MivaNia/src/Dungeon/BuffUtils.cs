@@ -13,15 +13,15 @@ namespace MivaNia.Dungeon
 		/// </summary>
 		private static void FoldSum(IEnumerable<Buff> buffs, Func<Buff, int> match, Action<int, int, int> callback)
 		{
-			var accumASum = 0;
+			var accumSum = 0;
 			var accumMinTicksLeft = int.MaxValue;
 			var accumMinTicksTotal = int.MaxValue;
 			foreach (var buff in buffs)
 			{
-				var strength = match(buff);
-				if (strength > 0)
+				var value = match(buff);
+				if (value > 0)
 				{
-					accumASum += strength;
+					accumSum += value;
 					// On equal TicksLeft the buff with smaller TicksTotal wins, so the progress
 					// shown is the larger fraction used.
 					if (buff.TicksLeft < accumMinTicksLeft || (buff.TicksLeft == accumMinTicksLeft && buff.TicksTotal < accumMinTicksTotal))
@@ -34,13 +34,13 @@ namespace MivaNia.Dungeon
 
 			// With nothing matched the durations would still be int.MaxValue; reset them to 0 so
 			// callers see "no effect".
-			if (accumASum <= 0)
+			if (accumSum <= 0)
 			{
 				accumMinTicksLeft = 0;
 				accumMinTicksTotal = 0;
 			}
 
-			callback(accumASum, accumMinTicksLeft, accumMinTicksTotal);
+			callback(accumSum, accumMinTicksLeft, accumMinTicksTotal);
 		}
 		
 		/// <summary>
@@ -76,15 +76,15 @@ namespace MivaNia.Dungeon
 		/// </summary>
 		private static void FoldMax(IEnumerable<Buff> buffs, Func<Buff, int> match, Action<int, int, int> callback)
 		{
-			var accumAValue = 0;
+			var accumMaxValue = 0;
 			var accumMaxTicksLeft = 0;
 			var accumMaxTicksTotal = 0;
 			foreach (var buff in buffs)
 			{
-				var strength = match(buff);
-				if (strength > 0 && strength >= accumAValue)
+				var value = match(buff);
+				if (value > 0 && value >= accumMaxValue)
 				{
-					accumAValue = strength;
+					accumMaxValue = value;
 					if (buff.TicksLeft > accumMaxTicksLeft || (buff.TicksLeft == accumMaxTicksLeft && buff.TicksTotal > accumMaxTicksTotal))
 					{
 						accumMaxTicksLeft = buff.TicksLeft;
@@ -93,7 +93,7 @@ namespace MivaNia.Dungeon
 				}
 			}
 			
-			callback(accumAValue, accumMaxTicksLeft, accumMaxTicksTotal);
+			callback(accumMaxValue, accumMaxTicksLeft, accumMaxTicksTotal);
 		}
 
 		public static void FoldStrength(IEnumerable<Buff> buffs, Action<int,int,int> callback)
