@@ -238,12 +238,12 @@ namespace MivaNia.Dungeon
             // This is a logistic hit chance. The division is integer division before Exp. With
             // accuracy equal to evasion the chance is 0.5. Accuracy 20 against evasion 10 gives
             // -40/10 = -4, about 0.98. Accuracy 12 against evasion 10 truncates to 0, giving 0.5.
-            var accRatio = 1 / (1 + Math.Exp(-4 * (accuracy - evasion) / Math.Max(1, evasion)));
+            var hitChance = 1 / (1 + Math.Exp(-4 * (accuracy - evasion) / Math.Max(1, evasion)));
             // Revival rage always hits.
-            bool mayAttack = revivalRageAttack || stage.Rnd.NextDouble() <= accRatio;
+            bool isHit = revivalRageAttack || stage.Rnd.NextDouble() <= hitChance;
 
             int actualHurt = 0;
-            if (mayAttack)
+            if (isHit)
             {
                 var hurtDef = armor;
                 // The block chance is 0.5 when hurt equals armor. It falls toward 0 as hurt
@@ -279,7 +279,7 @@ namespace MivaNia.Dungeon
             }
 
             // Blocked means the attack hit but left 0 damage.
-            AttackResult atkResult = !mayAttack ? AttackResult.Miss :
+            AttackResult atkResult = !isHit ? AttackResult.Miss :
                         (actualHurt == 0 ? AttackResult.Blocked : AttackResult.Hit);
 
             events.Add(new StageActorThrewItemEvent
