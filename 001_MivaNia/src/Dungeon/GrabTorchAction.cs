@@ -46,7 +46,7 @@ namespace MivaNia.Dungeon
             if (!bag.IsSlotEmpty(slotIndex))
             {
                 EquippedItem prevEquippedItem = bag.Get(slotIndex);
-                int prevTicks = 0;
+                int gold = 0;
 
                 int ammo = 0;
                 if (GameConfigHelper.IsRangedWeapon(prevEquippedItem.Config))
@@ -60,10 +60,10 @@ namespace MivaNia.Dungeon
                     }
                 }
                 
-                Item circulatedItem = new Item(Stage.GameConfig.Ivariables, GameConfigHelper.FindItem(Stage.GameConfig, prevEquippedItem.Id), Stage.GetNextItemId(), Actor.Position, ammo, prevTicks, null, prevEquippedItem.Ticks);
-                Stage.AddItem(circulatedItem);
+                Item droppedItem = new Item(Stage.GameConfig.Ivariables, GameConfigHelper.FindItem(Stage.GameConfig, prevEquippedItem.Id), Stage.GetNextItemId(), Actor.Position, ammo, gold, null, prevEquippedItem.Ticks);
+                Stage.AddItem(droppedItem);
                 bag.Delete(slotIndex);
-                events.Add(new StageActorDroppedItemEvent() { actor = Actor, itemBag = itemBag, slotIndex = slotIndex, item = circulatedItem, reason = StageActorDroppedItemEvent.Reason.Replace });
+                events.Add(new StageActorDroppedItemEvent() { actor = Actor, itemBag = itemBag, slotIndex = slotIndex, item = droppedItem, reason = StageActorDroppedItemEvent.Reason.Replace });
             }
             // A fresh torch always starts with the full torch_ticks, no matter how long this wall
             // torch has burned.
