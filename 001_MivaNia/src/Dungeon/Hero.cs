@@ -181,19 +181,19 @@ namespace MivaNia.Dungeon
         }
 
         public override ActionBase GetNextAction() {
-            ActionBase a;
+            ActionBase action;
             if (IsFrozen())
             {
-                a = new SkipTurnAction();
+                action = new SkipTurnAction();
             }
             else 
             {
-                a = nextAction;
+                action = nextAction;
             }
             // Clears the pending action even when frozen, so input given during a freeze is thrown
             // away.
             nextAction = null;
-            return a;
+            return action;
         }
 
         #endregion
