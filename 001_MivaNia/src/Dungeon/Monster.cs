@@ -407,10 +407,10 @@ namespace MivaNia.Dungeon
 
                     if (MonsterState.ActionState == MonsterActionState.PickUp)
                     {
-                        var it = stage.GetItem(MonsterState.PickUpTargetItemId);
+                        var pickUpItem = stage.GetItem(MonsterState.PickUpTargetItemId);
                         // Picking up ends once ammo is back, the item is gone, the monster is
                         // standing on the item, or the item's ammo is used up.
-                        if (RangedAmmo > 0 || it == null || it.Position == Position || it.Ammo == 0)
+                        if (RangedAmmo > 0 || pickUpItem == null || pickUpItem.Position == Position || pickUpItem.Ammo == 0)
                         {
                             MonsterState.TicksSinceActionStateChanged = 0;
                             MonsterState.ActionState = MonsterActionState.Idle;
@@ -1285,7 +1285,7 @@ namespace MivaNia.Dungeon
 
         private ActionBase PickUp()
         {
-            Item it = stage.GetItem(MonsterState.PickUpTargetItemId);
+            Item pickUpItem = stage.GetItem(MonsterState.PickUpTargetItemId);
 
             // While going for ammo, a monster with a melee weapon first hits any actor next to it,
             // trying the directions in random order.
@@ -1302,9 +1302,9 @@ namespace MivaNia.Dungeon
                 }
             }
 
-            if (it != null && it.Position != Position)
+            if (pickUpItem != null && pickUpItem.Position != Position)
             {
-                return PathFindTowards(it.Position);
+                return PathFindTowards(pickUpItem.Position);
             }
 
             return new SkipTurnAction();
@@ -1317,27 +1317,27 @@ namespace MivaNia.Dungeon
                 return new SkipTurnAction();
             }
 
-            int p1Idx = -1;
-            int p2Idx = -1;
+            int positionIdx = -1;
+            int targetIdx = -1;
 
             if (currentPath.Count > 0)
             {
                 //find path segment
-                for (int i = 0, j = currentPath.Count - 1; i <= j && (p1Idx == -1 && p2Idx == -1); ++i, --j)
+                for (int i = 0, j = currentPath.Count - 1; i <= j && (positionIdx == -1 && targetIdx == -1); ++i, --j)
                 {
                     if (currentPath[i] == Position)
                     {
-                        p1Idx = i;
+                        positionIdx = i;
                     }
                     if (currentPath[j] == tgtPos)
                     {
-                        p2Idx = j;
+                        targetIdx = j;
                     }
                 }
             }
 
             //no path segment found, replace it
-            if (p1Idx == -1 || p2Idx == -1)
+            if (positionIdx == -1 || targetIdx == -1)
             {
                 currentPath.Clear();
                 // FindPath fills currentPath, which was cleared above. On failure the list stays
@@ -1357,7 +1357,7 @@ namespace MivaNia.Dungeon
             {
                 // Drops every entry up to and including the current position, so currentPath[0]
                 // becomes the next cell to step onto.
-                currentPath.RemoveRange(0, p1Idx + 1);
+                currentPath.RemoveRange(0, positionIdx + 1);
             }
 
             if (currentPath.Count == 0)
