@@ -37,7 +37,7 @@ namespace MivaNia.Dungeon
 				Actor nearestActor = null;
 				// Holds a Manhattan distance. Because it starts at 9999, an actor 9999 or more
 				// cells away is never returned.
-				int nearestActorDistanceSqr = 9999;
+				int nearestActorDistance = 9999;
 				foreach (Actor actor in stage.Actors)
 				{
 					// Dead actors are skipped before the filter runs. With strict '<', a tie keeps
@@ -45,10 +45,10 @@ namespace MivaNia.Dungeon
 					if (actor.HP > 0 && filter(actor))
 					{
 						int actorDistance = Math.Abs(actor.Position.x - pos.x) + Math.Abs(actor.Position.y - pos.y);
-						if (actorDistance < nearestActorDistanceSqr)
+						if (actorDistance < nearestActorDistance)
 						{
 							nearestActor = actor;
-							nearestActorDistanceSqr = actorDistance;
+							nearestActorDistance = actorDistance;
 						}
 					}
 				}
@@ -158,11 +158,11 @@ namespace MivaNia.Dungeon
 						IntVec2 ps = p + dir.ToIntVec2();
 						if (stage.Map.Get(ps).IsRoom())
 						{
-							int c = ps.y * w + ps.x;
-							if (!sameRoomClosedSet.Contains(c))
+							int key = ps.y * w + ps.x;
+							if (!sameRoomClosedSet.Contains(key))
 							{
 								sameRoomOpenQueue.Enqueue(ps);
-								sameRoomClosedSet.Add(c);
+								sameRoomClosedSet.Add(key);
 							}
 						}
 					}
