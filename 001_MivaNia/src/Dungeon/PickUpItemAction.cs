@@ -26,17 +26,17 @@ namespace MivaNia.Dungeon
         public override ActionResult Perform(List<EventBase> events)
         {
             Item item = Stage.GetItem(itemId);
-            EquippedItemBag itemBag = Actor.ItemBags[this.itemBag];
+            EquippedItemBag bag = Actor.ItemBags[this.itemBag];
 
             // A bag may hold only one kind of ranged weapon. A ranged weapon with a different id
             // in any other slot refuses the pickup. The same id is allowed.
             if (GameConfigHelper.IsRangedWeapon(item.Config))
             {
-                for (int i = 0; i < itemBag.Size; i++)
+                for (int i = 0; i < bag.Size; i++)
                 {
-                    if (i != slotIndex && !itemBag.IsSlotEmpty(i))
+                    if (i != slotIndex && !bag.IsSlotEmpty(i))
                     {
-                        var eq = itemBag.Get(i);
+                        var eq = bag.Get(i);
                         if (GameConfigHelper.IsRangedWeapon(eq.Config))
                         {
                             if (eq.Config.id != item.Config.id)
@@ -52,9 +52,9 @@ namespace MivaNia.Dungeon
             // is skipped because its content gets replaced.
             if (item.Config.itemclass == ItemClass.weapon)
             {
-                for (int i = 0; i < itemBag.Size; i++)
+                for (int i = 0; i < bag.Size; i++)
                 {
-                    if (i != slotIndex && !itemBag.IsSlotEmpty(i) && GameConfigHelper.IsTwoHandedWeapon(itemBag.Get(i).Config))
+                    if (i != slotIndex && !bag.IsSlotEmpty(i) && GameConfigHelper.IsTwoHandedWeapon(bag.Get(i).Config))
                     {
                         return Fail();
                     }
@@ -67,12 +67,12 @@ namespace MivaNia.Dungeon
             // of them is ranged, the ammo is dropped with it.
             if (GameConfigHelper.IsTwoHandedWeapon(item.Config))
             {
-                for (int i = 0; i < itemBag.Size; i++)
+                for (int i = 0; i < bag.Size; i++)
                 {
-                    if (!itemBag.IsSlotEmpty(i))
+                    if (!bag.IsSlotEmpty(i))
                     {
                         droppedItemSlotIndice.Add(i);
-                        if (GameConfigHelper.IsRangedWeapon(itemBag.Get(i).Config))
+                        if (GameConfigHelper.IsRangedWeapon(bag.Get(i).Config))
                         {
                             shouldDropAmmo = true;
                         }
@@ -81,10 +81,10 @@ namespace MivaNia.Dungeon
             }
             else
             {
-                if (!itemBag.IsSlotEmpty(slotIndex))
+                if (!bag.IsSlotEmpty(slotIndex))
                 {
                     droppedItemSlotIndice.Add(slotIndex);
-                    var equippedItem = itemBag.Get(slotIndex);
+                    var equippedItem = bag.Get(slotIndex);
                     if (GameConfigHelper.IsRangedWeapon(equippedItem.Config))
                     {
                         // Ammo is one shared pool, so it leaves with the replaced weapon only when
@@ -107,7 +107,7 @@ namespace MivaNia.Dungeon
                 replacedItems = new Item[droppedItemSlotIndice.Count];
                 for (int i = 0; i < droppedItemSlotIndice.Count; i++)
                 {
-                    var equippedItem = itemBag.Get(droppedItemSlotIndice[i]);
+                    var equippedItem = bag.Get(droppedItemSlotIndice[i]);
                     int ammo = 0;
                     if (shouldDropAmmo && GameConfigHelper.IsRangedWeapon(equippedItem.Config))
                     {
@@ -123,7 +123,7 @@ namespace MivaNia.Dungeon
                                             Stage.GetNextItemId(), Actor.Position,
                                             ammo, 0, null, equippedItem.Ticks);
                     Stage.AddItem(replacedItems[i]);
-                    itemBag.Delete(droppedItemSlotIndice[i]);
+                    bag.Delete(droppedItemSlotIndice[i]);
 
                     events.Add(new StageActorDroppedItemEvent
                     {
