@@ -137,10 +137,10 @@ namespace MivaNia.Dungeon
 
 			// MaxRadius
 
-			int abs = Math.Max(bounds.Size.x, bounds.Size.y);
+			int largerSide = Math.Max(bounds.Size.x, bounds.Size.y);
 			// Integer half of the larger side; a 5x3 cloud gives radius 2 and MaxRadius sqrt(8),
 			// about 2.83.
-			int radius = abs / 2;
+			int radius = largerSide / 2;
 			MaxRadius = Mathf.Sqrt(radius * radius*2);
 
 			// For even sizes the centre rounds toward the max side; a 4-wide cloud starting at x=0
