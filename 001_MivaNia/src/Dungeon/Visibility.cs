@@ -61,17 +61,17 @@ namespace MivaNia.Dungeon
 		/// </summary>
 		public List<IntVec2> Refresh(IEnumerable<IntVec2> visibleTiles)
 		{
-			List<IntVec2> events = new List<IntVec2>();
+			List<IntVec2> newTiles = new List<IntVec2>();
 			foreach (IntVec2 tile in visibleTiles)
 			{
 				int offset = tile.y * stage.Map.Width + tile.x;
 				if (data[offset] == 0)
 				{
 					data[offset] = 0x01;
-					events.Add(tile);
+					newTiles.Add(tile);
 				}
 			}
-			return events;
+			return newTiles;
 		}
 
 		public void CountSeenTiles(out int numSeen, out int numTotal)
