@@ -1293,13 +1293,13 @@ namespace MivaNia.Dungeon
         public int CalcCompletionPercentage()
         {
             int seenTiles;
-            int exploredTiles;
-            Visibility.CountSeenTiles(out seenTiles, out exploredTiles);
+            int totalTiles;
+            Visibility.CountSeenTiles(out seenTiles, out totalTiles);
             return DungeonUtil.GetCompletionPercentage(
                 Hero.ActorsKilled.Count(),
                 TotalMonsterCount,
                 seenTiles,
-                exploredTiles,
+                totalTiles,
                 Hero.GoldCollected,
                 TotalGoldCount,
                 0,
