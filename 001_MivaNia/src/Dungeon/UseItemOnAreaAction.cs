@@ -107,8 +107,8 @@ namespace MivaNia.Dungeon
         /// </summary>
         public static void ApplyBomb(Stage stage, Actor actor, IntVec2 tgtPos, int range, int damage, bool visualExplosion, ActorDeathType deathType, List<EventBase> events)
         {
-            List<Actor> deadActors = new List<Actor>();
-            List<int> deaths = new List<int>();
+            List<Actor> hitActors = new List<Actor>();
+            List<int> damages = new List<int>();
             IntRect trect = CircleUtil.Bounds(range, tgtPos);
             foreach (var a in stage.GetActorsAtRect(trect, null))
             {
@@ -121,8 +121,8 @@ namespace MivaNia.Dungeon
                 ActionBase.ConsumeHP(a, dmg, events);
                 // Every hit actor is listed here, not just the dead. Death is checked after the
                 // blast event.
-                deadActors.Add(a);
-                deaths.Add(dmg);
+                hitActors.Add(a);
+                damages.Add(dmg);
 
                 // Speech on a hero hit by a monster is said by the attacker. A monster hurt by a
                 // hero speaks only when damage is above 0.
@@ -139,11 +139,11 @@ namespace MivaNia.Dungeon
             {
                 position = tgtPos,
                 range = range,
-                targetActors = deadActors.ToArray(),
-                targetDamage = deaths.ToArray(),
+                targetActors = hitActors.ToArray(),
+                targetDamage = damages.ToArray(),
                 visualExplosion = visualExplosion
             });
-            foreach (var act in deadActors)
+            foreach (var act in hitActors)
             {
                 if (act.HP <= 0)
                     OnActorDeath(stage, act, actor, events, null, deathType);
