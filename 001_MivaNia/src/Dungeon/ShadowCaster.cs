@@ -128,7 +128,7 @@ namespace MivaNia.Dungeon
 				}
 			}
 
-			bool? lastT = null;
+			bool? lastSeeThrough = null;
 			for (int y = topY; y >= bottomY; --y)
 			{
 				bool inRadius = IsInRadius(new IntVec2(x, y), radius);
@@ -137,11 +137,11 @@ namespace MivaNia.Dungeon
 					markVisible(new IntVec2(x, y));
 				}
 				// Cells outside the radius count as opaque, so a run stops at the radius.
-				bool t = inRadius && isSeeThrough(new IntVec2(x, y));
-				if (lastT != null)
+				bool seeThrough = inRadius && isSeeThrough(new IntVec2(x, y));
+				if (lastSeeThrough != null)
 				{
 					// Found column end.
-					if (lastT.Value && !t)
+					if (lastSeeThrough.Value && !seeThrough)
 					{
 						// A wall below a clear run. The new bottom slope passes through (x-0.5,
 						// y+0.5).
@@ -152,9 +152,9 @@ namespace MivaNia.Dungeon
 						});
 					}
 					// Found column start.
-					else if (!lastT.Value)
+					else if (!lastSeeThrough.Value)
 					{
-						if (t)
+						if (seeThrough)
 						{
 							// A clear cell after a wall. The top slope is moved to pass through
 							// (x+0.5, y+0.5).
@@ -162,10 +162,10 @@ namespace MivaNia.Dungeon
 						}
 					}
 				}
-				lastT = t;
+				lastSeeThrough = seeThrough;
 			}
 			// Column ended at bottom.
-			if (lastT != null && lastT.Value)
+			if (lastSeeThrough != null && lastSeeThrough.Value)
 			{
 				queue.Enqueue(new ColumnPortion {
 					x = x + 1, 
