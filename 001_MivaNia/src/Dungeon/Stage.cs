@@ -123,14 +123,14 @@ namespace MivaNia.Dungeon
                     {
                         // Ghost HP is taken from the config level entry matching the ghost hero's
                         // level. First throws if no such level exists.
-                        Ghost g = new Ghost(ghost, this, ghostId, position,
+                        Ghost ghostMonster = new Ghost(ghost, this, ghostId, position,
                             gameConfig.Ilevels.Where(l => l.level == ghost.Ihero.level).First().hp);
                         // The ghost joins only when the level gap is strictly less than the
                         // configured maximum.
-                        if (TorvaRio.UniMath.Mathf.Abs(g.Level - hero.Level) < gameConfig.Ivariables.ghost_max_level_difference)
+                        if (TorvaRio.UniMath.Mathf.Abs(ghostMonster.Level - hero.Level) < gameConfig.Ivariables.ghost_max_level_difference)
                         {
-                            actors.Add(g);
-                            lineOfSight[ghostId] = new LineOfSight(this, g, g.Position);
+                            actors.Add(ghostMonster);
+                            lineOfSight[ghostId] = new LineOfSight(this, ghostMonster, ghostMonster.Position);
                         }
                     }
                     else
