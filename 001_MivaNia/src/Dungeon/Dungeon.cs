@@ -349,10 +349,10 @@ namespace MivaNia.Dungeon
 		List<MonsterDescription> createKilledMonsterDescs() {
 			var killedMonsterDescs = new List<MonsterDescription>();
 
-			foreach (var actor in monstersKilled) {
+			foreach (var raceId in monstersKilled) {
 				// Only the race id matters for the completion scene; every entry uses the same
 				// position and carries no loot.
-				var a = new MonsterDescription { position = new StagePosition{x = 1, y = 1}, race_id = actor, loot_items = new List<string>(0) };
+				var a = new MonsterDescription { position = new StagePosition{x = 1, y = 1}, race_id = raceId, loot_items = new List<string>(0) };
 				killedMonsterDescs.Add(a);
 			}
 			return killedMonsterDescs;
