@@ -54,8 +54,7 @@ namespace MivaNia.Dungeon
 			var accumMaxTicksTotal = 0;
 			foreach (var buff in buffs)
 			{
-				var b = match(buff);
-				if (b)
+				if (match(buff))
 				{
 					accumAny = true;
 					if (buff.TicksLeft > accumMaxTicksLeft || (buff.TicksLeft == accumMaxTicksLeft && buff.TicksTotal > accumMaxTicksTotal))

@@ -352,8 +352,7 @@ namespace MivaNia.Dungeon
 			foreach (var raceId in monstersKilled) {
 				// Only the race id matters for the completion scene; every entry uses the same
 				// position and carries no loot.
-				var a = new MonsterDescription { position = new StagePosition{x = 1, y = 1}, race_id = raceId, loot_items = new List<string>(0) };
-				killedMonsterDescs.Add(a);
+				killedMonsterDescs.Add(new MonsterDescription { position = new StagePosition{x = 1, y = 1}, race_id = raceId, loot_items = new List<string>(0) });
 			}
 			return killedMonsterDescs;
 		}

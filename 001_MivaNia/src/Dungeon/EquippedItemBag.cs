@@ -42,8 +42,7 @@ namespace MivaNia.Dungeon
 				}
 				else
 				{
-					var equipitem = EquippedItem.Restore(gameConfig, sourceEquippedItem);
-					equippedItemBag.Slots.Add (equipitem);
+					equippedItemBag.Slots.Add (EquippedItem.Restore(gameConfig, sourceEquippedItem));
 				}
 			}
 			return equippedItemBag;
