@@ -443,9 +443,9 @@ namespace MivaNia.Dungeon
 
 		public override ActionResult Perform(List<EventBase> events)
 		{
-			Abilities AttackerAbilities = new Abilities(Stage.GameConfig, Actor);
-			int accuracy = AttackerAbilities.CalcAccuracy();
-			int hurt = AttackerAbilities.CalcMeleeHurt();
+			Abilities attackerAbilities = new Abilities(Stage.GameConfig, Actor);
+			int accuracy = attackerAbilities.CalcAccuracy();
+			int hurt = attackerAbilities.CalcMeleeHurt();
 			// Revival rage makes every hit land and skips the defender's block roll, and scales
 			// damage as hurt * multiplier + addition.
 			bool revivalRage = Actor.AnyBuff((buff) => buff.RevivalRage);
@@ -481,10 +481,10 @@ namespace MivaNia.Dungeon
 			foreach (Actor defender in targets)
 			{
 				int tgtHP = defender.HP;
-				Abilities DefenderAbilities = new Abilities(Stage.GameConfig, defender);
+				Abilities defenderAbilities = new Abilities(Stage.GameConfig, defender);
 				// A frozen defender has no evasion.
-				int evasion = defender.IsFrozen() ? 0 : DefenderAbilities.CalcEvasion();
-				int armor = DefenderAbilities.CalcArmor();
+				int evasion = defender.IsFrozen() ? 0 : defenderAbilities.CalcEvasion();
+				int armor = defenderAbilities.CalcArmor();
 				bool criticalHit = Stage.Rnd.NextDouble() < Stage.GameConfig.Ivariables.critical_hit_chance_pct;
 
 				// Logistic hit chance: 0.5 when accuracy equals evasion; accuracy 20 vs evasion 10
