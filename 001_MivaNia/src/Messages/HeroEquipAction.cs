@@ -120,7 +120,7 @@ namespace MivaNia.Messages
             {
                 if (this.unequip == null)
                     return null;
-                return this.unequip.ToArray() as System.Collections.Generic.IEnumerable<global::MivaNia.Messages.IEquippedItemConfig>;
+                return this.unequip.ToArray();
             }
         }
         
@@ -132,7 +132,7 @@ namespace MivaNia.Messages
             {
                 if (this.equip == null)
                     return null;
-                return this.equip.ToArray() as System.Collections.Generic.IEnumerable<global::MivaNia.Messages.IEquippedItemConfig>;
+                return this.equip.ToArray();
             }
         }
         
@@ -144,7 +144,7 @@ namespace MivaNia.Messages
             {
                 if (this.seen == null)
                     return null;
-                return this.seen.ToArray() as System.Collections.Generic.IEnumerable<string>;
+                return this.seen.ToArray();
             }
         }
         

@@ -207,7 +207,7 @@ namespace MivaNia.Messages
             {
                 if (this.equipped_items == null)
                     return null;
-                return this.equipped_items.ToArray() as System.Collections.Generic.IEnumerable<global::MivaNia.Messages.IEquippedItemConfig>;
+                return this.equipped_items.ToArray();
             }
         }
         
@@ -217,7 +217,7 @@ namespace MivaNia.Messages
         {
             get
             {
-                return this.trait_upgrade as global::MivaNia.Messages.ITraitUpgrade;
+                return this.trait_upgrade;
             }
         }
         
