@@ -27,7 +27,7 @@ namespace MivaNia.Messages
 			// Tag 0x50 is field 10 as a varint: 10 << 3 = 80. camping is always written, even when
 			// false.
 			stream.WriteByte(0x50);
-			global::SilentOrbit.ProtocolBuffers.ProtocolParser.WriteBool(stream, (bool)instance.camping);
+			global::SilentOrbit.ProtocolBuffers.ProtocolParser.WriteBool(stream, instance.camping);
 			if (instance.Icurrent_dungeon != null)
 			{
 				// Field 20, length-delimited: (20 << 3) | 2 = 162. As a varint that is 0xA2 0x01.

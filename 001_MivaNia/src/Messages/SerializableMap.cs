@@ -288,7 +288,7 @@ namespace MivaNia.Messages
     /// </summary>
     public static SerializableMap DeserializeLength(Stream stream, int length, SerializableMap instance)
     {
-      long endPos = (long)stream.Position+length;
+      long endPos = stream.Position+length;
       while(stream.Position < endPos)
       {
         int key = stream.ReadByte();

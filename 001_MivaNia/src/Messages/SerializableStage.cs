@@ -560,7 +560,7 @@ namespace MivaNia.Messages
         instance.Doors = new List<SerializableDoor>();
       // With a length of 0 the loop never runs and the instance comes back unchanged apart from
       // the list setup.
-      long endPos = (long)stream.Position+length;
+      long endPos = stream.Position+length;
       while(stream.Position < endPos)
       {
         int key = stream.ReadByte();
