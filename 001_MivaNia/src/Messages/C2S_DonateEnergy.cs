@@ -103,7 +103,7 @@ namespace MivaNia.Messages
 		{
 			// The varint length prefix counts only the body bytes, so the end position is that
 			// length added to the position after the prefix.
-			long length = (long)ProtocolParser.ReadUInt32(stream);
+			long length = ProtocolParser.ReadUInt32(stream);
 			length += stream.Position;
 			while (stream.Position < length)
 			{

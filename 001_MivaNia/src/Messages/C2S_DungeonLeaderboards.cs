@@ -144,7 +144,7 @@ namespace MivaNia.Messages
 			// The list is made before the length is read, so it exists even for an empty body.
 			if(instance.locations == null)
 				instance.locations = new List<DungeonLocation>();
-			long length = (long)global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadUInt32(stream);
+			long length = global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadUInt32(stream);
 			return DeserializeLength(stream, (int)length, instance);
 		}
 

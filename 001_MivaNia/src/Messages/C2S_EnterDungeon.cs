@@ -117,7 +117,7 @@ namespace MivaNia.Messages
 		{
 			// Only bytes up to the prefixed length belong to this message; the rest stay in the
 			// stream.
-			long length = (long)ProtocolParser.ReadUInt32(stream);
+			long length = ProtocolParser.ReadUInt32(stream);
 			length += stream.Position;
 			while (stream.Position < length)
 			{

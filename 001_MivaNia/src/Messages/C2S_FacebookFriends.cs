@@ -131,7 +131,7 @@ namespace MivaNia.Messages
 				instance.friends = new List<FacebookFriend>();
 			// The message length is read as a varint and widened to long before the limit is
 			// computed.
-			long length = (long)SilentOrbit.ProtocolBuffers.ProtocolParser.ReadUInt32(stream);
+			long length = SilentOrbit.ProtocolBuffers.ProtocolParser.ReadUInt32(stream);
 			long limit = stream.Position + length;
 			while (true)
 			{		

@@ -120,7 +120,7 @@ namespace MivaNia.Messages
 		public static C2S_FacebookLogin DeserializeLengthDelimited(Stream stream, C2S_FacebookLogin instance)
 		{
 			// The varint length is cast to long so that Position + length cannot overflow int.
-			long length = (long)SilentOrbit.ProtocolBuffers.ProtocolParser.ReadUInt32(stream);
+			long length = SilentOrbit.ProtocolBuffers.ProtocolParser.ReadUInt32(stream);
 			long limit = stream.Position + length;
 			while (true)
 			{		

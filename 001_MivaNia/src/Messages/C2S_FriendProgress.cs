@@ -117,7 +117,7 @@ namespace MivaNia.Messages
 
 		public static C2S_FriendProgress DeserializeLengthDelimited(System.IO.Stream stream, C2S_FriendProgress instance)
 		{
-			long length = (long)global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadUInt32(stream);
+			long length = global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadUInt32(stream);
 			return DeserializeLength(stream, (int)length, instance);
 		}
 

@@ -98,7 +98,7 @@ namespace MivaNia.Messages
 		/// </summary>
 		public static C2S_LocaleSelected DeserializeLengthDelimited(global::System.IO.Stream stream, C2S_LocaleSelected instance)
 		{
-			long limit = (long)global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadUInt32(stream);
+			long limit = global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadUInt32(stream);
 			limit += stream.Position;
 			while(stream.Position < limit)
 			{

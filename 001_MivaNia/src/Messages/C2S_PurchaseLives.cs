@@ -86,7 +86,7 @@ namespace MivaNia.Messages
 		public static C2S_PurchaseLives DeserializeLengthDelimited(global::System.IO.Stream stream, C2S_PurchaseLives instance)
 		{
 			// The length prefix is read as a varint and turned into an absolute end position.
-			long length = (long)SilentOrbit.ProtocolBuffers.ProtocolParser.ReadUInt32(stream);
+			long length = SilentOrbit.ProtocolBuffers.ProtocolParser.ReadUInt32(stream);
 			length += stream.Position;
 			while (stream.Position < length)
 			{

@@ -110,7 +110,7 @@ namespace MivaNia.Messages
 		{
 			// The varint length prefix is made absolute by adding the position after the prefix.
 			// For example, prefix 3 read at position 0 leaves Position at 1, so the end is 4.
-			long length = (long)SilentOrbit.ProtocolBuffers.ProtocolParser.ReadUInt32(stream);
+			long length = SilentOrbit.ProtocolBuffers.ProtocolParser.ReadUInt32(stream);
 			length += stream.Position;
 			while (stream.Position < length)
 			{

@@ -146,7 +146,7 @@ namespace MivaNia.Messages
 				instance.friends = new List<string>();
 			// The message is prefixed by its byte length as a varint. For example, a length of 20
 			// read at Position 5 gives a limit of 25.
-			long length = (long)SilentOrbit.ProtocolBuffers.ProtocolParser.ReadUInt32(stream);
+			long length = SilentOrbit.ProtocolBuffers.ProtocolParser.ReadUInt32(stream);
 			long limit = stream.Position + length;
 			while (true)
 			{		

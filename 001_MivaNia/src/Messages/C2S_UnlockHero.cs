@@ -114,7 +114,7 @@ namespace MivaNia.Messages {
 public static C2S_UnlockHero DeserializeLengthDelimited(global::System.IO.Stream stream, C2S_UnlockHero instance) {
     // Turns the prefix into an absolute end. For example, prefix 10 read when Position is 1 gives
     // an end of 11.
-    global::System.Int64 length = ((global::System.Int64)(SilentOrbit.ProtocolBuffers.ProtocolParser.ReadUInt32(stream)));
+    global::System.Int64 length = SilentOrbit.ProtocolBuffers.ProtocolParser.ReadUInt32(stream);
     length += stream.Position;
     while (stream.Position < length) {
         global::System.Int32 key = stream.ReadByte();

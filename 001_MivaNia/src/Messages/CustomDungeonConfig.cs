@@ -128,7 +128,7 @@ namespace MivaNia.Messages
 		{
 			// The length prefix counts bytes after itself, so it is turned into an absolute end
 			// position. This needs a stream that can report its position.
-			long length = (long)SilentOrbit.ProtocolBuffers.ProtocolParser.ReadUInt32(stream);
+			long length = SilentOrbit.ProtocolBuffers.ProtocolParser.ReadUInt32(stream);
 			length += stream.Position;
 			while (stream.Position < length)
 			{

@@ -122,7 +122,7 @@ namespace MivaNia.Messages
 		{
 			// The prefix counts the bytes after itself, so it is rebased onto the current position
 			// to get an absolute end. The stream must be able to report its position.
-			long length = (long)SilentOrbit.ProtocolBuffers.ProtocolParser.ReadUInt32(stream);
+			long length = SilentOrbit.ProtocolBuffers.ProtocolParser.ReadUInt32(stream);
 			length += stream.Position;
 			while (stream.Position < length)
 			{

@@ -157,7 +157,7 @@ namespace MivaNia.Messages {
     /// positioned at the length prefix.
     /// </summary>
     public static EquippedItemConfig DeserializeLengthDelimited(System.IO.Stream stream, EquippedItemConfig instance) {
-      long length = (long)SilentOrbit.ProtocolBuffers.ProtocolParser.ReadUInt32(stream);
+      long length = SilentOrbit.ProtocolBuffers.ProtocolParser.ReadUInt32(stream);
       long startPos = stream.Position;
       while (stream.Position < startPos + length) {
         int keyByte = stream.ReadByte();

@@ -421,7 +421,7 @@ namespace MivaNia.Messages {
         instance.shop_coin_items = new System.Collections.Generic.List<ShopCoinItemConfig>();
       // The length is read after the lists are set up. The prefix must come directly at the
       // current position.
-      long length = (long)SilentOrbit.ProtocolBuffers.ProtocolParser.ReadUInt32(stream);
+      long length = SilentOrbit.ProtocolBuffers.ProtocolParser.ReadUInt32(stream);
       long startPos = stream.Position;
       while (stream.Position < startPos + length) {
         int keyByte = stream.ReadByte();

@@ -210,7 +210,7 @@ namespace MivaNia.Messages
 		/// </summary>
 		public static GoldDropData DeserializeLengthDelimited(Stream stream, GoldDropData instance)
 		{
-			long length = (long)ProtocolParser.ReadUInt32(stream);
+			long length = ProtocolParser.ReadUInt32(stream);
 			length += stream.Position;
 			while(true)
 			{

@@ -247,7 +247,7 @@ namespace MivaNia.Messages
                 instance.equip = new System.Collections.Generic.List<global::MivaNia.Messages.EquippedItemConfig>();
             if(instance.seen == null)
                 instance.seen = new System.Collections.Generic.List<string>();
-            long length = (long)global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadUInt32(stream);
+            long length = global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadUInt32(stream);
             long limit = stream.Position + length;
             while (stream.Position < limit)
             {

@@ -377,7 +377,7 @@ namespace MivaNia.Messages
         {
             if(instance.equipped_items == null)
                 instance.equipped_items = new System.Collections.Generic.List<global::MivaNia.Messages.EquippedItemConfig>();
-            long length = (long)global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadUInt32(stream);
+            long length = global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadUInt32(stream);
             // The limit is absolute, so the stream's Position must be meaningful for the stream
             // being read.
             long limit = stream.Position + length;

@@ -117,7 +117,7 @@ namespace MivaNia.Messages
         public static global::MivaNia.Messages.HeroStatsUpgradeAction DeserializeLengthDelimited(global::System.IO.Stream stream, global::MivaNia.Messages.HeroStatsUpgradeAction instance)
         {
             instance.trait = global::MivaNia.Messages.LevelUpTrait.strength;
-            long length = (long)global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadUInt32(stream);
+            long length = global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadUInt32(stream);
             long limit = stream.Position + length;
             while (stream.Position < limit)
             {

@@ -244,7 +244,7 @@ namespace MivaNia.Messages
 
 		public static global::MivaNia.Messages.PlayerLocationData DeserializeLengthDelimited(global::System.IO.Stream stream, global::MivaNia.Messages.PlayerLocationData instance)
 		{
-			long length = (long)global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadUInt32(stream);
+			long length = global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadUInt32(stream);
 			return DeserializeLength(stream, (int)length, instance);
 		}
 

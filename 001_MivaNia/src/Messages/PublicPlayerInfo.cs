@@ -221,7 +221,7 @@ namespace MivaNia.Messages
 		public static global::MivaNia.Messages.PublicPlayerInfo DeserializeLengthDelimited(global::System.IO.Stream stream, global::MivaNia.Messages.PublicPlayerInfo instance)
 		{
 			// The varint length is read as unsigned 32-bit and then cast to int.
-			long length = (long)global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadUInt32(stream);
+			long length = global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadUInt32(stream);
 			return DeserializeLength(stream, (int)length, instance);
 		}
 

@@ -220,7 +220,7 @@ namespace MivaNia.Messages
 		public static RecapEvent DeserializeLengthDelimited(Stream stream, RecapEvent instance)
 		{
 			instance.event_type = RecapEventType.receive_energy;
-			long length = (long)ProtocolParser.ReadUInt32(stream);
+			long length = ProtocolParser.ReadUInt32(stream);
 			length += stream.Position;
 			while(true)
 			{

@@ -290,7 +290,7 @@ namespace MivaNia.Messages
 		{
 			if(instance.recap_events == null)
 				instance.recap_events = new global::System.Collections.Generic.List<RecapEvent>();
-			long limit = (long)global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadUInt32(stream);
+			long limit = global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadUInt32(stream);
 			limit += stream.Position;
 			while(stream.Position < limit)
 			{

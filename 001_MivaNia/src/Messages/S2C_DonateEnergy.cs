@@ -160,7 +160,7 @@ namespace MivaNia.Messages
 		{
 			// The prefix gives the body length; the loop stops at the resulting end position,
 			// leaving later bytes for the caller.
-			long length = (long)ProtocolParser.ReadUInt32(stream);
+			long length = ProtocolParser.ReadUInt32(stream);
 			length += stream.Position;
 			while (stream.Position < length)
 			{

@@ -143,7 +143,7 @@ namespace MivaNia.Messages
 			// The list is made before reading, so an empty body still yields a non-null list.
 			if(instance.leaderboards == null)
 				instance.leaderboards = new List<DungeonLeaderboard>();
-			long length = (long)global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadUInt32(stream);
+			long length = global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadUInt32(stream);
 			return DeserializeLength(stream, (int)length, instance);
 		}
 

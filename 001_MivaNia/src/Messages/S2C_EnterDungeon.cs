@@ -154,7 +154,7 @@ namespace MivaNia.Messages
 		public static S2C_EnterDungeon DeserializeLengthDelimited(System.IO.Stream stream, S2C_EnterDungeon instance)
 		{
 			// The length prefix bounds this message; bytes after it belong to the caller.
-			long length = (long)ProtocolParser.ReadUInt32(stream);
+			long length = ProtocolParser.ReadUInt32(stream);
 			length += stream.Position;
 			while (stream.Position < length)
 			{

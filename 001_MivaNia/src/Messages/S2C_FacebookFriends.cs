@@ -123,7 +123,7 @@ namespace MivaNia.Messages
 		public static S2C_FacebookFriends DeserializeLengthDelimited(Stream stream, S2C_FacebookFriends instance)
 		{
 			// The length prefix sets how far this message extends in the stream.
-			long length = (long)SilentOrbit.ProtocolBuffers.ProtocolParser.ReadUInt32(stream);
+			long length = SilentOrbit.ProtocolBuffers.ProtocolParser.ReadUInt32(stream);
 			long limit = stream.Position + length;
 			while (true)
 			{		

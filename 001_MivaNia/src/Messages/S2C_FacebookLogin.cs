@@ -125,7 +125,7 @@ namespace MivaNia.Messages
 		{
 			// The outer length bounds the whole reply. The nested player message consumes its own
 			// length prefix inside that bound.
-			long length = (long)SilentOrbit.ProtocolBuffers.ProtocolParser.ReadUInt32(stream);
+			long length = SilentOrbit.ProtocolBuffers.ProtocolParser.ReadUInt32(stream);
 			long limit = stream.Position + length;
 			while (true)
 			{		

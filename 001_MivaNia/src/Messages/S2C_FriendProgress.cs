@@ -147,7 +147,7 @@ namespace MivaNia.Messages
 			// non-null list.
 			if(instance.friends == null)
 				instance.friends = new List<PublicPlayerInfo>();
-			long length = (long)global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadUInt32(stream);
+			long length = global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadUInt32(stream);
 			return DeserializeLength(stream, (int)length, instance);
 		}
 

@@ -77,7 +77,7 @@ namespace MivaNia.Messages
 		/// </summary>
 		public static S2C_LocaleSelected DeserializeLengthDelimited(global::System.IO.Stream stream, S2C_LocaleSelected instance)
 		{
-			long limit = (long)global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadUInt32(stream);
+			long limit = global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadUInt32(stream);
 			limit += stream.Position;
 			while(stream.Position < limit)
 			{

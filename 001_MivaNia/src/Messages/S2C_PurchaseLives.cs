@@ -134,7 +134,7 @@ namespace MivaNia.Messages {
 public static S2C_PurchaseLives DeserializeLengthDelimited(global::System.IO.Stream stream, S2C_PurchaseLives instance) {
     // The length is a uint32 varint widened to long before the current position is added, so the
     // sum cannot overflow.
-    global::System.Int64 length = ((global::System.Int64)(SilentOrbit.ProtocolBuffers.ProtocolParser.ReadUInt32(stream)));
+    global::System.Int64 length = SilentOrbit.ProtocolBuffers.ProtocolParser.ReadUInt32(stream);
     length += stream.Position;
     while (stream.Position < length) {
         global::System.Int32 key = stream.ReadByte();

@@ -137,7 +137,7 @@ namespace MivaNia.Messages
 		
 		public static S2C_Revive DeserializeLengthDelimited(global::System.IO.Stream stream, S2C_Revive instance)
 		{
-			long length = (long)SilentOrbit.ProtocolBuffers.ProtocolParser.ReadUInt32(stream);
+			long length = SilentOrbit.ProtocolBuffers.ProtocolParser.ReadUInt32(stream);
 			length += stream.Position;
 			while (stream.Position < length)
 			{

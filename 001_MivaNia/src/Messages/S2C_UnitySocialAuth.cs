@@ -147,7 +147,7 @@ namespace MivaNia.Messages
 
 		public static S2C_UnitySocialAuth DeserializeLengthDelimited(System.IO.Stream stream, S2C_UnitySocialAuth instance)
 		{
-			long length = (long)global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadUInt32(stream);
+			long length = global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadUInt32(stream);
 			return DeserializeLength(stream, (int)length, instance);
 		}
 

@@ -132,7 +132,7 @@ namespace MivaNia.Messages
 		{
 			// Widens the uint32 varint length to long and adds the current position to get the end
 			// boundary.
-			long length = (long)SilentOrbit.ProtocolBuffers.ProtocolParser.ReadUInt32(stream);
+			long length = SilentOrbit.ProtocolBuffers.ProtocolParser.ReadUInt32(stream);
 			length += stream.Position;
 			while (stream.Position < length)
 			{

@@ -1063,7 +1063,7 @@ namespace MivaNia.Messages
                 instance.ActorsKilled = new List<string>();
             // Example: a prefix of 40 read with the stream at position 100 after it gives a limit
             // of 140.
-            long limit = (long)ProtocolParser.ReadUInt32(stream);
+            long limit = ProtocolParser.ReadUInt32(stream);
             limit += stream.Position;
             while(true)
             {

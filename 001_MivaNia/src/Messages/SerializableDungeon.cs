@@ -449,7 +449,7 @@ public partial class SerializableDungeon : ISerializableDungeon
 			instance.MonstersKilled = new List<string>();
 		// The prefix counts bytes, so the end position is an absolute stream position. The stream
 		// must support Position.
-		long limit = (long)SilentOrbit.ProtocolBuffers.ProtocolParser.ReadUInt32(stream);
+		long limit = SilentOrbit.ProtocolBuffers.ProtocolParser.ReadUInt32(stream);
 		limit += stream.Position;
 		while (true)
 		{

@@ -233,7 +233,7 @@ namespace MivaNia.Messages
     /// </summary>
     public static SerializableMap DeserializeLengthDelimited(Stream stream, SerializableMap instance)
     {
-      long pos = (long)ProtocolParser.ReadUInt32(stream);
+      long pos = ProtocolParser.ReadUInt32(stream);
       // Converts the relative length into an absolute end position in the stream.
       pos += stream.Position;
       while(stream.Position < pos)

@@ -471,7 +471,7 @@ namespace MivaNia.Messages
         instance.SmokeEffects = new List<SerializableSmokeEffect>();
       if(instance.Doors == null)
         instance.Doors = new List<SerializableDoor>();
-      long pos = (long)ProtocolParser.ReadUInt32(stream);
+      long pos = ProtocolParser.ReadUInt32(stream);
       // pos becomes an absolute end offset. For example, a length of 30 read when the position is
       // 100 gives 130.
       pos += stream.Position;

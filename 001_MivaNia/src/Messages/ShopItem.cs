@@ -116,7 +116,7 @@ namespace MivaNia.Messages
 		{
 			// The length prefix is a varint, and bytes are counted from the position right after
 			// it.
-			long length = (long)global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadUInt32(stream);
+			long length = global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadUInt32(stream);
 			return DeserializeLength(stream, (int)length, instance);
 		}
 

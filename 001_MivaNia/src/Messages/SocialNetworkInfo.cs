@@ -255,7 +255,7 @@ namespace MivaNia.Messages
 				instance.gc_friends = new List<SocialNetworkFriend>();
 			if(instance.fb_friends == null)
 				instance.fb_friends = new List<SocialNetworkFriend>();
-			long length = (long)ProtocolParser.ReadUInt32(stream);
+			long length = ProtocolParser.ReadUInt32(stream);
 			length += stream.Position;
 			while(true)
 			{
