@@ -233,26 +233,26 @@ namespace MivaNia.Messages
       stream.WriteByte(18);
       // One byte is reserved for the length before the nested message is written. This lets the
       // common short case be patched in place afterwards. The stream must be seekable.
-      var ms1 = stream.Position;
+      var pos = stream.Position;
       // Make room for 1 byte length
       stream.WriteByte(0);
       SerializablePosition.Serialize(stream, instance.IPosition);
-      var ms2 = stream.Position;
+      var endPos = stream.Position;
       // The nested length is the bytes written after the reserved byte. The shown position
       // encoding is at most 22 bytes (2 keys plus two 10-byte varints), so it fits in one byte.
-      var n1 = (UInt32)(ms2 - ms1 - 1);
-      if (n1 < 128)
+      var size = (UInt32)(endPos - pos - 1);
+      if (size < 128)
       {
-        stream.Position = ms1;
-        stream.WriteByte((byte)n1);
-        stream.Position = ms2;
+        stream.Position = pos;
+        stream.WriteByte((byte)size);
+        stream.Position = endPos;
       }
       else
       {
         // A length of 128 or more needs a multi-byte varint, which overwrites the start of the
         // nested data. The position is therefore written again after the longer prefix.
-        stream.Position = ms1;
-        ProtocolParser.WriteUInt32(stream, n1);
+        stream.Position = pos;
+        ProtocolParser.WriteUInt32(stream, size);
         SerializablePosition.Serialize(stream, instance.IPosition);
       }
       if(instance.ItemId == null)
