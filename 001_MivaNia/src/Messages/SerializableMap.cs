@@ -233,10 +233,10 @@ namespace MivaNia.Messages
     /// </summary>
     public static SerializableMap DeserializeLengthDelimited(Stream stream, SerializableMap instance)
     {
-      long pos = ProtocolParser.ReadUInt32(stream);
+      long endPos = ProtocolParser.ReadUInt32(stream);
       // Converts the relative length into an absolute end position in the stream.
-      pos += stream.Position;
-      while(stream.Position < pos)
+      endPos += stream.Position;
+      while(stream.Position < endPos)
       {
         int key = stream.ReadByte();
         switch(key)
@@ -276,7 +276,7 @@ namespace MivaNia.Messages
         }
       }
       // Rejects a nested field whose encoded length carried the read past the map's declared end.
-      if (stream.Position != pos)
+      if (stream.Position != endPos)
         throw new InvalidOperationException("Read past max limit");
 
       return instance;

@@ -471,11 +471,11 @@ namespace MivaNia.Messages
         instance.SmokeEffects = new List<SerializableSmokeEffect>();
       if(instance.Doors == null)
         instance.Doors = new List<SerializableDoor>();
-      long pos = ProtocolParser.ReadUInt32(stream);
-      // pos becomes an absolute end offset. For example, a length of 30 read when the position is
+      long endPos = ProtocolParser.ReadUInt32(stream);
+      // endPos becomes an absolute end offset. For example, a length of 30 read when the position is
       // 100 gives 130.
-      pos += stream.Position;
-      while(stream.Position < pos)
+      endPos += stream.Position;
+      while(stream.Position < endPos)
       {
         int key = stream.ReadByte();
         switch(key)
@@ -536,9 +536,9 @@ namespace MivaNia.Messages
             break;
         }
       }
-      // A nested read that ran beyond the declared length leaves the position past pos, and that
+      // A nested read that ran beyond the declared length leaves the position past endPos, and that
       // is rejected here.
-      if (stream.Position != pos)
+      if (stream.Position != endPos)
         throw new InvalidOperationException("Read past max limit");
 
       return instance;
