@@ -111,14 +111,14 @@ namespace MivaNia.Messages
 			// field-7 entry.
 			if(instance.Isoul_counters != null)
 			{
-				foreach(var ix in instance.Isoul_counters)
+				foreach(var counter in instance.Isoul_counters)
 				{
 					//Field
 					stream.WriteByte(58);
 					//Length placeholder
 					var pos_soul_counters = stream.Position;
 					stream.WriteByte(0);
-					SoulCounter.Serialize(stream, ix);
+					SoulCounter.Serialize(stream, counter);
 					var endPos = stream.Position;
 					var length = (uint)(endPos - pos_soul_counters - 1L);
 					// Each counter gets a one-byte length slot. A body of 128 bytes or more needs
@@ -134,7 +134,7 @@ namespace MivaNia.Messages
 						//Inserts length as Base 128 Varint in the placeholder (1 length byte, 4 data bytes)
 						stream.Position = pos_soul_counters;
 						ProtocolParser.WriteUInt32(stream, length);
-						SoulCounter.Serialize(stream, ix);
+						SoulCounter.Serialize(stream, counter);
 					}
 				}
 			}
