@@ -64,13 +64,13 @@ namespace MivaNia.Messages
 		{
 			while (true)
 			{
-				var b = stream.ReadByte();
-				if (b == -1)
+				var keyByte = stream.ReadByte();
+				if (keyByte == -1)
 					break;
-				switch (b)
+				switch (keyByte)
 				{
 					default:
-						var key = SilentOrbit.ProtocolBuffers.ProtocolParser.ReadKey((byte)b, stream);
+						var key = SilentOrbit.ProtocolBuffers.ProtocolParser.ReadKey((byte)keyByte, stream);
 						// Field zero cannot be valid, so hitting it means the stream is not
 						// positioned at a key.
 						if (key.Field == 0)

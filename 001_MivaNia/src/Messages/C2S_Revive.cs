@@ -80,10 +80,10 @@ namespace MivaNia.Messages
 		{
 			while (true)
 			{
-				var b = stream.ReadByte();
-				if (b == -1)
+				var keyByte = stream.ReadByte();
+				if (keyByte == -1)
 					break;
-				switch (b)
+				switch (keyByte)
 				{
 					case 8:
 						// Truncates the 64-bit varint back to int. This round-trips negative
@@ -93,7 +93,7 @@ namespace MivaNia.Messages
 					default:
 						// Unknown fields are decoded from their full key and skipped, so newer
 						// senders stay readable.
-						var key = SilentOrbit.ProtocolBuffers.ProtocolParser.ReadKey((byte)b, stream);
+						var key = SilentOrbit.ProtocolBuffers.ProtocolParser.ReadKey((byte)keyByte, stream);
 						// A field number of zero never occurs in valid protobuf, and here it
 						// signals a misaligned or corrupt stream.
 						if (key.Field == 0)

@@ -109,10 +109,10 @@ namespace MivaNia.Messages
 		{
 			while (true)
 			{
-				var b = stream.ReadByte();
-				if (b == -1)
+				var keyByte = stream.ReadByte();
+				if (keyByte == -1)
 					break;
-				switch (b)
+				switch (keyByte)
 				{
 					case 10:
 						// A repeated field 1 merges into the existing player instead of replacing
@@ -123,7 +123,7 @@ namespace MivaNia.Messages
 							PlayerData.DeserializeLengthDelimited(stream, instance.player);
 						continue;
 					default:
-						var key = SilentOrbit.ProtocolBuffers.ProtocolParser.ReadKey((byte)b, stream);
+						var key = SilentOrbit.ProtocolBuffers.ProtocolParser.ReadKey((byte)keyByte, stream);
 						if (key.Field == 0)
 							throw new global::System.IO.InvalidDataException("Invalid field id: 0, something went wrong in the stream");
 						// Skips any field this message does not define.

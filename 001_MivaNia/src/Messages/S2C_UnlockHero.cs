@@ -104,10 +104,10 @@ namespace MivaNia.Messages
 		{
 			while (true)
 			{
-				var b = stream.ReadByte();
-				if (b == -1)
+				var keyByte = stream.ReadByte();
+				if (keyByte == -1)
 					break;
-				switch (b)
+				switch (keyByte)
 				{
 					case 10:
 						// Field 1 seen more than once merges into the same player object.
@@ -117,7 +117,7 @@ namespace MivaNia.Messages
 							PlayerData.DeserializeLengthDelimited(stream, instance.player);
 						continue;
 					default:
-						var key = SilentOrbit.ProtocolBuffers.ProtocolParser.ReadKey((byte)b, stream);
+						var key = SilentOrbit.ProtocolBuffers.ProtocolParser.ReadKey((byte)keyByte, stream);
 						if (key.Field == 0)
 							throw new global::System.IO.InvalidDataException("Invalid field id: 0, something went wrong in the stream");
 						SilentOrbit.ProtocolBuffers.ProtocolParser.SkipKey(stream, key);
