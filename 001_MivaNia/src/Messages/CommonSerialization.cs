@@ -385,42 +385,42 @@ namespace MivaNia.Messages
             Key key = ProtocolParser.ReadKey((byte)keyByte, stream);
             switch (key.Field)
             {
-              case 20:
+              case AmmoFieldID:
                 if (key.WireType != Wire.Varint)
                   continue;
                 instance.Ammo = (int)ProtocolParser.ReadUInt64(stream);
                 continue;
-              case 21:
+              case HPFieldID:
                 if (key.WireType != Wire.Varint)
                   continue;
                 instance.HP = (int)ProtocolParser.ReadUInt64(stream);
                 continue;
-              case 22:
+              case WeightFieldID:
                 if (key.WireType != Wire.Varint)
                   continue;
                 instance.Weight = (int)ProtocolParser.ReadUInt64(stream);
                 continue;
-              case 23:
+              case WeightForMonsterFieldID:
                 if (key.WireType != Wire.Varint)
                   continue;
                 instance.WeightForMonster = (int)ProtocolParser.ReadUInt64(stream);
                 continue;
-              case 24:
+              case GoldFieldID:
                 if (key.WireType != Wire.Varint)
                   continue;
                 instance.Gold = (int)ProtocolParser.ReadUInt64(stream);
                 continue;
-              case 25:
+              case TicksFieldID:
                 if (key.WireType != Wire.Varint)
                   continue;
                 instance.Ticks = (int)ProtocolParser.ReadUInt64(stream);
                 continue;
-              case 26:
+              case HasGoneOffFieldID:
                 if (key.WireType != Wire.Varint)
                   continue;
                 instance.HasGoneOff = ProtocolParser.ReadBool(stream);
                 continue;
-              case 30:
+              case PropRewardItemIdFieldID:
                 if (key.WireType != Wire.LengthDelimited)
                   continue;
                 instance.PropRewardItemId = ProtocolParser.ReadString(stream);
@@ -465,42 +465,42 @@ namespace MivaNia.Messages
             Key key = ProtocolParser.ReadKey((byte)keyByte, stream);
             switch (key.Field)
             {
-              case 20:
+              case AmmoFieldID:
                 if (key.WireType != Wire.Varint)
                   continue;
                 instance.Ammo = (int)ProtocolParser.ReadUInt64(stream);
                 continue;
-              case 21:
+              case HPFieldID:
                 if (key.WireType != Wire.Varint)
                   continue;
                 instance.HP = (int)ProtocolParser.ReadUInt64(stream);
                 continue;
-              case 22:
+              case WeightFieldID:
                 if (key.WireType != Wire.Varint)
                   continue;
                 instance.Weight = (int)ProtocolParser.ReadUInt64(stream);
                 continue;
-              case 23:
+              case WeightForMonsterFieldID:
                 if (key.WireType != Wire.Varint)
                   continue;
                 instance.WeightForMonster = (int)ProtocolParser.ReadUInt64(stream);
                 continue;
-              case 24:
+              case GoldFieldID:
                 if (key.WireType != Wire.Varint)
                   continue;
                 instance.Gold = (int)ProtocolParser.ReadUInt64(stream);
                 continue;
-              case 25:
+              case TicksFieldID:
                 if (key.WireType != Wire.Varint)
                   continue;
                 instance.Ticks = (int)ProtocolParser.ReadUInt64(stream);
                 continue;
-              case 26:
+              case HasGoneOffFieldID:
                 if (key.WireType != Wire.Varint)
                   continue;
                 instance.HasGoneOff = ProtocolParser.ReadBool(stream);
                 continue;
-              case 30:
+              case PropRewardItemIdFieldID:
                 if (key.WireType != Wire.LengthDelimited)
                   continue;
                 instance.PropRewardItemId = ProtocolParser.ReadString(stream);
@@ -547,42 +547,42 @@ namespace MivaNia.Messages
             Key key = ProtocolParser.ReadKey((byte)keyByte, stream);
             switch (key.Field)
             {
-              case 20:
+              case AmmoFieldID:
                 if (key.WireType != Wire.Varint)
                   continue;
                 instance.Ammo = (int)ProtocolParser.ReadUInt64(stream);
                 continue;
-              case 21:
+              case HPFieldID:
                 if (key.WireType != Wire.Varint)
                   continue;
                 instance.HP = (int)ProtocolParser.ReadUInt64(stream);
                 continue;
-              case 22:
+              case WeightFieldID:
                 if (key.WireType != Wire.Varint)
                   continue;
                 instance.Weight = (int)ProtocolParser.ReadUInt64(stream);
                 continue;
-              case 23:
+              case WeightForMonsterFieldID:
                 if (key.WireType != Wire.Varint)
                   continue;
                 instance.WeightForMonster = (int)ProtocolParser.ReadUInt64(stream);
                 continue;
-              case 24:
+              case GoldFieldID:
                 if (key.WireType != Wire.Varint)
                   continue;
                 instance.Gold = (int)ProtocolParser.ReadUInt64(stream);
                 continue;
-              case 25:
+              case TicksFieldID:
                 if (key.WireType != Wire.Varint)
                   continue;
                 instance.Ticks = (int)ProtocolParser.ReadUInt64(stream);
                 continue;
-              case 26:
+              case HasGoneOffFieldID:
                 if (key.WireType != Wire.Varint)
                   continue;
                 instance.HasGoneOff = ProtocolParser.ReadBool(stream);
                 continue;
-              case 30:
+              case PropRewardItemIdFieldID:
                 if (key.WireType != Wire.LengthDelimited)
                   continue;
                 instance.PropRewardItemId = ProtocolParser.ReadString(stream);

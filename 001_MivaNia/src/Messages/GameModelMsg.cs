@@ -634,12 +634,12 @@ namespace MivaNia.Messages
                         // wire type is Varint.
                         switch (field)
                         {
-                            case 20:
+                            case revivesFieldID:
                                 if(key.WireType != pb::Wire.Varint)
                                     break;
                                 instance.revives = (int)pb::ProtocolParser.ReadUInt64(stream);
                                 continue;
-                            case 21:
+                            case energy_refillsFieldID:
                                 if(key.WireType != pb::Wire.Varint)
                                     break;
                                 instance.energy_refills = (int)pb::ProtocolParser.ReadUInt64(stream);
@@ -692,12 +692,12 @@ namespace MivaNia.Messages
                         uint field = key.Field;
                         switch (field)
                         {
-                            case 20:
+                            case revivesFieldID:
                                 if(key.WireType != pb::Wire.Varint)
                                     break;
                                 instance.revives = (int)pb::ProtocolParser.ReadUInt64(stream);
                                 continue;
-                            case 21:
+                            case energy_refillsFieldID:
                                 if(key.WireType != pb::Wire.Varint)
                                     break;
                                 instance.energy_refills = (int)pb::ProtocolParser.ReadUInt64(stream);
@@ -753,12 +753,12 @@ namespace MivaNia.Messages
                         uint field = key.Field;
                         switch (field)
                         {
-                            case 20:
+                            case revivesFieldID:
                                 if(key.WireType != pb::Wire.Varint)
                                     break;
                                 instance.revives = (int)pb::ProtocolParser.ReadUInt64(stream);
                                 continue;
-                            case 21:
+                            case energy_refillsFieldID:
                                 if(key.WireType != pb::Wire.Varint)
                                     break;
                                 instance.energy_refills = (int)pb::ProtocolParser.ReadUInt64(stream);

@@ -337,19 +337,19 @@ namespace MivaNia.Messages
                         global::SilentOrbit.ProtocolBuffers.Key key = global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadKey(((byte)(keyByte)), stream);
                         switch (key.Field)
                         {
-                            case 16:
+                            case last_dungeon_finished_atFieldID:
                                 // Any wire type other than varint breaks out to the outer continue
                                 // without consuming the value.
                                 if(key.WireType != global::SilentOrbit.ProtocolBuffers.Wire.Varint)
                                     break;
                                 instance.last_dungeon_finished_at = ((int)(global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadUInt64(stream)));
                                 continue;
-                            case 17:
+                            case last_energy_replenished_atFieldID:
                                 if(key.WireType != global::SilentOrbit.ProtocolBuffers.Wire.Varint)
                                     break;
                                 instance.last_energy_replenished_at = ((int)(global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadUInt64(stream)));
                                 continue;
-                            case 18:
+                            case lockedFieldID:
                                 if(key.WireType != global::SilentOrbit.ProtocolBuffers.Wire.Varint)
                                     break;
                                 instance.locked = global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadBool(stream);
@@ -430,17 +430,17 @@ namespace MivaNia.Messages
                         global::SilentOrbit.ProtocolBuffers.Key key = global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadKey(((byte)(keyByte)), stream);
                         switch (key.Field)
                         {
-                            case 16:
+                            case last_dungeon_finished_atFieldID:
                                 if(key.WireType != global::SilentOrbit.ProtocolBuffers.Wire.Varint)
                                     break;
                                 instance.last_dungeon_finished_at = ((int)(global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadUInt64(stream)));
                                 continue;
-                            case 17:
+                            case last_energy_replenished_atFieldID:
                                 if(key.WireType != global::SilentOrbit.ProtocolBuffers.Wire.Varint)
                                     break;
                                 instance.last_energy_replenished_at = ((int)(global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadUInt64(stream)));
                                 continue;
-                            case 18:
+                            case lockedFieldID:
                                 if(key.WireType != global::SilentOrbit.ProtocolBuffers.Wire.Varint)
                                     break;
                                 instance.locked = global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadBool(stream);
@@ -517,17 +517,17 @@ namespace MivaNia.Messages
                         global::SilentOrbit.ProtocolBuffers.Key key = global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadKey(((byte)(keyByte)), stream);
                         switch (key.Field)
                         {
-                            case 16:
+                            case last_dungeon_finished_atFieldID:
                                 if(key.WireType != global::SilentOrbit.ProtocolBuffers.Wire.Varint)
                                     break;
                                 instance.last_dungeon_finished_at = ((int)(global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadUInt64(stream)));
                                 continue;
-                            case 17:
+                            case last_energy_replenished_atFieldID:
                                 if(key.WireType != global::SilentOrbit.ProtocolBuffers.Wire.Varint)
                                     break;
                                 instance.last_energy_replenished_at = ((int)(global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadUInt64(stream)));
                                 continue;
-                            case 18:
+                            case lockedFieldID:
                                 if(key.WireType != global::SilentOrbit.ProtocolBuffers.Wire.Varint)
                                     break;
                                 instance.locked = global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadBool(stream);

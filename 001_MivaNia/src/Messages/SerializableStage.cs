@@ -438,7 +438,7 @@ namespace MivaNia.Messages
                 // Field 0 can only come from a key byte that is not exactly 0, for example a
                 // multi-byte key. Such input is treated as corrupt.
                 throw new InvalidDataException("Invalid field id: 0, something went wrong in the stream");
-              case 20:
+              case IsFinishedFieldID:
                 // A field 20 entry that is not a varint is neither read nor skipped. The outer
                 // break then re-enters the loop at the value bytes.
                 if(k.WireType != Wire.Varint)
@@ -524,7 +524,7 @@ namespace MivaNia.Messages
             {
               case 0:
                 throw new InvalidDataException("Invalid field id: 0, something went wrong in the stream");
-              case 20:
+              case IsFinishedFieldID:
                 if(k.WireType != Wire.Varint)
                   break;
                 instance.IsFinished = ProtocolParser.ReadBool(stream);
@@ -610,7 +610,7 @@ namespace MivaNia.Messages
             {
               case 0:
                 throw new InvalidDataException("Invalid field id: 0, something went wrong in the stream");
-              case 20:
+              case IsFinishedFieldID:
                 if(k.WireType != Wire.Varint)
                   break;
                 instance.IsFinished = ProtocolParser.ReadBool(stream);

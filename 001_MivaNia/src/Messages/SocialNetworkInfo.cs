@@ -227,7 +227,7 @@ namespace MivaNia.Messages
 							case 0: throw new InvalidDataException("Invalid field id: 0, something went wrong in the stream");
 							// fb_last_name is read only when the field arrives with
 							// length-delimited wire type.
-							case 16:
+							case fb_last_nameFieldID:
 								if(key.WireType == Wire.LengthDelimited)
 								{
 									instance.fb_last_name = ProtocolParser.ReadString(stream);
@@ -300,7 +300,7 @@ namespace MivaNia.Messages
 						switch(key.Field)
 						{
 							case 0: throw new InvalidDataException("Invalid field id: 0, something went wrong in the stream");
-							case 16:
+							case fb_last_nameFieldID:
 								if(key.WireType == Wire.LengthDelimited)
 								{
 									instance.fb_last_name = ProtocolParser.ReadString(stream);
@@ -369,7 +369,7 @@ namespace MivaNia.Messages
 						switch(key.Field)
 						{
 							case 0: throw new InvalidDataException("Invalid field id: 0, something went wrong in the stream");
-							case 16:
+							case fb_last_nameFieldID:
 								if(key.WireType == Wire.LengthDelimited)
 								{
 									instance.fb_last_name = ProtocolParser.ReadString(stream);

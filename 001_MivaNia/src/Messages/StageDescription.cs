@@ -248,14 +248,14 @@ namespace MivaNia.Messages
 						var key = global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadKey((byte)keyByte, stream);
 						switch(key.Field)
 						{
-							case 20:
+							case monstersFieldID:
 								// A field 20 entry with the wrong wire type falls through and is
 								// not read. Its body is not skipped either.
 								if(key.WireType != global::SilentOrbit.ProtocolBuffers.Wire.LengthDelimited)
 									break;
 								instance.monsters.Add(MonsterDescription.DeserializeLengthDelimited(stream));
 								continue;
-							case 21:
+							case itemsFieldID:
 								if(key.WireType != global::SilentOrbit.ProtocolBuffers.Wire.LengthDelimited)
 									break;
 								instance.items.Add(ItemDescription.DeserializeLengthDelimited(stream));
@@ -330,12 +330,12 @@ namespace MivaNia.Messages
 						var key = global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadKey((byte)keyByte, stream);
 						switch(key.Field)
 						{
-							case 20:
+							case monstersFieldID:
 								if(key.WireType != global::SilentOrbit.ProtocolBuffers.Wire.LengthDelimited)
 									break;
 								instance.monsters.Add(MonsterDescription.DeserializeLengthDelimited(stream));
 								continue;
-							case 21:
+							case itemsFieldID:
 								if(key.WireType != global::SilentOrbit.ProtocolBuffers.Wire.LengthDelimited)
 									break;
 								instance.items.Add(ItemDescription.DeserializeLengthDelimited(stream));
@@ -402,12 +402,12 @@ namespace MivaNia.Messages
 						var key = global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadKey((byte)keyByte, stream);
 						switch(key.Field)
 						{
-							case 20:
+							case monstersFieldID:
 								if(key.WireType != global::SilentOrbit.ProtocolBuffers.Wire.LengthDelimited)
 									break;
 								instance.monsters.Add(MonsterDescription.DeserializeLengthDelimited(stream));
 								continue;
-							case 21:
+							case itemsFieldID:
 								if(key.WireType != global::SilentOrbit.ProtocolBuffers.Wire.LengthDelimited)
 									break;
 								instance.items.Add(ItemDescription.DeserializeLengthDelimited(stream));
