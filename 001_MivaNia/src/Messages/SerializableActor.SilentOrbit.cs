@@ -842,74 +842,74 @@ namespace MivaNia.Messages
                         throw new InvalidDataException("Invalid field id: 0, something went wrong in the stream");
                     // Each case only reads when the wire type matches what this field is written
                     // with.
-                    case 20:
+                    case LevelFieldID:
                         if(key.WireType != Wire.Varint)
                             break;
                         // The varint is cast to int, keeping the low 32 bits. This reverses the
                         // sign extension done on write.
                         instance.Level = (int)ProtocolParser.ReadUInt64(stream);
                         continue;
-                    case 21:
+                    case XPFieldID:
                         if(key.WireType != Wire.Varint)
                             break;
                         instance.XP = (int)ProtocolParser.ReadUInt64(stream);
                         continue;
-                    case 22:
+                    case GoldFieldID:
                         if(key.WireType != Wire.Varint)
                             break;
                         instance.Gold = (int)ProtocolParser.ReadUInt64(stream);
                         continue;
-                    case 23:
+                    case HPFieldID:
                         if(key.WireType != Wire.Varint)
                             break;
                         instance.HP = (int)ProtocolParser.ReadUInt64(stream);
                         continue;
-                    case 25:
+                    case EnergyFieldID:
                         if(key.WireType != Wire.Varint)
                             break;
                         instance.Energy = (int)ProtocolParser.ReadUInt64(stream);
                         continue;
-                    case 26:
+                    case RangedAmmoFieldID:
                         if(key.WireType != Wire.Varint)
                             break;
                         instance.RangedAmmo = (int)ProtocolParser.ReadUInt64(stream);
                         continue;
-                    case 28:
+                    case MaxHPFieldID:
                         if(key.WireType != Wire.Varint)
                             break;
                         instance.MaxHP = (int)ProtocolParser.ReadUInt64(stream);
                         continue;
-                    case 29:
+                    case MaxEnergyFieldID:
                         if(key.WireType != Wire.Varint)
                             break;
                         instance.MaxEnergy = (int)ProtocolParser.ReadUInt64(stream);
                         continue;
-                    case 30:
+                    case StrengthFieldID:
                         if(key.WireType != Wire.Varint)
                             break;
                         instance.Strength = (int)ProtocolParser.ReadUInt64(stream);
                         continue;
-                    case 31:
+                    case AgilityFieldID:
                         if(key.WireType != Wire.Varint)
                             break;
                         instance.Agility = (int)ProtocolParser.ReadUInt64(stream);
                         continue;
-                    case 32:
+                    case BrainsFieldID:
                         if(key.WireType != Wire.Varint)
                             break;
                         instance.Brains = (int)ProtocolParser.ReadUInt64(stream);
                         continue;
-                    case 35:
+                    case SpellCooldownFieldID:
                         if(key.WireType != Wire.Varint)
                             break;
                         instance.SpellCooldown = (int)ProtocolParser.ReadUInt64(stream);
                         continue;
-                    case 36:
+                    case SpellCooldownMaxFieldID:
                         if(key.WireType != Wire.Varint)
                             break;
                         instance.SpellCooldownMax = (int)ProtocolParser.ReadUInt64(stream);
                         continue;
-                    case 40:
+                    case WeaponsFieldID:
                         if(key.WireType != Wire.LengthDelimited)
                             break;
                         if(instance.Weapons == null)
@@ -917,7 +917,7 @@ namespace MivaNia.Messages
                         else
                             SerializableEquippedItemBag.DeserializeLengthDelimited(stream, instance.Weapons);
                         continue;
-                    case 41:
+                    case ClothingFieldID:
                         if(key.WireType != Wire.LengthDelimited)
                             break;
                         if(instance.Clothing == null)
@@ -925,7 +925,7 @@ namespace MivaNia.Messages
                         else
                             SerializableEquippedItemBag.DeserializeLengthDelimited(stream, instance.Clothing);
                         continue;
-                    case 42:
+                    case ItemsFieldID:
                         if(key.WireType != Wire.LengthDelimited)
                             break;
                         if(instance.Items == null)
@@ -933,7 +933,7 @@ namespace MivaNia.Messages
                         else
                             SerializableEquippedItemBag.DeserializeLengthDelimited(stream, instance.Items);
                         continue;
-                    case 43:
+                    case SpellsFieldID:
                         if(key.WireType != Wire.LengthDelimited)
                             break;
                         if(instance.Spells == null)
@@ -941,7 +941,7 @@ namespace MivaNia.Messages
                         else
                             SerializableEquippedItemBag.DeserializeLengthDelimited(stream, instance.Spells);
                         continue;
-                    case 44:
+                    case LootFieldID:
                         if(key.WireType != Wire.LengthDelimited)
                             break;
                         if(instance.Loot == null)
@@ -949,18 +949,18 @@ namespace MivaNia.Messages
                         else
                             SerializableEquippedItemBag.DeserializeLengthDelimited(stream, instance.Loot);
                         continue;
-                    case 48:
+                    case DropWeaponsAfterDeathFieldID:
                         if(key.WireType != Wire.Varint)
                             break;
                         instance.DropWeaponsAfterDeath = ProtocolParser.ReadBool(stream);
                         continue;
-                    case 50:
+                    case BuffsFieldID:
                         if(key.WireType != Wire.LengthDelimited)
                             break;
                         // Every field 50 adds one buff. A single value is never replaced.
                         instance.Buffs.Add(global::MivaNia.Messages.SerializableBuff.DeserializeLengthDelimited(stream));
                         continue;
-                    case 60:
+                    case MonsterStateFieldID:
                         if(key.WireType != Wire.LengthDelimited)
                             break;
                         if(instance.MonsterState == null)
@@ -968,74 +968,74 @@ namespace MivaNia.Messages
                         else
                             global::MivaNia.Messages.SerializableMonsterState.DeserializeLengthDelimited(stream, instance.MonsterState);
                         continue;
-                    case 70:
+                    case CompletedTutorialsFieldID:
                         if(key.WireType != Wire.Varint)
                             break;
                         instance.CompletedTutorials = (int)ProtocolParser.ReadUInt64(stream);
                         continue;
-                    case 71:
+                    case HoldToMoveTutorialCounterFieldID:
                         if(key.WireType != Wire.Varint)
                             break;
                         instance.HoldToMoveTutorialCounter = (int)ProtocolParser.ReadUInt64(stream);
                         continue;
-                    case 80:
+                    case ActorsKilledFieldID:
                         if(key.WireType != Wire.LengthDelimited)
                             break;
                         // Every field 80 adds one string, so duplicates in the stream stay as
                         // duplicates.
                         instance.ActorsKilled.Add(ProtocolParser.ReadString(stream));
                         continue;
-                    case 81:
+                    case GoldCollectedFieldID:
                         if(key.WireType != Wire.Varint)
                             break;
                         instance.GoldCollected = (int)ProtocolParser.ReadUInt64(stream);
                         continue;
-                    case 90:
+                    case LastActionPerformedAtFieldID:
                         if(key.WireType != Wire.Varint)
                             break;
                         instance.LastActionPerformedAt = (long)ProtocolParser.ReadUInt64(stream);
                         continue;
-                    case 91:
+                    case CampingStartedAtFieldID:
                         if(key.WireType != Wire.Varint)
                             break;
                         instance.CampingStartedAt = (long)ProtocolParser.ReadUInt64(stream);
                         continue;
-                    case 92:
+                    case LastEnergyReplenishedAtFieldID:
                         if(key.WireType != Wire.Varint)
                             break;
                         instance.LastEnergyReplenishedAt = (long)ProtocolParser.ReadUInt64(stream);
                         continue;
-                    case 93:
+                    case RefillCountFieldID:
                         if(key.WireType != Wire.Varint)
                             break;
                         instance.RefillCount = (int)ProtocolParser.ReadUInt64(stream);
                         continue;
-                    case 94:
+                    case TotalRefillCountFieldID:
                         if(key.WireType != Wire.Varint)
                             break;
                         instance.TotalRefillCount = (int)ProtocolParser.ReadUInt64(stream);
                         continue;
-                    case 100:
+                    case NextReviveCostFieldID:
                         if(key.WireType != Wire.Varint)
                             break;
                         instance.NextReviveCost = (int)ProtocolParser.ReadUInt64(stream);
                         continue;
-                    case 101:
+                    case ReviveCountFieldID:
                         if(key.WireType != Wire.Varint)
                             break;
                         instance.ReviveCount = (int)ProtocolParser.ReadUInt64(stream);
                         continue;
-                    case 110:
+                    case GemsFieldID:
                         if(key.WireType != Wire.Varint)
                             break;
                         instance.Gems = (int)ProtocolParser.ReadUInt64(stream);
                         continue;
-                    case 120:
+                    case TicksSinceDamagedByPoisonFieldID:
                         if(key.WireType != Wire.Varint)
                             break;
                         instance.TicksSinceDamagedByPoison = (int)ProtocolParser.ReadUInt64(stream);
                         continue;
-                    case 130:
+                    case HasChestFieldID:
                         if(key.WireType != Wire.Varint)
                             break;
                         instance.HasChest = ProtocolParser.ReadBool(stream);
@@ -1123,72 +1123,72 @@ namespace MivaNia.Messages
                 {
                     case 0:
                         throw new InvalidDataException("Invalid field id: 0, something went wrong in the stream");
-                    case 20:
+                    case LevelFieldID:
                         if(key.WireType != Wire.Varint)
                             break;
                         instance.Level = (int)ProtocolParser.ReadUInt64(stream);
                         continue;
-                    case 21:
+                    case XPFieldID:
                         if(key.WireType != Wire.Varint)
                             break;
                         instance.XP = (int)ProtocolParser.ReadUInt64(stream);
                         continue;
-                    case 22:
+                    case GoldFieldID:
                         if(key.WireType != Wire.Varint)
                             break;
                         instance.Gold = (int)ProtocolParser.ReadUInt64(stream);
                         continue;
-                    case 23:
+                    case HPFieldID:
                         if(key.WireType != Wire.Varint)
                             break;
                         instance.HP = (int)ProtocolParser.ReadUInt64(stream);
                         continue;
-                    case 25:
+                    case EnergyFieldID:
                         if(key.WireType != Wire.Varint)
                             break;
                         instance.Energy = (int)ProtocolParser.ReadUInt64(stream);
                         continue;
-                    case 26:
+                    case RangedAmmoFieldID:
                         if(key.WireType != Wire.Varint)
                             break;
                         instance.RangedAmmo = (int)ProtocolParser.ReadUInt64(stream);
                         continue;
-                    case 28:
+                    case MaxHPFieldID:
                         if(key.WireType != Wire.Varint)
                             break;
                         instance.MaxHP = (int)ProtocolParser.ReadUInt64(stream);
                         continue;
-                    case 29:
+                    case MaxEnergyFieldID:
                         if(key.WireType != Wire.Varint)
                             break;
                         instance.MaxEnergy = (int)ProtocolParser.ReadUInt64(stream);
                         continue;
-                    case 30:
+                    case StrengthFieldID:
                         if(key.WireType != Wire.Varint)
                             break;
                         instance.Strength = (int)ProtocolParser.ReadUInt64(stream);
                         continue;
-                    case 31:
+                    case AgilityFieldID:
                         if(key.WireType != Wire.Varint)
                             break;
                         instance.Agility = (int)ProtocolParser.ReadUInt64(stream);
                         continue;
-                    case 32:
+                    case BrainsFieldID:
                         if(key.WireType != Wire.Varint)
                             break;
                         instance.Brains = (int)ProtocolParser.ReadUInt64(stream);
                         continue;
-                    case 35:
+                    case SpellCooldownFieldID:
                         if(key.WireType != Wire.Varint)
                             break;
                         instance.SpellCooldown = (int)ProtocolParser.ReadUInt64(stream);
                         continue;
-                    case 36:
+                    case SpellCooldownMaxFieldID:
                         if(key.WireType != Wire.Varint)
                             break;
                         instance.SpellCooldownMax = (int)ProtocolParser.ReadUInt64(stream);
                         continue;
-                    case 40:
+                    case WeaponsFieldID:
                         if(key.WireType != Wire.LengthDelimited)
                             break;
                         if(instance.Weapons == null)
@@ -1196,7 +1196,7 @@ namespace MivaNia.Messages
                         else
                             SerializableEquippedItemBag.DeserializeLengthDelimited(stream, instance.Weapons);
                         continue;
-                    case 41:
+                    case ClothingFieldID:
                         if(key.WireType != Wire.LengthDelimited)
                             break;
                         if(instance.Clothing == null)
@@ -1204,7 +1204,7 @@ namespace MivaNia.Messages
                         else
                             SerializableEquippedItemBag.DeserializeLengthDelimited(stream, instance.Clothing);
                         continue;
-                    case 42:
+                    case ItemsFieldID:
                         if(key.WireType != Wire.LengthDelimited)
                             break;
                         if(instance.Items == null)
@@ -1212,7 +1212,7 @@ namespace MivaNia.Messages
                         else
                             SerializableEquippedItemBag.DeserializeLengthDelimited(stream, instance.Items);
                         continue;
-                    case 43:
+                    case SpellsFieldID:
                         if(key.WireType != Wire.LengthDelimited)
                             break;
                         if(instance.Spells == null)
@@ -1220,7 +1220,7 @@ namespace MivaNia.Messages
                         else
                             SerializableEquippedItemBag.DeserializeLengthDelimited(stream, instance.Spells);
                         continue;
-                    case 44:
+                    case LootFieldID:
                         if(key.WireType != Wire.LengthDelimited)
                             break;
                         if(instance.Loot == null)
@@ -1228,17 +1228,17 @@ namespace MivaNia.Messages
                         else
                             SerializableEquippedItemBag.DeserializeLengthDelimited(stream, instance.Loot);
                         continue;
-                    case 48:
+                    case DropWeaponsAfterDeathFieldID:
                         if(key.WireType != Wire.Varint)
                             break;
                         instance.DropWeaponsAfterDeath = ProtocolParser.ReadBool(stream);
                         continue;
-                    case 50:
+                    case BuffsFieldID:
                         if(key.WireType != Wire.LengthDelimited)
                             break;
                         instance.Buffs.Add(global::MivaNia.Messages.SerializableBuff.DeserializeLengthDelimited(stream));
                         continue;
-                    case 60:
+                    case MonsterStateFieldID:
                         if(key.WireType != Wire.LengthDelimited)
                             break;
                         if(instance.MonsterState == null)
@@ -1246,72 +1246,72 @@ namespace MivaNia.Messages
                         else
                             global::MivaNia.Messages.SerializableMonsterState.DeserializeLengthDelimited(stream, instance.MonsterState);
                         continue;
-                    case 70:
+                    case CompletedTutorialsFieldID:
                         if(key.WireType != Wire.Varint)
                             break;
                         instance.CompletedTutorials = (int)ProtocolParser.ReadUInt64(stream);
                         continue;
-                    case 71:
+                    case HoldToMoveTutorialCounterFieldID:
                         if(key.WireType != Wire.Varint)
                             break;
                         instance.HoldToMoveTutorialCounter = (int)ProtocolParser.ReadUInt64(stream);
                         continue;
-                    case 80:
+                    case ActorsKilledFieldID:
                         if(key.WireType != Wire.LengthDelimited)
                             break;
                         instance.ActorsKilled.Add(ProtocolParser.ReadString(stream));
                         continue;
-                    case 81:
+                    case GoldCollectedFieldID:
                         if(key.WireType != Wire.Varint)
                             break;
                         instance.GoldCollected = (int)ProtocolParser.ReadUInt64(stream);
                         continue;
-                    case 90:
+                    case LastActionPerformedAtFieldID:
                         if(key.WireType != Wire.Varint)
                             break;
                         instance.LastActionPerformedAt = (long)ProtocolParser.ReadUInt64(stream);
                         continue;
-                    case 91:
+                    case CampingStartedAtFieldID:
                         if(key.WireType != Wire.Varint)
                             break;
                         instance.CampingStartedAt = (long)ProtocolParser.ReadUInt64(stream);
                         continue;
-                    case 92:
+                    case LastEnergyReplenishedAtFieldID:
                         if(key.WireType != Wire.Varint)
                             break;
                         instance.LastEnergyReplenishedAt = (long)ProtocolParser.ReadUInt64(stream);
                         continue;
-                    case 93:
+                    case RefillCountFieldID:
                         if(key.WireType != Wire.Varint)
                             break;
                         instance.RefillCount = (int)ProtocolParser.ReadUInt64(stream);
                         continue;
-                    case 94:
+                    case TotalRefillCountFieldID:
                         if(key.WireType != Wire.Varint)
                             break;
                         instance.TotalRefillCount = (int)ProtocolParser.ReadUInt64(stream);
                         continue;
-                    case 100:
+                    case NextReviveCostFieldID:
                         if(key.WireType != Wire.Varint)
                             break;
                         instance.NextReviveCost = (int)ProtocolParser.ReadUInt64(stream);
                         continue;
-                    case 101:
+                    case ReviveCountFieldID:
                         if(key.WireType != Wire.Varint)
                             break;
                         instance.ReviveCount = (int)ProtocolParser.ReadUInt64(stream);
                         continue;
-                    case 110:
+                    case GemsFieldID:
                         if(key.WireType != Wire.Varint)
                             break;
                         instance.Gems = (int)ProtocolParser.ReadUInt64(stream);
                         continue;
-                    case 120:
+                    case TicksSinceDamagedByPoisonFieldID:
                         if(key.WireType != Wire.Varint)
                             break;
                         instance.TicksSinceDamagedByPoison = (int)ProtocolParser.ReadUInt64(stream);
                         continue;
-                    case 130:
+                    case HasChestFieldID:
                         if(key.WireType != Wire.Varint)
                             break;
                         instance.HasChest = ProtocolParser.ReadBool(stream);
@@ -1392,72 +1392,72 @@ namespace MivaNia.Messages
                 {
                     case 0:
                         throw new InvalidDataException("Invalid field id: 0, something went wrong in the stream");
-                    case 20:
+                    case LevelFieldID:
                         if(key.WireType != Wire.Varint)
                             break;
                         instance.Level = (int)ProtocolParser.ReadUInt64(stream);
                         continue;
-                    case 21:
+                    case XPFieldID:
                         if(key.WireType != Wire.Varint)
                             break;
                         instance.XP = (int)ProtocolParser.ReadUInt64(stream);
                         continue;
-                    case 22:
+                    case GoldFieldID:
                         if(key.WireType != Wire.Varint)
                             break;
                         instance.Gold = (int)ProtocolParser.ReadUInt64(stream);
                         continue;
-                    case 23:
+                    case HPFieldID:
                         if(key.WireType != Wire.Varint)
                             break;
                         instance.HP = (int)ProtocolParser.ReadUInt64(stream);
                         continue;
-                    case 25:
+                    case EnergyFieldID:
                         if(key.WireType != Wire.Varint)
                             break;
                         instance.Energy = (int)ProtocolParser.ReadUInt64(stream);
                         continue;
-                    case 26:
+                    case RangedAmmoFieldID:
                         if(key.WireType != Wire.Varint)
                             break;
                         instance.RangedAmmo = (int)ProtocolParser.ReadUInt64(stream);
                         continue;
-                    case 28:
+                    case MaxHPFieldID:
                         if(key.WireType != Wire.Varint)
                             break;
                         instance.MaxHP = (int)ProtocolParser.ReadUInt64(stream);
                         continue;
-                    case 29:
+                    case MaxEnergyFieldID:
                         if(key.WireType != Wire.Varint)
                             break;
                         instance.MaxEnergy = (int)ProtocolParser.ReadUInt64(stream);
                         continue;
-                    case 30:
+                    case StrengthFieldID:
                         if(key.WireType != Wire.Varint)
                             break;
                         instance.Strength = (int)ProtocolParser.ReadUInt64(stream);
                         continue;
-                    case 31:
+                    case AgilityFieldID:
                         if(key.WireType != Wire.Varint)
                             break;
                         instance.Agility = (int)ProtocolParser.ReadUInt64(stream);
                         continue;
-                    case 32:
+                    case BrainsFieldID:
                         if(key.WireType != Wire.Varint)
                             break;
                         instance.Brains = (int)ProtocolParser.ReadUInt64(stream);
                         continue;
-                    case 35:
+                    case SpellCooldownFieldID:
                         if(key.WireType != Wire.Varint)
                             break;
                         instance.SpellCooldown = (int)ProtocolParser.ReadUInt64(stream);
                         continue;
-                    case 36:
+                    case SpellCooldownMaxFieldID:
                         if(key.WireType != Wire.Varint)
                             break;
                         instance.SpellCooldownMax = (int)ProtocolParser.ReadUInt64(stream);
                         continue;
-                    case 40:
+                    case WeaponsFieldID:
                         if(key.WireType != Wire.LengthDelimited)
                             break;
                         if(instance.Weapons == null)
@@ -1465,7 +1465,7 @@ namespace MivaNia.Messages
                         else
                             SerializableEquippedItemBag.DeserializeLengthDelimited(stream, instance.Weapons);
                         continue;
-                    case 41:
+                    case ClothingFieldID:
                         if(key.WireType != Wire.LengthDelimited)
                             break;
                         if(instance.Clothing == null)
@@ -1473,7 +1473,7 @@ namespace MivaNia.Messages
                         else
                             SerializableEquippedItemBag.DeserializeLengthDelimited(stream, instance.Clothing);
                         continue;
-                    case 42:
+                    case ItemsFieldID:
                         if(key.WireType != Wire.LengthDelimited)
                             break;
                         if(instance.Items == null)
@@ -1481,7 +1481,7 @@ namespace MivaNia.Messages
                         else
                             SerializableEquippedItemBag.DeserializeLengthDelimited(stream, instance.Items);
                         continue;
-                    case 43:
+                    case SpellsFieldID:
                         if(key.WireType != Wire.LengthDelimited)
                             break;
                         if(instance.Spells == null)
@@ -1489,7 +1489,7 @@ namespace MivaNia.Messages
                         else
                             SerializableEquippedItemBag.DeserializeLengthDelimited(stream, instance.Spells);
                         continue;
-                    case 44:
+                    case LootFieldID:
                         if(key.WireType != Wire.LengthDelimited)
                             break;
                         if(instance.Loot == null)
@@ -1497,17 +1497,17 @@ namespace MivaNia.Messages
                         else
                             SerializableEquippedItemBag.DeserializeLengthDelimited(stream, instance.Loot);
                         continue;
-                    case 48:
+                    case DropWeaponsAfterDeathFieldID:
                         if(key.WireType != Wire.Varint)
                             break;
                         instance.DropWeaponsAfterDeath = ProtocolParser.ReadBool(stream);
                         continue;
-                    case 50:
+                    case BuffsFieldID:
                         if(key.WireType != Wire.LengthDelimited)
                             break;
                         instance.Buffs.Add(global::MivaNia.Messages.SerializableBuff.DeserializeLengthDelimited(stream));
                         continue;
-                    case 60:
+                    case MonsterStateFieldID:
                         if(key.WireType != Wire.LengthDelimited)
                             break;
                         if(instance.MonsterState == null)
@@ -1515,72 +1515,72 @@ namespace MivaNia.Messages
                         else
                             global::MivaNia.Messages.SerializableMonsterState.DeserializeLengthDelimited(stream, instance.MonsterState);
                         continue;
-                    case 70:
+                    case CompletedTutorialsFieldID:
                         if(key.WireType != Wire.Varint)
                             break;
                         instance.CompletedTutorials = (int)ProtocolParser.ReadUInt64(stream);
                         continue;
-                    case 71:
+                    case HoldToMoveTutorialCounterFieldID:
                         if(key.WireType != Wire.Varint)
                             break;
                         instance.HoldToMoveTutorialCounter = (int)ProtocolParser.ReadUInt64(stream);
                         continue;
-                    case 80:
+                    case ActorsKilledFieldID:
                         if(key.WireType != Wire.LengthDelimited)
                             break;
                         instance.ActorsKilled.Add(ProtocolParser.ReadString(stream));
                         continue;
-                    case 81:
+                    case GoldCollectedFieldID:
                         if(key.WireType != Wire.Varint)
                             break;
                         instance.GoldCollected = (int)ProtocolParser.ReadUInt64(stream);
                         continue;
-                    case 90:
+                    case LastActionPerformedAtFieldID:
                         if(key.WireType != Wire.Varint)
                             break;
                         instance.LastActionPerformedAt = (long)ProtocolParser.ReadUInt64(stream);
                         continue;
-                    case 91:
+                    case CampingStartedAtFieldID:
                         if(key.WireType != Wire.Varint)
                             break;
                         instance.CampingStartedAt = (long)ProtocolParser.ReadUInt64(stream);
                         continue;
-                    case 92:
+                    case LastEnergyReplenishedAtFieldID:
                         if(key.WireType != Wire.Varint)
                             break;
                         instance.LastEnergyReplenishedAt = (long)ProtocolParser.ReadUInt64(stream);
                         continue;
-                    case 93:
+                    case RefillCountFieldID:
                         if(key.WireType != Wire.Varint)
                             break;
                         instance.RefillCount = (int)ProtocolParser.ReadUInt64(stream);
                         continue;
-                    case 94:
+                    case TotalRefillCountFieldID:
                         if(key.WireType != Wire.Varint)
                             break;
                         instance.TotalRefillCount = (int)ProtocolParser.ReadUInt64(stream);
                         continue;
-                    case 100:
+                    case NextReviveCostFieldID:
                         if(key.WireType != Wire.Varint)
                             break;
                         instance.NextReviveCost = (int)ProtocolParser.ReadUInt64(stream);
                         continue;
-                    case 101:
+                    case ReviveCountFieldID:
                         if(key.WireType != Wire.Varint)
                             break;
                         instance.ReviveCount = (int)ProtocolParser.ReadUInt64(stream);
                         continue;
-                    case 110:
+                    case GemsFieldID:
                         if(key.WireType != Wire.Varint)
                             break;
                         instance.Gems = (int)ProtocolParser.ReadUInt64(stream);
                         continue;
-                    case 120:
+                    case TicksSinceDamagedByPoisonFieldID:
                         if(key.WireType != Wire.Varint)
                             break;
                         instance.TicksSinceDamagedByPoison = (int)ProtocolParser.ReadUInt64(stream);
                         continue;
-                    case 130:
+                    case HasChestFieldID:
                         if(key.WireType != Wire.Varint)
                             break;
                         instance.HasChest = ProtocolParser.ReadBool(stream);

@@ -262,37 +262,37 @@ namespace MivaNia.Messages {
           // step with the data.
           case 0:
             throw new global::System.IO.InvalidDataException("Invalid field id: 0, something went wrong in the stream");
-          case 20:
+          case ConfusionFieldID:
             if (key.WireType != global::SilentOrbit.ProtocolBuffers.Wire.Varint)
               break;
             instance.Confusion = global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadBool(stream);
             continue;
-          case 21:
+          case PoisonFieldID:
             if (key.WireType != global::SilentOrbit.ProtocolBuffers.Wire.Varint)
               break;
             instance.Poison = global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadBool(stream);
             continue;
-          case 22:
+          case InvisibilityFieldID:
             if (key.WireType != global::SilentOrbit.ProtocolBuffers.Wire.Varint)
               break;
             instance.Invisibility = global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadBool(stream);
             continue;
-          case 23:
+          case SupersizeFieldID:
             if (key.WireType != global::SilentOrbit.ProtocolBuffers.Wire.Varint)
               break;
             instance.Supersize = global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadBool(stream);
             continue;
-          case 24:
+          case FreezeFieldID:
             if (key.WireType != global::SilentOrbit.ProtocolBuffers.Wire.Varint)
               break;
             instance.Freeze = global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadBool(stream);
             continue;
-          case 30:
+          case RepulsivenessFieldID:
             if (key.WireType != global::SilentOrbit.ProtocolBuffers.Wire.Varint)
               break;
             instance.Repulsiveness = (int)global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadUInt64(stream);
             continue;
-          case 40:
+          case RevivalRageFieldID:
             if (key.WireType != global::SilentOrbit.ProtocolBuffers.Wire.Varint)
               break;
             instance.RevivalRage = global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadBool(stream);
@@ -358,37 +358,37 @@ namespace MivaNia.Messages {
         {
           case 0:
             throw new global::System.IO.InvalidDataException("Invalid field id: 0, something went wrong in the stream");
-          case 20:
+          case ConfusionFieldID:
             if (key.WireType != global::SilentOrbit.ProtocolBuffers.Wire.Varint)
               break;
             instance.Confusion = global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadBool(stream);
             continue;
-          case 21:
+          case PoisonFieldID:
             if (key.WireType != global::SilentOrbit.ProtocolBuffers.Wire.Varint)
               break;
             instance.Poison = global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadBool(stream);
             continue;
-          case 22:
+          case InvisibilityFieldID:
             if (key.WireType != global::SilentOrbit.ProtocolBuffers.Wire.Varint)
               break;
             instance.Invisibility = global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadBool(stream);
             continue;
-          case 23:
+          case SupersizeFieldID:
             if (key.WireType != global::SilentOrbit.ProtocolBuffers.Wire.Varint)
               break;
             instance.Supersize = global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadBool(stream);
             continue;
-          case 24:
+          case FreezeFieldID:
             if (key.WireType != global::SilentOrbit.ProtocolBuffers.Wire.Varint)
               break;
             instance.Freeze = global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadBool(stream);
             continue;
-          case 30:
+          case RepulsivenessFieldID:
             if (key.WireType != global::SilentOrbit.ProtocolBuffers.Wire.Varint)
               break;
             instance.Repulsiveness = (int)global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadUInt64(stream);
             continue;
-          case 40:
+          case RevivalRageFieldID:
             if (key.WireType != global::SilentOrbit.ProtocolBuffers.Wire.Varint)
               break;
             instance.RevivalRage = global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadBool(stream);
@@ -450,37 +450,37 @@ namespace MivaNia.Messages {
         {
           case 0:
             throw new global::System.IO.InvalidDataException("Invalid field id: 0, something went wrong in the stream");
-          case 20:
+          case ConfusionFieldID:
             if (key.WireType != global::SilentOrbit.ProtocolBuffers.Wire.Varint)
               break;
             instance.Confusion = global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadBool(stream);
             continue;
-          case 21:
+          case PoisonFieldID:
             if (key.WireType != global::SilentOrbit.ProtocolBuffers.Wire.Varint)
               break;
             instance.Poison = global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadBool(stream);
             continue;
-          case 22:
+          case InvisibilityFieldID:
             if (key.WireType != global::SilentOrbit.ProtocolBuffers.Wire.Varint)
               break;
             instance.Invisibility = global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadBool(stream);
             continue;
-          case 23:
+          case SupersizeFieldID:
             if (key.WireType != global::SilentOrbit.ProtocolBuffers.Wire.Varint)
               break;
             instance.Supersize = global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadBool(stream);
             continue;
-          case 24:
+          case FreezeFieldID:
             if (key.WireType != global::SilentOrbit.ProtocolBuffers.Wire.Varint)
               break;
             instance.Freeze = global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadBool(stream);
             continue;
-          case 30:
+          case RepulsivenessFieldID:
             if (key.WireType != global::SilentOrbit.ProtocolBuffers.Wire.Varint)
               break;
             instance.Repulsiveness = (int)global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadUInt64(stream);
             continue;
-          case 40:
+          case RevivalRageFieldID:
             if (key.WireType != global::SilentOrbit.ProtocolBuffers.Wire.Varint)
               break;
             instance.RevivalRage = global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadBool(stream);

@@ -350,7 +350,7 @@ public partial class SerializableDungeon : ISerializableDungeon
 			SilentOrbit.ProtocolBuffers.Key key = SilentOrbit.ProtocolBuffers.ProtocolParser.ReadKey((byte)keyByte, stream);
 			switch (key.Field)
 			{
-				case 20:
+				case HeroFieldID:
 					if(key.WireType == SilentOrbit.ProtocolBuffers.Wire.LengthDelimited)
 					{
 						if (instance.Hero == null)
@@ -360,7 +360,7 @@ public partial class SerializableDungeon : ISerializableDungeon
 						continue;
 					}
 					break;
-				case 30:
+				case MonstersKilledFieldID:
 					if (key.WireType == SilentOrbit.ProtocolBuffers.Wire.LengthDelimited)
 					{
 						// Each occurrence of field 30 adds one name, so the order and any
@@ -369,56 +369,56 @@ public partial class SerializableDungeon : ISerializableDungeon
 						continue;
 					}
 					break;
-				case 31:
+				case GoldCollectedFieldID:
 					if(key.WireType == SilentOrbit.ProtocolBuffers.Wire.Varint)
 					{
 						instance.GoldCollected = (int)SilentOrbit.ProtocolBuffers.ProtocolParser.ReadUInt64(stream);
 						continue;
 					}
 					break;
-				case 32:
+				case TilesExploredFieldID:
 					if(key.WireType == SilentOrbit.ProtocolBuffers.Wire.Varint)
 					{
 						instance.TilesExplored = (int)SilentOrbit.ProtocolBuffers.ProtocolParser.ReadUInt64(stream);
 						continue;
 					}
 					break;
-				case 35:
+				case TotalMonsterCountFieldID:
 					if(key.WireType == SilentOrbit.ProtocolBuffers.Wire.Varint)
 					{
 						instance.TotalMonsterCount = (int)SilentOrbit.ProtocolBuffers.ProtocolParser.ReadUInt64(stream);
 						continue;
 					}
 					break;
-				case 36:
+				case TotalGoldCountFieldID:
 					if(key.WireType == SilentOrbit.ProtocolBuffers.Wire.Varint)
 					{
 						instance.TotalGoldCount = (int)SilentOrbit.ProtocolBuffers.ProtocolParser.ReadUInt64(stream);
 						continue;
 					}
 					break;
-				case 37:
+				case ExplorableTileCountFieldID:
 					if(key.WireType == SilentOrbit.ProtocolBuffers.Wire.Varint)
 					{
 						instance.ExplorableTileCount = (int)SilentOrbit.ProtocolBuffers.ProtocolParser.ReadUInt64(stream);
 						continue;
 					}
 					break;
-				case 40:
+				case HeroGoldBeforeDungeonFieldID:
 					if(key.WireType == SilentOrbit.ProtocolBuffers.Wire.Varint)
 					{
 						instance.HeroGoldBeforeDungeon = (int)SilentOrbit.ProtocolBuffers.ProtocolParser.ReadUInt64(stream);
 						continue;
 					}
 					break;
-				case 41:
+				case HeroXPBeforeDungeonFieldID:
 					if(key.WireType == SilentOrbit.ProtocolBuffers.Wire.Varint)
 					{
 						instance.HeroXPBeforeDungeon = (int)SilentOrbit.ProtocolBuffers.ProtocolParser.ReadUInt64(stream);
 						continue;
 					}
 					break;
-				case 42:
+				case HeroLevelBeforeDungeonFieldID:
 					if(key.WireType == SilentOrbit.ProtocolBuffers.Wire.Varint)
 					{
 						instance.HeroLevelBeforeDungeon = (int)SilentOrbit.ProtocolBuffers.ProtocolParser.ReadUInt64(stream);
@@ -493,7 +493,7 @@ public partial class SerializableDungeon : ISerializableDungeon
 			SilentOrbit.ProtocolBuffers.Key key = SilentOrbit.ProtocolBuffers.ProtocolParser.ReadKey((byte)keyByte, stream);
 			switch (key.Field)
 			{
-				case 20:
+				case HeroFieldID:
 					if(key.WireType == SilentOrbit.ProtocolBuffers.Wire.LengthDelimited)
 					{
 						if (instance.Hero == null)
@@ -503,63 +503,63 @@ public partial class SerializableDungeon : ISerializableDungeon
 						continue;
 					}
 					break;
-				case 30:
+				case MonstersKilledFieldID:
 					if (key.WireType == SilentOrbit.ProtocolBuffers.Wire.LengthDelimited)
 					{
 						instance.MonstersKilled.Add(SilentOrbit.ProtocolBuffers.ProtocolParser.ReadString(stream));
 						continue;
 					}
 					break;
-				case 31:
+				case GoldCollectedFieldID:
 					if(key.WireType == SilentOrbit.ProtocolBuffers.Wire.Varint)
 					{
 						instance.GoldCollected = (int)SilentOrbit.ProtocolBuffers.ProtocolParser.ReadUInt64(stream);
 						continue;
 					}
 					break;
-				case 32:
+				case TilesExploredFieldID:
 					if(key.WireType == SilentOrbit.ProtocolBuffers.Wire.Varint)
 					{
 						instance.TilesExplored = (int)SilentOrbit.ProtocolBuffers.ProtocolParser.ReadUInt64(stream);
 						continue;
 					}
 					break;
-				case 35:
+				case TotalMonsterCountFieldID:
 					if(key.WireType == SilentOrbit.ProtocolBuffers.Wire.Varint)
 					{
 						instance.TotalMonsterCount = (int)SilentOrbit.ProtocolBuffers.ProtocolParser.ReadUInt64(stream);
 						continue;
 					}
 					break;
-				case 36:
+				case TotalGoldCountFieldID:
 					if(key.WireType == SilentOrbit.ProtocolBuffers.Wire.Varint)
 					{
 						instance.TotalGoldCount = (int)SilentOrbit.ProtocolBuffers.ProtocolParser.ReadUInt64(stream);
 						continue;
 					}
 					break;
-				case 37:
+				case ExplorableTileCountFieldID:
 					if(key.WireType == SilentOrbit.ProtocolBuffers.Wire.Varint)
 					{
 						instance.ExplorableTileCount = (int)SilentOrbit.ProtocolBuffers.ProtocolParser.ReadUInt64(stream);
 						continue;
 					}
 					break;
-				case 40:
+				case HeroGoldBeforeDungeonFieldID:
 					if(key.WireType == SilentOrbit.ProtocolBuffers.Wire.Varint)
 					{
 						instance.HeroGoldBeforeDungeon = (int)SilentOrbit.ProtocolBuffers.ProtocolParser.ReadUInt64(stream);
 						continue;
 					}
 					break;
-				case 41:
+				case HeroXPBeforeDungeonFieldID:
 					if(key.WireType == SilentOrbit.ProtocolBuffers.Wire.Varint)
 					{
 						instance.HeroXPBeforeDungeon = (int)SilentOrbit.ProtocolBuffers.ProtocolParser.ReadUInt64(stream);
 						continue;
 					}
 					break;
-				case 42:
+				case HeroLevelBeforeDungeonFieldID:
 					if(key.WireType == SilentOrbit.ProtocolBuffers.Wire.Varint)
 					{
 						instance.HeroLevelBeforeDungeon = (int)SilentOrbit.ProtocolBuffers.ProtocolParser.ReadUInt64(stream);
@@ -625,7 +625,7 @@ public partial class SerializableDungeon : ISerializableDungeon
 			SilentOrbit.ProtocolBuffers.Key key = SilentOrbit.ProtocolBuffers.ProtocolParser.ReadKey((byte)keyByte, stream);
 			switch (key.Field)
 			{
-				case 20:
+				case HeroFieldID:
 					if(key.WireType == SilentOrbit.ProtocolBuffers.Wire.LengthDelimited)
 					{
 						if (instance.Hero == null)
@@ -635,63 +635,63 @@ public partial class SerializableDungeon : ISerializableDungeon
 						continue;
 					}
 					break;
-				case 30:
+				case MonstersKilledFieldID:
 					if (key.WireType == SilentOrbit.ProtocolBuffers.Wire.LengthDelimited)
 					{
 						instance.MonstersKilled.Add(SilentOrbit.ProtocolBuffers.ProtocolParser.ReadString(stream));
 						continue;
 					}
 					break;
-				case 31:
+				case GoldCollectedFieldID:
 					if(key.WireType == SilentOrbit.ProtocolBuffers.Wire.Varint)
 					{
 						instance.GoldCollected = (int)SilentOrbit.ProtocolBuffers.ProtocolParser.ReadUInt64(stream);
 						continue;
 					}
 					break;
-				case 32:
+				case TilesExploredFieldID:
 					if(key.WireType == SilentOrbit.ProtocolBuffers.Wire.Varint)
 					{
 						instance.TilesExplored = (int)SilentOrbit.ProtocolBuffers.ProtocolParser.ReadUInt64(stream);
 						continue;
 					}
 					break;
-				case 35:
+				case TotalMonsterCountFieldID:
 					if(key.WireType == SilentOrbit.ProtocolBuffers.Wire.Varint)
 					{
 						instance.TotalMonsterCount = (int)SilentOrbit.ProtocolBuffers.ProtocolParser.ReadUInt64(stream);
 						continue;
 					}
 					break;
-				case 36:
+				case TotalGoldCountFieldID:
 					if(key.WireType == SilentOrbit.ProtocolBuffers.Wire.Varint)
 					{
 						instance.TotalGoldCount = (int)SilentOrbit.ProtocolBuffers.ProtocolParser.ReadUInt64(stream);
 						continue;
 					}
 					break;
-				case 37:
+				case ExplorableTileCountFieldID:
 					if(key.WireType == SilentOrbit.ProtocolBuffers.Wire.Varint)
 					{
 						instance.ExplorableTileCount = (int)SilentOrbit.ProtocolBuffers.ProtocolParser.ReadUInt64(stream);
 						continue;
 					}
 					break;
-				case 40:
+				case HeroGoldBeforeDungeonFieldID:
 					if(key.WireType == SilentOrbit.ProtocolBuffers.Wire.Varint)
 					{
 						instance.HeroGoldBeforeDungeon = (int)SilentOrbit.ProtocolBuffers.ProtocolParser.ReadUInt64(stream);
 						continue;
 					}
 					break;
-				case 41:
+				case HeroXPBeforeDungeonFieldID:
 					if(key.WireType == SilentOrbit.ProtocolBuffers.Wire.Varint)
 					{
 						instance.HeroXPBeforeDungeon = (int)SilentOrbit.ProtocolBuffers.ProtocolParser.ReadUInt64(stream);
 						continue;
 					}
 					break;
-				case 42:
+				case HeroLevelBeforeDungeonFieldID:
 					if(key.WireType == SilentOrbit.ProtocolBuffers.Wire.Varint)
 					{
 						instance.HeroLevelBeforeDungeon = (int)SilentOrbit.ProtocolBuffers.ProtocolParser.ReadUInt64(stream);

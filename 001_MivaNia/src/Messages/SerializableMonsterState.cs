@@ -543,7 +543,7 @@ namespace MivaNia.Messages {
         {
           case 0:
             throw new global::System.IO.InvalidDataException("Invalid field id: 0, something went wrong in the stream");
-          case 16:
+          case RoamTargetFieldID:
             if (key.WireType != global::SilentOrbit.ProtocolBuffers.Wire.LengthDelimited)
               break;
             if (instance.RoamTarget == null)
@@ -551,27 +551,27 @@ namespace MivaNia.Messages {
             else
               global::MivaNia.Messages.SerializablePosition.DeserializeLengthDelimited(stream, instance.RoamTarget);
             continue;
-          case 17:
+          case RoamTankDirFieldID:
             if (key.WireType != global::SilentOrbit.ProtocolBuffers.Wire.Varint)
               break;
             instance.RoamTankDir = (int)global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadUInt64(stream);
             continue;
-          case 18:
+          case PickUpTargetItemIdFieldID:
             if (key.WireType != global::SilentOrbit.ProtocolBuffers.Wire.LengthDelimited)
               break;
             instance.PickUpTargetItemId = global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadString(stream);
             continue;
-          case 19:
+          case TicksSinceRanOutOfAmmoFieldID:
             if (key.WireType != global::SilentOrbit.ProtocolBuffers.Wire.Varint)
               break;
             instance.TicksSinceRanOutOfAmmo = (int)global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadUInt64(stream);
             continue;
-          case 20:
+          case LootItemsFieldID:
             if (key.WireType != global::SilentOrbit.ProtocolBuffers.Wire.LengthDelimited)
               break;
             instance.LootItems.Add(global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadString(stream));
             continue;
-          case 21:
+          case PlayerInfoFieldID:
             if (key.WireType != global::SilentOrbit.ProtocolBuffers.Wire.LengthDelimited)
               break;
             if (instance.PlayerInfo == null)
@@ -579,7 +579,7 @@ namespace MivaNia.Messages {
             else
               global::MivaNia.Messages.PublicPlayerInfo.DeserializeLengthDelimited(stream, instance.PlayerInfo);
             continue;
-          case 22:
+          case TombstoneDataFieldID:
             if (key.WireType != global::SilentOrbit.ProtocolBuffers.Wire.LengthDelimited)
               break;
             if (instance.TombstoneData == null)
@@ -587,22 +587,22 @@ namespace MivaNia.Messages {
             else
               global::MivaNia.Messages.TombstoneData.DeserializeLengthDelimited(stream, instance.TombstoneData);
             continue;
-          case 23:
+          case AttackBlindTargetDirFieldID:
             if (key.WireType != global::SilentOrbit.ProtocolBuffers.Wire.Varint)
               break;
             instance.AttackBlindTargetDir = (int)global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadUInt64(stream);
             continue;
-          case 24:
+          case AttackBlindDidTargetActorFieldID:
             if (key.WireType != global::SilentOrbit.ProtocolBuffers.Wire.Varint)
               break;
             instance.AttackBlindDidTargetActor = global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadBool(stream);
             continue;
-          case 25:
+          case TicksSinceLastGenerationFieldID:
             if (key.WireType != global::SilentOrbit.ProtocolBuffers.Wire.Varint)
               break;
             instance.TicksSinceLastGeneration = (int)global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadUInt64(stream);
             continue;
-          case 26:
+          case GeneratedByFieldID:
             if (key.WireType != global::SilentOrbit.ProtocolBuffers.Wire.LengthDelimited)
               break;
             instance.GeneratedBy = global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadString(stream);
@@ -703,7 +703,7 @@ namespace MivaNia.Messages {
         {
           case 0:
             throw new global::System.IO.InvalidDataException("Invalid field id: 0, something went wrong in the stream");
-          case 16:
+          case RoamTargetFieldID:
             if (key.WireType != global::SilentOrbit.ProtocolBuffers.Wire.LengthDelimited)
               break;
             if (instance.RoamTarget == null)
@@ -711,27 +711,27 @@ namespace MivaNia.Messages {
             else
               global::MivaNia.Messages.SerializablePosition.DeserializeLengthDelimited(stream, instance.RoamTarget);
             continue;
-          case 17:
+          case RoamTankDirFieldID:
             if (key.WireType != global::SilentOrbit.ProtocolBuffers.Wire.Varint)
               break;
             instance.RoamTankDir = (int)global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadUInt64(stream);
             continue;
-          case 18:
+          case PickUpTargetItemIdFieldID:
             if (key.WireType != global::SilentOrbit.ProtocolBuffers.Wire.LengthDelimited)
               break;
             instance.PickUpTargetItemId = global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadString(stream);
             continue;
-          case 19:
+          case TicksSinceRanOutOfAmmoFieldID:
             if (key.WireType != global::SilentOrbit.ProtocolBuffers.Wire.Varint)
               break;
             instance.TicksSinceRanOutOfAmmo = (int)global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadUInt64(stream);
             continue;
-          case 20:
+          case LootItemsFieldID:
             if (key.WireType != global::SilentOrbit.ProtocolBuffers.Wire.LengthDelimited)
               break;
             instance.LootItems.Add(global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadString(stream));
             continue;
-          case 21:
+          case PlayerInfoFieldID:
             if (key.WireType != global::SilentOrbit.ProtocolBuffers.Wire.LengthDelimited)
               break;
             if (instance.PlayerInfo == null)
@@ -739,7 +739,7 @@ namespace MivaNia.Messages {
             else
               global::MivaNia.Messages.PublicPlayerInfo.DeserializeLengthDelimited(stream, instance.PlayerInfo);
             continue;
-          case 22:
+          case TombstoneDataFieldID:
             if (key.WireType != global::SilentOrbit.ProtocolBuffers.Wire.LengthDelimited)
               break;
             if (instance.TombstoneData == null)
@@ -747,22 +747,22 @@ namespace MivaNia.Messages {
             else
               global::MivaNia.Messages.TombstoneData.DeserializeLengthDelimited(stream, instance.TombstoneData);
             continue;
-          case 23:
+          case AttackBlindTargetDirFieldID:
             if (key.WireType != global::SilentOrbit.ProtocolBuffers.Wire.Varint)
               break;
             instance.AttackBlindTargetDir = (int)global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadUInt64(stream);
             continue;
-          case 24:
+          case AttackBlindDidTargetActorFieldID:
             if (key.WireType != global::SilentOrbit.ProtocolBuffers.Wire.Varint)
               break;
             instance.AttackBlindDidTargetActor = global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadBool(stream);
             continue;
-          case 25:
+          case TicksSinceLastGenerationFieldID:
             if (key.WireType != global::SilentOrbit.ProtocolBuffers.Wire.Varint)
               break;
             instance.TicksSinceLastGeneration = (int)global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadUInt64(stream);
             continue;
-          case 26:
+          case GeneratedByFieldID:
             if (key.WireType != global::SilentOrbit.ProtocolBuffers.Wire.LengthDelimited)
               break;
             instance.GeneratedBy = global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadString(stream);
@@ -862,7 +862,7 @@ namespace MivaNia.Messages {
         {
           case 0:
             throw new global::System.IO.InvalidDataException("Invalid field id: 0, something went wrong in the stream");
-          case 16:
+          case RoamTargetFieldID:
             if (key.WireType != global::SilentOrbit.ProtocolBuffers.Wire.LengthDelimited)
               break;
             if (instance.RoamTarget == null)
@@ -870,27 +870,27 @@ namespace MivaNia.Messages {
             else
               global::MivaNia.Messages.SerializablePosition.DeserializeLengthDelimited(stream, instance.RoamTarget);
             continue;
-          case 17:
+          case RoamTankDirFieldID:
             if (key.WireType != global::SilentOrbit.ProtocolBuffers.Wire.Varint)
               break;
             instance.RoamTankDir = (int)global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadUInt64(stream);
             continue;
-          case 18:
+          case PickUpTargetItemIdFieldID:
             if (key.WireType != global::SilentOrbit.ProtocolBuffers.Wire.LengthDelimited)
               break;
             instance.PickUpTargetItemId = global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadString(stream);
             continue;
-          case 19:
+          case TicksSinceRanOutOfAmmoFieldID:
             if (key.WireType != global::SilentOrbit.ProtocolBuffers.Wire.Varint)
               break;
             instance.TicksSinceRanOutOfAmmo = (int)global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadUInt64(stream);
             continue;
-          case 20:
+          case LootItemsFieldID:
             if (key.WireType != global::SilentOrbit.ProtocolBuffers.Wire.LengthDelimited)
               break;
             instance.LootItems.Add(global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadString(stream));
             continue;
-          case 21:
+          case PlayerInfoFieldID:
             if (key.WireType != global::SilentOrbit.ProtocolBuffers.Wire.LengthDelimited)
               break;
             if (instance.PlayerInfo == null)
@@ -898,7 +898,7 @@ namespace MivaNia.Messages {
             else
               global::MivaNia.Messages.PublicPlayerInfo.DeserializeLengthDelimited(stream, instance.PlayerInfo);
             continue;
-          case 22:
+          case TombstoneDataFieldID:
             if (key.WireType != global::SilentOrbit.ProtocolBuffers.Wire.LengthDelimited)
               break;
             if (instance.TombstoneData == null)
@@ -906,22 +906,22 @@ namespace MivaNia.Messages {
             else
               global::MivaNia.Messages.TombstoneData.DeserializeLengthDelimited(stream, instance.TombstoneData);
             continue;
-          case 23:
+          case AttackBlindTargetDirFieldID:
             if (key.WireType != global::SilentOrbit.ProtocolBuffers.Wire.Varint)
               break;
             instance.AttackBlindTargetDir = (int)global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadUInt64(stream);
             continue;
-          case 24:
+          case AttackBlindDidTargetActorFieldID:
             if (key.WireType != global::SilentOrbit.ProtocolBuffers.Wire.Varint)
               break;
             instance.AttackBlindDidTargetActor = global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadBool(stream);
             continue;
-          case 25:
+          case TicksSinceLastGenerationFieldID:
             if (key.WireType != global::SilentOrbit.ProtocolBuffers.Wire.Varint)
               break;
             instance.TicksSinceLastGeneration = (int)global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadUInt64(stream);
             continue;
-          case 26:
+          case GeneratedByFieldID:
             if (key.WireType != global::SilentOrbit.ProtocolBuffers.Wire.LengthDelimited)
               break;
             instance.GeneratedBy = global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadString(stream);
