@@ -376,17 +376,17 @@ namespace MivaNia.Messages {
         // Fields 17 to 19 are matched by number after full key decoding, and only the
         // length-delimited wire type is accepted for them.
         switch (field) {
-          case 17:
+          case trait_upgradesFieldID:
             if (key.WireType == SilentOrbit.ProtocolBuffers.Wire.LengthDelimited) {
               instance.trait_upgrades.Add(TraitUpgradeConfig.DeserializeLengthDelimited(stream));
             }
             continue;
-          case 18:
+          case soul_circlesFieldID:
             if (key.WireType == SilentOrbit.ProtocolBuffers.Wire.LengthDelimited) {
               instance.soul_circles.Add(SoulCircleConfig.DeserializeLengthDelimited(stream));
             }
             continue;
-          case 19:
+          case shop_coin_itemsFieldID:
             if (key.WireType == SilentOrbit.ProtocolBuffers.Wire.LengthDelimited) {
               instance.shop_coin_items.Add(ShopCoinItemConfig.DeserializeLengthDelimited(stream));
             }
@@ -469,17 +469,17 @@ namespace MivaNia.Messages {
         if (field == 0)
           throw new System.IO.InvalidDataException("Invalid field id: 0, something went wrong in the stream");
         switch (field) {
-          case 17:
+          case trait_upgradesFieldID:
             if (key.WireType == SilentOrbit.ProtocolBuffers.Wire.LengthDelimited) {
               instance.trait_upgrades.Add(TraitUpgradeConfig.DeserializeLengthDelimited(stream));
             }
             continue;
-          case 18:
+          case soul_circlesFieldID:
             if (key.WireType == SilentOrbit.ProtocolBuffers.Wire.LengthDelimited) {
               instance.soul_circles.Add(SoulCircleConfig.DeserializeLengthDelimited(stream));
             }
             continue;
-          case 19:
+          case shop_coin_itemsFieldID:
             if (key.WireType == SilentOrbit.ProtocolBuffers.Wire.LengthDelimited) {
               instance.shop_coin_items.Add(ShopCoinItemConfig.DeserializeLengthDelimited(stream));
             }
@@ -564,17 +564,17 @@ namespace MivaNia.Messages {
         if (field == 0)
           throw new System.IO.InvalidDataException("Invalid field id: 0, something went wrong in the stream");
         switch (field) {
-          case 17:
+          case trait_upgradesFieldID:
             if (key.WireType == SilentOrbit.ProtocolBuffers.Wire.LengthDelimited) {
               instance.trait_upgrades.Add(TraitUpgradeConfig.DeserializeLengthDelimited(stream));
             }
             continue;
-          case 18:
+          case soul_circlesFieldID:
             if (key.WireType == SilentOrbit.ProtocolBuffers.Wire.LengthDelimited) {
               instance.soul_circles.Add(SoulCircleConfig.DeserializeLengthDelimited(stream));
             }
             continue;
-          case 19:
+          case shop_coin_itemsFieldID:
             if (key.WireType == SilentOrbit.ProtocolBuffers.Wire.LengthDelimited) {
               instance.shop_coin_items.Add(ShopCoinItemConfig.DeserializeLengthDelimited(stream));
             }

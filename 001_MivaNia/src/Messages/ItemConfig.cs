@@ -476,89 +476,89 @@ namespace MivaNia.Messages
                         // senders add fields without breaking this reader.
                         ProtocolParser.SkipKey(stream, key);
                         continue;
-                    case 16:
+                    case agilityFieldID:
                         if (key.WireType != Wire.Varint)
                             continue;
                         instance.agility = (int)ProtocolParser.ReadUInt64(stream);
                         continue;
-                    case 17:
+                    case brainsFieldID:
                         if (key.WireType != Wire.Varint)
                             continue;
                         instance.brains = (int)ProtocolParser.ReadUInt64(stream);
                         continue;
-                    case 18:
+                    case durationFieldID:
                         if (key.WireType != Wire.Varint)
                             continue;
                         instance.duration = (int)ProtocolParser.ReadUInt64(stream);
                         continue;
-                    case 19:
+                    case energyFieldID:
                         if (key.WireType != Wire.Varint)
                             continue;
                         instance.energy = (int)ProtocolParser.ReadUInt64(stream);
                         continue;
-                    case 20:
+                    case cooldownFieldID:
                         if (key.WireType != Wire.Varint)
                             continue;
                         instance.cooldown = (int)ProtocolParser.ReadUInt64(stream);
                         continue;
-                    case 22:
+                    case smokeFieldID:
                         if (key.WireType != Wire.Varint)
                             continue;
                         instance.smoke = (int)ProtocolParser.ReadUInt64(stream);
                         continue;
-                    case 24:
+                    case weightFieldID:
                         if (key.WireType != Wire.Varint)
                             continue;
                         instance.weight = (ItemWeightClass)ProtocolParser.ReadUInt64(stream);
                         continue;
-                    case 25:
+                    case heightFieldID:
                         if (key.WireType != Wire.Varint)
                             continue;
                         instance.height = (ItemHeightClass)ProtocolParser.ReadUInt64(stream);
                         continue;
-                    case 26:
+                    case salesmanFieldID:
                         if (key.WireType != Wire.Varint)
                             continue;
                         instance.salesman = ProtocolParser.ReadBool(stream);
                         continue;
-                    case 27:
+                    case shopFieldID:
                         if (key.WireType != Wire.Varint)
                             continue;
                         instance.shop = ProtocolParser.ReadBool(stream);
                         continue;
-                    case 28:
+                    case specialityFieldID:
                         if (key.WireType != Wire.Varint)
                             continue;
                         instance.speciality = (ItemSpeciality)ProtocolParser.ReadUInt64(stream);
                         continue;
-                    case 29:
+                    case prevalenceFieldID:
                         // prevalence must arrive as fixed 32-bit, matching tag 237,1 written by
                         // Serialize.
                         if (key.WireType != Wire.Fixed32)
                             continue;
                         instance.prevalence = br.ReadSingle();
                         continue;
-                    case 30:
+                    case effect_rangeFieldID:
                         if (key.WireType != Wire.Varint)
                             continue;
                         instance.effect_range = (int)ProtocolParser.ReadUInt64(stream);
                         continue;
-                    case 31:
+                    case targetFieldID:
                         if (key.WireType != Wire.Varint)
                             continue;
                         instance.target = (ItemTarget)ProtocolParser.ReadUInt64(stream);
                         continue;
-                    case 32:
+                    case prop_rewardFieldID:
                         if (key.WireType != Wire.Varint)
                             continue;
                         instance.prop_reward = ProtocolParser.ReadBool(stream);
                         continue;
-                    case 33:
+                    case chestFieldID:
                         if (key.WireType != Wire.Varint)
                             continue;
                         instance.chest = ProtocolParser.ReadBool(stream);
                         continue;
-                    case 34:
+                    case ammo_typeFieldID:
                         if (key.WireType != Wire.Varint)
                             continue;
                         instance.ammo_type = (AmmoType)ProtocolParser.ReadUInt64(stream);
@@ -653,87 +653,87 @@ namespace MivaNia.Messages
                             throw new InvalidDataException("Invalid field id: 0, something went wrong in the stream");
                         ProtocolParser.SkipKey(stream, key);
                         continue;
-                    case 16:
+                    case agilityFieldID:
                         if (key.WireType != Wire.Varint)
                             continue;
                         instance.agility = (int)ProtocolParser.ReadUInt64(stream);
                         continue;
-                    case 17:
+                    case brainsFieldID:
                         if (key.WireType != Wire.Varint)
                             continue;
                         instance.brains = (int)ProtocolParser.ReadUInt64(stream);
                         continue;
-                    case 18:
+                    case durationFieldID:
                         if (key.WireType != Wire.Varint)
                             continue;
                         instance.duration = (int)ProtocolParser.ReadUInt64(stream);
                         continue;
-                    case 19:
+                    case energyFieldID:
                         if (key.WireType != Wire.Varint)
                             continue;
                         instance.energy = (int)ProtocolParser.ReadUInt64(stream);
                         continue;
-                    case 20:
+                    case cooldownFieldID:
                         if (key.WireType != Wire.Varint)
                             continue;
                         instance.cooldown = (int)ProtocolParser.ReadUInt64(stream);
                         continue;
-                    case 22:
+                    case smokeFieldID:
                         if (key.WireType != Wire.Varint)
                             continue;
                         instance.smoke = (int)ProtocolParser.ReadUInt64(stream);
                         continue;
-                    case 24:
+                    case weightFieldID:
                         if (key.WireType != Wire.Varint)
                             continue;
                         instance.weight = (ItemWeightClass)ProtocolParser.ReadUInt64(stream);
                         continue;
-                    case 25:
+                    case heightFieldID:
                         if (key.WireType != Wire.Varint)
                             continue;
                         instance.height = (ItemHeightClass)ProtocolParser.ReadUInt64(stream);
                         continue;
-                    case 26:
+                    case salesmanFieldID:
                         if (key.WireType != Wire.Varint)
                             continue;
                         instance.salesman = ProtocolParser.ReadBool(stream);
                         continue;
-                    case 27:
+                    case shopFieldID:
                         if (key.WireType != Wire.Varint)
                             continue;
                         instance.shop = ProtocolParser.ReadBool(stream);
                         continue;
-                    case 28:
+                    case specialityFieldID:
                         if (key.WireType != Wire.Varint)
                             continue;
                         instance.speciality = (ItemSpeciality)ProtocolParser.ReadUInt64(stream);
                         continue;
-                    case 29:
+                    case prevalenceFieldID:
                         if (key.WireType != Wire.Fixed32)
                             continue;
                         instance.prevalence = br.ReadSingle();
                         continue;
-                    case 30:
+                    case effect_rangeFieldID:
                         if (key.WireType != Wire.Varint)
                             continue;
                         instance.effect_range = (int)ProtocolParser.ReadUInt64(stream);
                         continue;
-                    case 31:
+                    case targetFieldID:
                         if (key.WireType != Wire.Varint)
                             continue;
                         instance.target = (ItemTarget)ProtocolParser.ReadUInt64(stream);
                         continue;
-                    case 32:
+                    case prop_rewardFieldID:
                         if (key.WireType != Wire.Varint)
                             continue;
                         instance.prop_reward = ProtocolParser.ReadBool(stream);
                         continue;
-                    case 33:
+                    case chestFieldID:
                         if (key.WireType != Wire.Varint)
                             continue;
                         instance.chest = ProtocolParser.ReadBool(stream);
                         continue;
-                    case 34:
+                    case ammo_typeFieldID:
                         if (key.WireType != Wire.Varint)
                             continue;
                         instance.ammo_type = (AmmoType)ProtocolParser.ReadUInt64(stream);
@@ -825,89 +825,89 @@ namespace MivaNia.Messages
                             throw new InvalidDataException("Invalid field id: 0, something went wrong in the stream");
                         ProtocolParser.SkipKey(stream, key);
                         continue;
-                    case 16:
+                    case agilityFieldID:
                         if (key.WireType != Wire.Varint)
                             continue;
                         instance.agility = (int)ProtocolParser.ReadUInt64(stream);
                         continue;
-                    case 17:
+                    case brainsFieldID:
                         if (key.WireType != Wire.Varint)
                             continue;
                         instance.brains = (int)ProtocolParser.ReadUInt64(stream);
                         continue;
-                    case 18:
+                    case durationFieldID:
                         if (key.WireType != Wire.Varint)
                             continue;
                         instance.duration = (int)ProtocolParser.ReadUInt64(stream);
                         continue;
-                    case 19:
+                    case energyFieldID:
                         if (key.WireType != Wire.Varint)
                             continue;
                         instance.energy = (int)ProtocolParser.ReadUInt64(stream);
                         continue;
-                    case 20:
+                    case cooldownFieldID:
                         if (key.WireType != Wire.Varint)
                             continue;
                         instance.cooldown = (int)ProtocolParser.ReadUInt64(stream);
                         continue;
-                    case 22:
+                    case smokeFieldID:
                         if (key.WireType != Wire.Varint)
                             continue;
                         instance.smoke = (int)ProtocolParser.ReadUInt64(stream);
                         continue;
-                    case 24:
+                    case weightFieldID:
                         if (key.WireType != Wire.Varint)
                             continue;
                         instance.weight = (ItemWeightClass)ProtocolParser.ReadUInt64(stream);
                         continue;
-                    case 25:
+                    case heightFieldID:
                         if (key.WireType != Wire.Varint)
                             continue;
                         instance.height = (ItemHeightClass)ProtocolParser.ReadUInt64(stream);
                         continue;
-                    case 26:
+                    case salesmanFieldID:
                         if (key.WireType != Wire.Varint)
                             continue;
                         instance.salesman = ProtocolParser.ReadBool(stream);
                         continue;
-                    case 27:
+                    case shopFieldID:
                         if (key.WireType != Wire.Varint)
                             continue;
                         instance.shop = ProtocolParser.ReadBool(stream);
                         continue;
-                    case 28:
+                    case specialityFieldID:
                         if (key.WireType != Wire.Varint)
                             continue;
                         instance.speciality = (ItemSpeciality)ProtocolParser.ReadUInt64(stream);
                         continue;
-                    case 29:
+                    case prevalenceFieldID:
                         // Fixed32 is the wire type Serialize uses for prevalence. A prevalence
                         // sent as anything else is not read into the field.
                         if (key.WireType != Wire.Fixed32)
                             continue;
                         instance.prevalence = br.ReadSingle();
                         continue;
-                    case 30:
+                    case effect_rangeFieldID:
                         if (key.WireType != Wire.Varint)
                             continue;
                         instance.effect_range = (int)ProtocolParser.ReadUInt64(stream);
                         continue;
-                    case 31:
+                    case targetFieldID:
                         if (key.WireType != Wire.Varint)
                             continue;
                         instance.target = (ItemTarget)ProtocolParser.ReadUInt64(stream);
                         continue;
-                    case 32:
+                    case prop_rewardFieldID:
                         if (key.WireType != Wire.Varint)
                             continue;
                         instance.prop_reward = ProtocolParser.ReadBool(stream);
                         continue;
-                    case 33:
+                    case chestFieldID:
                         if (key.WireType != Wire.Varint)
                             continue;
                         instance.chest = ProtocolParser.ReadBool(stream);
                         continue;
-                    case 34:
+                    case ammo_typeFieldID:
                         if (key.WireType != Wire.Varint)
                             continue;
                         instance.ammo_type = (AmmoType)ProtocolParser.ReadUInt64(stream);

@@ -339,7 +339,7 @@ namespace MivaNia.Messages
 							// Field number 0 is invalid in protocol buffers, so it means the
 							// stream is out of sync.
 							case 0: throw new System.IO.InvalidDataException("Invalid field id: 0, something went wrong in the stream");
-							case 16:
+							case spellFieldID:
 							{
 								// A known field that arrives with an unexpected wire type is
 								// skipped rather than misread.
@@ -348,28 +348,28 @@ namespace MivaNia.Messages
 								instance.spell = ProtocolParser.ReadString(stream);
 								continue;
 							}
-							case 17:
+							case gentypeFieldID:
 							{
 								if(key.WireType != Wire.LengthDelimited)
 									goto default;
 								instance.gentype = ProtocolParser.ReadString(stream);
 								continue;
 							}
-							case 18:
+							case genfrequencyFieldID:
 							{
 								if(key.WireType != Wire.Varint)
 									goto default;
 								instance.genfrequency = (int)ProtocolParser.ReadUInt64(stream);
 								continue;
 							}
-							case 19:
+							case genmaxFieldID:
 							{
 								if(key.WireType != Wire.Varint)
 									goto default;
 								instance.genmax = (int)ProtocolParser.ReadUInt64(stream);
 								continue;
 							}
-							case 20:
+							case player_infoFieldID:
 							{
 								
 								if(key.WireType != Wire.LengthDelimited)
@@ -382,7 +382,7 @@ namespace MivaNia.Messages
 									global::MivaNia.Messages.PublicPlayerInfo.DeserializeLengthDelimited(stream, instance.player_info);
 								continue;
 							}
-							case 21:
+							case tombstoneFieldID:
 							{
 								
 								if(key.WireType != Wire.LengthDelimited)
@@ -393,14 +393,14 @@ namespace MivaNia.Messages
 									global::MivaNia.Messages.TombstoneData.DeserializeLengthDelimited(stream, instance.tombstone);
 								continue;
 							}
-							case 22:
+							case size_xFieldID:
 							{
 								if(key.WireType != Wire.Varint)
 									goto default;
 								instance.size_x = (int)ProtocolParser.ReadUInt64(stream);
 								continue;
 							}
-							case 23:
+							case size_yFieldID:
 							{
 								if(key.WireType != Wire.Varint)
 									goto default;
@@ -492,35 +492,35 @@ namespace MivaNia.Messages
 						switch (key.Field)
 						{
 							case 0: throw new System.IO.InvalidDataException("Invalid field id: 0, something went wrong in the stream");
-							case 16:
+							case spellFieldID:
 							{
 								if(key.WireType != Wire.LengthDelimited)
 									goto default;
 								instance.spell = ProtocolParser.ReadString(stream);
 								continue;
 							}
-							case 17:
+							case gentypeFieldID:
 							{
 								if(key.WireType != Wire.LengthDelimited)
 									goto default;
 								instance.gentype = ProtocolParser.ReadString(stream);
 								continue;
 							}
-							case 18:
+							case genfrequencyFieldID:
 							{
 								if(key.WireType != Wire.Varint)
 									goto default;
 								instance.genfrequency = (int)ProtocolParser.ReadUInt64(stream);
 								continue;
 							}
-							case 19:
+							case genmaxFieldID:
 							{
 								if(key.WireType != Wire.Varint)
 									goto default;
 								instance.genmax = (int)ProtocolParser.ReadUInt64(stream);
 								continue;
 							}
-							case 20:
+							case player_infoFieldID:
 							{
 								
 								if(key.WireType != Wire.LengthDelimited)
@@ -531,7 +531,7 @@ namespace MivaNia.Messages
 									global::MivaNia.Messages.PublicPlayerInfo.DeserializeLengthDelimited(stream, instance.player_info);
 								continue;
 							}
-							case 21:
+							case tombstoneFieldID:
 							{
 								
 								if(key.WireType != Wire.LengthDelimited)
@@ -542,14 +542,14 @@ namespace MivaNia.Messages
 									global::MivaNia.Messages.TombstoneData.DeserializeLengthDelimited(stream, instance.tombstone);
 								continue;
 							}
-							case 22:
+							case size_xFieldID:
 							{
 								if(key.WireType != Wire.Varint)
 									goto default;
 								instance.size_x = (int)ProtocolParser.ReadUInt64(stream);
 								continue;
 							}
-							case 23:
+							case size_yFieldID:
 							{
 								if(key.WireType != Wire.Varint)
 									goto default;
@@ -640,35 +640,35 @@ namespace MivaNia.Messages
 						switch (key.Field)
 						{
 							case 0: throw new System.IO.InvalidDataException("Invalid field id: 0, something went wrong in the stream");
-							case 16:
+							case spellFieldID:
 							{
 								if(key.WireType != Wire.LengthDelimited)
 									goto default;
 								instance.spell = ProtocolParser.ReadString(stream);
 								continue;
 							}
-							case 17:
+							case gentypeFieldID:
 							{
 								if(key.WireType != Wire.LengthDelimited)
 									goto default;
 								instance.gentype = ProtocolParser.ReadString(stream);
 								continue;
 							}
-							case 18:
+							case genfrequencyFieldID:
 							{
 								if(key.WireType != Wire.Varint)
 									goto default;
 								instance.genfrequency = (int)ProtocolParser.ReadUInt64(stream);
 								continue;
 							}
-							case 19:
+							case genmaxFieldID:
 							{
 								if(key.WireType != Wire.Varint)
 									goto default;
 								instance.genmax = (int)ProtocolParser.ReadUInt64(stream);
 								continue;
 							}
-							case 20:
+							case player_infoFieldID:
 							{
 								
 								if(key.WireType != Wire.LengthDelimited)
@@ -679,7 +679,7 @@ namespace MivaNia.Messages
 									global::MivaNia.Messages.PublicPlayerInfo.DeserializeLengthDelimited(stream, instance.player_info);
 								continue;
 							}
-							case 21:
+							case tombstoneFieldID:
 							{
 								
 								if(key.WireType != Wire.LengthDelimited)
@@ -690,14 +690,14 @@ namespace MivaNia.Messages
 									global::MivaNia.Messages.TombstoneData.DeserializeLengthDelimited(stream, instance.tombstone);
 								continue;
 							}
-							case 22:
+							case size_xFieldID:
 							{
 								if(key.WireType != Wire.Varint)
 									goto default;
 								instance.size_x = (int)ProtocolParser.ReadUInt64(stream);
 								continue;
 							}
-							case 23:
+							case size_yFieldID:
 							{
 								if(key.WireType != Wire.Varint)
 									goto default;

@@ -249,45 +249,45 @@ namespace MivaNia.Messages {
             global::SilentOrbit.ProtocolBuffers.Key keyKey = global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadKey((byte)key, stream);
             switch (keyKey.Field)
             {
-              case 16:
+              case monster4_raceFieldID:
                 // A field number with the wrong wire type skips the read and simply continues. The
                 // value bytes are then read as the next tag, so such input gets misparsed.
                 if(keyKey.WireType == global::SilentOrbit.ProtocolBuffers.Wire.LengthDelimited)
                   instance.monster4_race = global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadString(stream);
                 continue;
-              case 17:
+              case monster4_countFieldID:
                 if(keyKey.WireType == global::SilentOrbit.ProtocolBuffers.Wire.Varint)
                   instance.monster4_count = (int)global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadUInt64(stream);
                 continue;
-              case 18:
+              case monster5_raceFieldID:
                 if(keyKey.WireType == global::SilentOrbit.ProtocolBuffers.Wire.LengthDelimited)
                   instance.monster5_race = global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadString(stream);
                 continue;
-              case 19:
+              case monster5_countFieldID:
                 if(keyKey.WireType == global::SilentOrbit.ProtocolBuffers.Wire.Varint)
                   instance.monster5_count = (int)global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadUInt64(stream);
                 continue;
-              case 20:
+              case monster6_raceFieldID:
                 if(keyKey.WireType == global::SilentOrbit.ProtocolBuffers.Wire.LengthDelimited)
                   instance.monster6_race = global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadString(stream);
                 continue;
-              case 21:
+              case monster6_countFieldID:
                 if(keyKey.WireType == global::SilentOrbit.ProtocolBuffers.Wire.Varint)
                   instance.monster6_count = (int)global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadUInt64(stream);
                 continue;
-              case 22:
+              case monster7_raceFieldID:
                 if(keyKey.WireType == global::SilentOrbit.ProtocolBuffers.Wire.LengthDelimited)
                   instance.monster7_race = global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadString(stream);
                 continue;
-              case 23:
+              case monster7_countFieldID:
                 if(keyKey.WireType == global::SilentOrbit.ProtocolBuffers.Wire.Varint)
                   instance.monster7_count = (int)global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadUInt64(stream);
                 continue;
-              case 30:
+              case bossFieldID:
                 if(keyKey.WireType == global::SilentOrbit.ProtocolBuffers.Wire.LengthDelimited)
                   instance.boss = global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadString(stream);
                 continue;
-              case 40:
+              case unlock_priceFieldID:
                 if(keyKey.WireType == global::SilentOrbit.ProtocolBuffers.Wire.Varint)
                   instance.unlock_price = (int)global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadUInt64(stream);
                 continue;
@@ -358,43 +358,43 @@ namespace MivaNia.Messages {
             global::SilentOrbit.ProtocolBuffers.Key keyKey = global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadKey((byte)key, stream);
             switch (keyKey.Field)
             {
-              case 16:
+              case monster4_raceFieldID:
                 if(keyKey.WireType == global::SilentOrbit.ProtocolBuffers.Wire.LengthDelimited)
                   instance.monster4_race = global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadString(stream);
                 continue;
-              case 17:
+              case monster4_countFieldID:
                 if(keyKey.WireType == global::SilentOrbit.ProtocolBuffers.Wire.Varint)
                   instance.monster4_count = (int)global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadUInt64(stream);
                 continue;
-              case 18:
+              case monster5_raceFieldID:
                 if(keyKey.WireType == global::SilentOrbit.ProtocolBuffers.Wire.LengthDelimited)
                   instance.monster5_race = global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadString(stream);
                 continue;
-              case 19:
+              case monster5_countFieldID:
                 if(keyKey.WireType == global::SilentOrbit.ProtocolBuffers.Wire.Varint)
                   instance.monster5_count = (int)global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadUInt64(stream);
                 continue;
-              case 20:
+              case monster6_raceFieldID:
                 if(keyKey.WireType == global::SilentOrbit.ProtocolBuffers.Wire.LengthDelimited)
                   instance.monster6_race = global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadString(stream);
                 continue;
-              case 21:
+              case monster6_countFieldID:
                 if(keyKey.WireType == global::SilentOrbit.ProtocolBuffers.Wire.Varint)
                   instance.monster6_count = (int)global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadUInt64(stream);
                 continue;
-              case 22:
+              case monster7_raceFieldID:
                 if(keyKey.WireType == global::SilentOrbit.ProtocolBuffers.Wire.LengthDelimited)
                   instance.monster7_race = global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadString(stream);
                 continue;
-              case 23:
+              case monster7_countFieldID:
                 if(keyKey.WireType == global::SilentOrbit.ProtocolBuffers.Wire.Varint)
                   instance.monster7_count = (int)global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadUInt64(stream);
                 continue;
-              case 30:
+              case bossFieldID:
                 if(keyKey.WireType == global::SilentOrbit.ProtocolBuffers.Wire.LengthDelimited)
                   instance.boss = global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadString(stream);
                 continue;
-              case 40:
+              case unlock_priceFieldID:
                 if(keyKey.WireType == global::SilentOrbit.ProtocolBuffers.Wire.Varint)
                   instance.unlock_price = (int)global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadUInt64(stream);
                 continue;
@@ -462,43 +462,43 @@ namespace MivaNia.Messages {
             global::SilentOrbit.ProtocolBuffers.Key keyKey = global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadKey((byte)key, stream);
             switch (keyKey.Field)
             {
-              case 16:
+              case monster4_raceFieldID:
                 if(keyKey.WireType == global::SilentOrbit.ProtocolBuffers.Wire.LengthDelimited)
                   instance.monster4_race = global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadString(stream);
                 continue;
-              case 17:
+              case monster4_countFieldID:
                 if(keyKey.WireType == global::SilentOrbit.ProtocolBuffers.Wire.Varint)
                   instance.monster4_count = (int)global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadUInt64(stream);
                 continue;
-              case 18:
+              case monster5_raceFieldID:
                 if(keyKey.WireType == global::SilentOrbit.ProtocolBuffers.Wire.LengthDelimited)
                   instance.monster5_race = global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadString(stream);
                 continue;
-              case 19:
+              case monster5_countFieldID:
                 if(keyKey.WireType == global::SilentOrbit.ProtocolBuffers.Wire.Varint)
                   instance.monster5_count = (int)global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadUInt64(stream);
                 continue;
-              case 20:
+              case monster6_raceFieldID:
                 if(keyKey.WireType == global::SilentOrbit.ProtocolBuffers.Wire.LengthDelimited)
                   instance.monster6_race = global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadString(stream);
                 continue;
-              case 21:
+              case monster6_countFieldID:
                 if(keyKey.WireType == global::SilentOrbit.ProtocolBuffers.Wire.Varint)
                   instance.monster6_count = (int)global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadUInt64(stream);
                 continue;
-              case 22:
+              case monster7_raceFieldID:
                 if(keyKey.WireType == global::SilentOrbit.ProtocolBuffers.Wire.LengthDelimited)
                   instance.monster7_race = global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadString(stream);
                 continue;
-              case 23:
+              case monster7_countFieldID:
                 if(keyKey.WireType == global::SilentOrbit.ProtocolBuffers.Wire.Varint)
                   instance.monster7_count = (int)global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadUInt64(stream);
                 continue;
-              case 30:
+              case bossFieldID:
                 if(keyKey.WireType == global::SilentOrbit.ProtocolBuffers.Wire.LengthDelimited)
                   instance.boss = global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadString(stream);
                 continue;
-              case 40:
+              case unlock_priceFieldID:
                 if(keyKey.WireType == global::SilentOrbit.ProtocolBuffers.Wire.Varint)
                   instance.unlock_price = (int)global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadUInt64(stream);
                 continue;
