@@ -350,23 +350,23 @@ namespace MivaNia.Messages
 				Key key = ProtocolParser.ReadKey((byte)keyByte, stream);
 				switch (key.Field)
 				{
-					case 16:
+					case soul_countersFieldID:
 						if(key.WireType == Wire.LengthDelimited)
 							instance.soul_counters.Add(SoulCounter.DeserializeLengthDelimited(stream));
 						continue;
-					case 17:
+					case has_chestFieldID:
 						if(key.WireType == Wire.Varint)
 							instance.has_chest = ProtocolParser.ReadBool(stream);
 						continue;
-					case 18:
+					case crownsFieldID:
 						if(key.WireType == Wire.Varint)
 							instance.crowns = (int)ProtocolParser.ReadUInt64(stream);
 						continue;
-					case 19:
+					case revives_usedFieldID:
 						if(key.WireType == Wire.Varint)
 							instance.revives_used = (int)ProtocolParser.ReadUInt64(stream);
 						continue;
-					case 20:
+					case refills_usedFieldID:
 						if(key.WireType == Wire.Varint)
 							instance.refills_used = (int)ProtocolParser.ReadUInt64(stream);
 						continue;
@@ -468,23 +468,23 @@ namespace MivaNia.Messages
 				Key key = ProtocolParser.ReadKey((byte)keyByte, stream);
 				switch (key.Field)
 				{
-					case 16:
+					case soul_countersFieldID:
 						if(key.WireType == Wire.LengthDelimited)
 							instance.soul_counters.Add(SoulCounter.DeserializeLengthDelimited(stream));
 						continue;
-					case 17:
+					case has_chestFieldID:
 						if(key.WireType == Wire.Varint)
 							instance.has_chest = ProtocolParser.ReadBool(stream);
 						continue;
-					case 18:
+					case crownsFieldID:
 						if(key.WireType == Wire.Varint)
 							instance.crowns = (int)ProtocolParser.ReadUInt64(stream);
 						continue;
-					case 19:
+					case revives_usedFieldID:
 						if(key.WireType == Wire.Varint)
 							instance.revives_used = (int)ProtocolParser.ReadUInt64(stream);
 						continue;
-					case 20:
+					case refills_usedFieldID:
 						if(key.WireType == Wire.Varint)
 							instance.refills_used = (int)ProtocolParser.ReadUInt64(stream);
 						continue;
@@ -575,23 +575,23 @@ namespace MivaNia.Messages
 				Key key = ProtocolParser.ReadKey((byte)keyByte, stream);
 				switch (key.Field)
 				{
-					case 16:
+					case soul_countersFieldID:
 						if(key.WireType == Wire.LengthDelimited)
 							instance.soul_counters.Add(SoulCounter.DeserializeLengthDelimited(stream));
 						continue;
-					case 17:
+					case has_chestFieldID:
 						if(key.WireType == Wire.Varint)
 							instance.has_chest = ProtocolParser.ReadBool(stream);
 						continue;
-					case 18:
+					case crownsFieldID:
 						if(key.WireType == Wire.Varint)
 							instance.crowns = (int)ProtocolParser.ReadUInt64(stream);
 						continue;
-					case 19:
+					case revives_usedFieldID:
 						if(key.WireType == Wire.Varint)
 							instance.revives_used = (int)ProtocolParser.ReadUInt64(stream);
 						continue;
-					case 20:
+					case refills_usedFieldID:
 						if(key.WireType == Wire.Varint)
 							instance.refills_used = (int)ProtocolParser.ReadUInt64(stream);
 						continue;

@@ -436,12 +436,12 @@ namespace MivaNia.Messages
         // out of step with the message.
         case 0:
           throw new global::System.IO.InvalidDataException("Invalid field id: 0, something went wrong in the stream");
-        case 16:
+        case crownsFieldID:
           if (isVarint) {
             instance.crowns = (int)global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadUInt64(stream);
           }
           break;
-        case 20:
+        case statsFieldID:
           if (isLengthDelimited) {
             // If stats appears more than once, later occurrences merge into the first object
             // rather than replacing it.
@@ -452,12 +452,12 @@ namespace MivaNia.Messages
             }
           }
           break;
-        case 30:
+        case completed_tutorialsFieldID:
           if (isVarint) {
             instance.completed_tutorials = (int)global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadUInt64(stream);
           }
           break;
-        case 40:
+        case socialFieldID:
           if (isLengthDelimited) {
             if (instance.social == null) {
               instance.social = SocialNetworkInfo.DeserializeLengthDelimited(stream);
@@ -466,7 +466,7 @@ namespace MivaNia.Messages
             }
           }
           break;
-        case 50:
+        case locationFieldID:
           if (isLengthDelimited) {
             if (instance.location == null) {
               instance.location = PlayerLocationData.DeserializeLengthDelimited(stream);
@@ -475,42 +475,42 @@ namespace MivaNia.Messages
             }
           }
           break;
-        case 60:
+        case last_energy_donation_atFieldID:
           if (isVarint) {
             instance.last_energy_donation_at = (long)global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadUInt64(stream);
           }
           break;
-        case 61:
+        case dungeons_before_next_chestFieldID:
           if (isVarint) {
             instance.dungeons_before_next_chest = (int)global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadUInt64(stream);
           }
           break;
-        case 70:
+        case soul_circlesFieldID:
           if (isLengthDelimited) {
             instance.soul_circles.Add(SoulCircleData.DeserializeLengthDelimited(stream));
           }
           break;
-        case 80:
+        case unlocked_achievementsFieldID:
           if (isLengthDelimited) {
             instance.unlocked_achievements.Add(global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadString(stream));
           }
           break;
-        case 90:
+        case shop_itemsFieldID:
           if (isLengthDelimited) {
             instance.shop_items.Add(ShopItem.DeserializeLengthDelimited(stream));
           }
           break;
-        case 91:
+        case seen_itemsFieldID:
           if (isLengthDelimited) {
             instance.seen_items.Add(global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadString(stream));
           }
           break;
-        case 200:
+        case last_device_idFieldID:
           if (isLengthDelimited) {
             instance.last_device_id = global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadString(stream);
           }
           break;
-        case 201:
+        case last_device_modelFieldID:
           if (isLengthDelimited) {
             instance.last_device_model = global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadString(stream);
           }
