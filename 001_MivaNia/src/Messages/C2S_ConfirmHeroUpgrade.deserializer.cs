@@ -73,9 +73,8 @@ namespace MivaNia.Messages {
           {
             // Unknown fields are decoded and skipped, so senders with more fields stay readable.
             pb::Key key1 = pb::ProtocolParser.ReadKey((byte)key, stream);
-            uint field1 = key1.Field;
             // A field number of 0 cannot appear in valid protobuf data.
-            if (field1 == 0U)
+            if (key1.Field == 0U)
               throw new InvalidDataException("Invalid field id: 0, something went wrong in the stream");
             pb::ProtocolParser.SkipKey(stream, key1);
             continue;
@@ -121,8 +120,7 @@ namespace MivaNia.Messages {
           default:
           {
             pb::Key key1 = pb::ProtocolParser.ReadKey((byte)key, stream);
-            uint field1 = key1.Field;
-            if (field1 == 0U)
+            if (key1.Field == 0U)
               throw new InvalidDataException("Invalid field id: 0, something went wrong in the stream");
             pb::ProtocolParser.SkipKey(stream, key1);
             continue;
@@ -161,8 +159,7 @@ namespace MivaNia.Messages {
           default:
           {
             pb::Key key1 = pb::ProtocolParser.ReadKey((byte)key, stream);
-            uint field1 = key1.Field;
-            if (field1 == 0U)
+            if (key1.Field == 0U)
               throw new InvalidDataException("Invalid field id: 0, something went wrong in the stream");
             pb::ProtocolParser.SkipKey(stream, key1);
             continue;

@@ -77,9 +77,8 @@ namespace MivaNia.Messages {
           {
             // Unknown or multi-byte keys are decoded in full so SkipKey knows the wire type.
             pb::Key key1 = pb::ProtocolParser.ReadKey((byte)key, stream);
-            uint field1 = key1.Field;
             // Field number 0 is invalid, so the stream is out of step.
-            if (field1 == 0U)
+            if (key1.Field == 0U)
               throw new InvalidDataException("Invalid field id: 0, something went wrong in the stream");
             pb::ProtocolParser.SkipKey(stream, key1);
             continue;
@@ -127,8 +126,7 @@ namespace MivaNia.Messages {
           default:
           {
             pb::Key key1 = pb::ProtocolParser.ReadKey((byte)key, stream);
-            uint field1 = key1.Field;
-            if (field1 == 0U)
+            if (key1.Field == 0U)
               throw new InvalidDataException("Invalid field id: 0, something went wrong in the stream");
             pb::ProtocolParser.SkipKey(stream, key1);
             continue;
@@ -170,8 +168,7 @@ namespace MivaNia.Messages {
           default:
           {
             pb::Key key1 = pb::ProtocolParser.ReadKey((byte)key, stream);
-            uint field1 = key1.Field;
-            if (field1 == 0U)
+            if (key1.Field == 0U)
               throw new InvalidDataException("Invalid field id: 0, something went wrong in the stream");
             pb::ProtocolParser.SkipKey(stream, key1);
             continue;

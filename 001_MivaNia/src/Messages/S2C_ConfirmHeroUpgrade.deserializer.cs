@@ -83,9 +83,8 @@ namespace MivaNia.Messages {
           {
             // Multi-byte keys and unknown fields are fully decoded so they can be skipped.
             pb::Key key1 = pb::ProtocolParser.ReadKey((byte)key, stream);
-            uint field1 = key1.Field;
             // Field 0 is never valid and points to misaligned input.
-            if (field1 == 0U)
+            if (key1.Field == 0U)
               throw new InvalidDataException("Invalid field id: 0, something went wrong in the stream");
             pb::ProtocolParser.SkipKey(stream, key1);
             continue;
@@ -139,8 +138,7 @@ namespace MivaNia.Messages {
           default:
           {
             pb::Key key1 = pb::ProtocolParser.ReadKey((byte)key, stream);
-            uint field1 = key1.Field;
-            if (field1 == 0U)
+            if (key1.Field == 0U)
               throw new InvalidDataException("Invalid field id: 0, something went wrong in the stream");
             pb::ProtocolParser.SkipKey(stream, key1);
             continue;
@@ -189,8 +187,7 @@ namespace MivaNia.Messages {
           default:
           {
             pb::Key key1 = pb::ProtocolParser.ReadKey((byte)key, stream);
-            uint field1 = key1.Field;
-            if (field1 == 0U)
+            if (key1.Field == 0U)
               throw new InvalidDataException("Invalid field id: 0, something went wrong in the stream");
             pb::ProtocolParser.SkipKey(stream, key1);
             continue;

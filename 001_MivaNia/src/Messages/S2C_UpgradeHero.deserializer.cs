@@ -83,10 +83,9 @@ namespace MivaNia.Messages {
             // Keys that need more than one byte, or have other wire types, are decoded in full
             // here before skipping.
             pb::Key key1 = pb::ProtocolParser.ReadKey((byte)key, stream);
-            uint field1 = key1.Field;
             // Field 0 is not a valid protobuf field, so reaching it means the bytes are out of
             // step.
-            if (field1 == 0U)
+            if (key1.Field == 0U)
               throw new InvalidDataException("Invalid field id: 0, something went wrong in the stream");
             pb::ProtocolParser.SkipKey(stream, key1);
             continue;
@@ -139,8 +138,7 @@ namespace MivaNia.Messages {
           default:
           {
             pb::Key key1 = pb::ProtocolParser.ReadKey((byte)key, stream);
-            uint field1 = key1.Field;
-            if (field1 == 0U)
+            if (key1.Field == 0U)
               throw new InvalidDataException("Invalid field id: 0, something went wrong in the stream");
             pb::ProtocolParser.SkipKey(stream, key1);
             continue;
@@ -185,8 +183,7 @@ namespace MivaNia.Messages {
           default:
           {
             pb::Key key1 = pb::ProtocolParser.ReadKey((byte)key, stream);
-            uint field1 = key1.Field;
-            if (field1 == 0U)
+            if (key1.Field == 0U)
               throw new InvalidDataException("Invalid field id: 0, something went wrong in the stream");
             pb::ProtocolParser.SkipKey(stream, key1);
             continue;

@@ -98,10 +98,9 @@ namespace MivaNia.Messages
 						continue;
 					default:
 						Key key = global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadKey((byte)keyByte, stream);
-						uint fieldId = key.Field;
 						// A field number of 0 is never valid, so reaching it means the stream is
 						// out of step.
-						if (fieldId == 0)
+						if (key.Field == 0)
 							throw new global::System.IO.InvalidDataException("Invalid field id: 0, something went wrong in the stream");
 						// Unknown fields are skipped, so newer senders can add fields without
 						// breaking this reader.
@@ -150,8 +149,7 @@ namespace MivaNia.Messages
 						continue;
 					default:
 						Key key = global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadKey((byte)keyByte, stream);
-						uint fieldId = key.Field;
-						if (fieldId == 0)
+						if (key.Field == 0)
 							throw new global::System.IO.InvalidDataException("Invalid field id: 0, something went wrong in the stream");
 						global::SilentOrbit.ProtocolBuffers.ProtocolParser.SkipKey(stream, key);
 						continue;
