@@ -64,13 +64,13 @@ namespace MivaNia.Messages
 		{
 			while (true)
 			{
-				var b = stream.ReadByte();
-				if (b == -1)
+				var keyByte = stream.ReadByte();
+				if (keyByte == -1)
 					break;
-				switch (b)
+				switch (keyByte)
 				{
 					default:
-						var key = SilentOrbit.ProtocolBuffers.ProtocolParser.ReadKey((byte)b, stream);
+						var key = SilentOrbit.ProtocolBuffers.ProtocolParser.ReadKey((byte)keyByte, stream);
 						// Field zero cannot be valid, so hitting it means the stream is not
 						// positioned at a key.
 						if (key.Field == 0)
@@ -86,7 +86,7 @@ namespace MivaNia.Messages
 		public static C2S_PurchaseLives DeserializeLengthDelimited(global::System.IO.Stream stream, C2S_PurchaseLives instance)
 		{
 			// The length prefix is read as a varint and turned into an absolute end position.
-			long length = (long)SilentOrbit.ProtocolBuffers.ProtocolParser.ReadUInt32(stream);
+			long length = SilentOrbit.ProtocolBuffers.ProtocolParser.ReadUInt32(stream);
 			length += stream.Position;
 			while (stream.Position < length)
 			{

@@ -207,7 +207,7 @@ namespace MivaNia.Messages
             {
                 if (this.equipped_items == null)
                     return null;
-                return this.equipped_items.ToArray() as System.Collections.Generic.IEnumerable<global::MivaNia.Messages.IEquippedItemConfig>;
+                return this.equipped_items.ToArray();
             }
         }
         
@@ -217,7 +217,7 @@ namespace MivaNia.Messages
         {
             get
             {
-                return this.trait_upgrade as global::MivaNia.Messages.ITraitUpgrade;
+                return this.trait_upgrade;
             }
         }
         
@@ -337,19 +337,19 @@ namespace MivaNia.Messages
                         global::SilentOrbit.ProtocolBuffers.Key key = global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadKey(((byte)(keyByte)), stream);
                         switch (key.Field)
                         {
-                            case 16:
+                            case last_dungeon_finished_atFieldID:
                                 // Any wire type other than varint breaks out to the outer continue
                                 // without consuming the value.
                                 if(key.WireType != global::SilentOrbit.ProtocolBuffers.Wire.Varint)
                                     break;
                                 instance.last_dungeon_finished_at = ((int)(global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadUInt64(stream)));
                                 continue;
-                            case 17:
+                            case last_energy_replenished_atFieldID:
                                 if(key.WireType != global::SilentOrbit.ProtocolBuffers.Wire.Varint)
                                     break;
                                 instance.last_energy_replenished_at = ((int)(global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadUInt64(stream)));
                                 continue;
-                            case 18:
+                            case lockedFieldID:
                                 if(key.WireType != global::SilentOrbit.ProtocolBuffers.Wire.Varint)
                                     break;
                                 instance.locked = global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadBool(stream);
@@ -377,7 +377,7 @@ namespace MivaNia.Messages
         {
             if(instance.equipped_items == null)
                 instance.equipped_items = new System.Collections.Generic.List<global::MivaNia.Messages.EquippedItemConfig>();
-            long length = (long)global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadUInt32(stream);
+            long length = global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadUInt32(stream);
             // The limit is absolute, so the stream's Position must be meaningful for the stream
             // being read.
             long limit = stream.Position + length;
@@ -430,17 +430,17 @@ namespace MivaNia.Messages
                         global::SilentOrbit.ProtocolBuffers.Key key = global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadKey(((byte)(keyByte)), stream);
                         switch (key.Field)
                         {
-                            case 16:
+                            case last_dungeon_finished_atFieldID:
                                 if(key.WireType != global::SilentOrbit.ProtocolBuffers.Wire.Varint)
                                     break;
                                 instance.last_dungeon_finished_at = ((int)(global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadUInt64(stream)));
                                 continue;
-                            case 17:
+                            case last_energy_replenished_atFieldID:
                                 if(key.WireType != global::SilentOrbit.ProtocolBuffers.Wire.Varint)
                                     break;
                                 instance.last_energy_replenished_at = ((int)(global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadUInt64(stream)));
                                 continue;
-                            case 18:
+                            case lockedFieldID:
                                 if(key.WireType != global::SilentOrbit.ProtocolBuffers.Wire.Varint)
                                     break;
                                 instance.locked = global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadBool(stream);
@@ -517,17 +517,17 @@ namespace MivaNia.Messages
                         global::SilentOrbit.ProtocolBuffers.Key key = global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadKey(((byte)(keyByte)), stream);
                         switch (key.Field)
                         {
-                            case 16:
+                            case last_dungeon_finished_atFieldID:
                                 if(key.WireType != global::SilentOrbit.ProtocolBuffers.Wire.Varint)
                                     break;
                                 instance.last_dungeon_finished_at = ((int)(global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadUInt64(stream)));
                                 continue;
-                            case 17:
+                            case last_energy_replenished_atFieldID:
                                 if(key.WireType != global::SilentOrbit.ProtocolBuffers.Wire.Varint)
                                     break;
                                 instance.last_energy_replenished_at = ((int)(global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadUInt64(stream)));
                                 continue;
-                            case 18:
+                            case lockedFieldID:
                                 if(key.WireType != global::SilentOrbit.ProtocolBuffers.Wire.Varint)
                                     break;
                                 instance.locked = global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadBool(stream);

@@ -438,7 +438,7 @@ namespace MivaNia.Messages
                 // Field 0 can only come from a key byte that is not exactly 0, for example a
                 // multi-byte key. Such input is treated as corrupt.
                 throw new InvalidDataException("Invalid field id: 0, something went wrong in the stream");
-              case 20:
+              case IsFinishedFieldID:
                 // A field 20 entry that is not a varint is neither read nor skipped. The outer
                 // break then re-enters the loop at the value bytes.
                 if(k.WireType != Wire.Varint)
@@ -471,96 +471,10 @@ namespace MivaNia.Messages
         instance.SmokeEffects = new List<SerializableSmokeEffect>();
       if(instance.Doors == null)
         instance.Doors = new List<SerializableDoor>();
-      long pos = (long)ProtocolParser.ReadUInt32(stream);
-      // pos becomes an absolute end offset. For example, a length of 30 read when the position is
+      long endPos = ProtocolParser.ReadUInt32(stream);
+      // endPos becomes an absolute end offset. For example, a length of 30 read when the position is
       // 100 gives 130.
-      pos += stream.Position;
-      while(stream.Position < pos)
-      {
-        int key = stream.ReadByte();
-        switch(key)
-        {
-          case -1:
-            throw new EndOfStreamException();
-          case 0:
-            instance.DepthInDungeon = (int)ProtocolParser.ReadUInt64(stream);
-            continue;
-          case 10:
-            if(instance.Map==null)
-              instance.Map = SerializableMap.DeserializeLengthDelimited(stream);
-            else
-              SerializableMap.DeserializeLengthDelimited(stream, instance.Map);
-            continue;
-          case 18:
-            instance.Actors.Add(SerializableActor.DeserializeLengthDelimited(stream));
-            continue;
-          case 26:
-            instance.Items.Add(SerializableItem.DeserializeLengthDelimited(stream));
-            continue;
-          case 34:
-            instance.Visibility = ProtocolParser.ReadBytes(stream);
-            continue;
-          case 42:
-            instance.SmokeEffects.Add(SerializableSmokeEffect.DeserializeLengthDelimited(stream));
-            continue;
-          case 48:
-            instance.ItemIdCounter = (int)ProtocolParser.ReadUInt64(stream);
-            continue;
-          case 58:
-            instance.Doors.Add(SerializableDoor.DeserializeLengthDelimited(stream));
-            continue;
-          case 80:
-            instance.TotalMonsterCount = (int)ProtocolParser.ReadUInt64(stream);
-            continue;
-          case 88:
-            instance.ExplorableTileCount = (int)ProtocolParser.ReadUInt64(stream);
-            continue;
-          case 96:
-            instance.TotalGoldCount = (int)ProtocolParser.ReadUInt64(stream);
-            continue;
-          default:
-            Key k = ProtocolParser.ReadKey((byte)key, stream);
-            switch (k.Field)
-            {
-              case 0:
-                throw new InvalidDataException("Invalid field id: 0, something went wrong in the stream");
-              case 20:
-                if(k.WireType != Wire.Varint)
-                  break;
-                instance.IsFinished = ProtocolParser.ReadBool(stream);
-                continue;
-              default:
-                ProtocolParser.SkipKey(stream, k);
-                break;
-            }
-            break;
-        }
-      }
-      // A nested read that ran beyond the declared length leaves the position past pos, and that
-      // is rejected here.
-      if (stream.Position != pos)
-        throw new InvalidOperationException("Read past max limit");
-
-      return instance;
-    }
-
-    /// <summary>
-    /// The same as the length-delimited reader, except the caller supplies the byte count instead
-    /// of a prefix in the stream.
-    /// </summary>
-    public static SerializableStage DeserializeLength(Stream stream, int length, SerializableStage instance)
-    {
-      if(instance.Actors == null)
-        instance.Actors = new List<SerializableActor>();
-      if(instance.Items == null)
-        instance.Items = new List<SerializableItem>();
-      if(instance.SmokeEffects == null)
-        instance.SmokeEffects = new List<SerializableSmokeEffect>();
-      if(instance.Doors == null)
-        instance.Doors = new List<SerializableDoor>();
-      // With a length of 0 the loop never runs and the instance comes back unchanged apart from
-      // the list setup.
-      long endPos = (long)stream.Position+length;
+      endPos += stream.Position;
       while(stream.Position < endPos)
       {
         int key = stream.ReadByte();
@@ -610,7 +524,93 @@ namespace MivaNia.Messages
             {
               case 0:
                 throw new InvalidDataException("Invalid field id: 0, something went wrong in the stream");
-              case 20:
+              case IsFinishedFieldID:
+                if(k.WireType != Wire.Varint)
+                  break;
+                instance.IsFinished = ProtocolParser.ReadBool(stream);
+                continue;
+              default:
+                ProtocolParser.SkipKey(stream, k);
+                break;
+            }
+            break;
+        }
+      }
+      // A nested read that ran beyond the declared length leaves the position past endPos, and that
+      // is rejected here.
+      if (stream.Position != endPos)
+        throw new InvalidOperationException("Read past max limit");
+
+      return instance;
+    }
+
+    /// <summary>
+    /// The same as the length-delimited reader, except the caller supplies the byte count instead
+    /// of a prefix in the stream.
+    /// </summary>
+    public static SerializableStage DeserializeLength(Stream stream, int length, SerializableStage instance)
+    {
+      if(instance.Actors == null)
+        instance.Actors = new List<SerializableActor>();
+      if(instance.Items == null)
+        instance.Items = new List<SerializableItem>();
+      if(instance.SmokeEffects == null)
+        instance.SmokeEffects = new List<SerializableSmokeEffect>();
+      if(instance.Doors == null)
+        instance.Doors = new List<SerializableDoor>();
+      // With a length of 0 the loop never runs and the instance comes back unchanged apart from
+      // the list setup.
+      long endPos = stream.Position+length;
+      while(stream.Position < endPos)
+      {
+        int key = stream.ReadByte();
+        switch(key)
+        {
+          case -1:
+            throw new EndOfStreamException();
+          case 0:
+            instance.DepthInDungeon = (int)ProtocolParser.ReadUInt64(stream);
+            continue;
+          case 10:
+            if(instance.Map==null)
+              instance.Map = SerializableMap.DeserializeLengthDelimited(stream);
+            else
+              SerializableMap.DeserializeLengthDelimited(stream, instance.Map);
+            continue;
+          case 18:
+            instance.Actors.Add(SerializableActor.DeserializeLengthDelimited(stream));
+            continue;
+          case 26:
+            instance.Items.Add(SerializableItem.DeserializeLengthDelimited(stream));
+            continue;
+          case 34:
+            instance.Visibility = ProtocolParser.ReadBytes(stream);
+            continue;
+          case 42:
+            instance.SmokeEffects.Add(SerializableSmokeEffect.DeserializeLengthDelimited(stream));
+            continue;
+          case 48:
+            instance.ItemIdCounter = (int)ProtocolParser.ReadUInt64(stream);
+            continue;
+          case 58:
+            instance.Doors.Add(SerializableDoor.DeserializeLengthDelimited(stream));
+            continue;
+          case 80:
+            instance.TotalMonsterCount = (int)ProtocolParser.ReadUInt64(stream);
+            continue;
+          case 88:
+            instance.ExplorableTileCount = (int)ProtocolParser.ReadUInt64(stream);
+            continue;
+          case 96:
+            instance.TotalGoldCount = (int)ProtocolParser.ReadUInt64(stream);
+            continue;
+          default:
+            Key k = ProtocolParser.ReadKey((byte)key, stream);
+            switch (k.Field)
+            {
+              case 0:
+                throw new InvalidDataException("Invalid field id: 0, something went wrong in the stream");
+              case IsFinishedFieldID:
                 if(k.WireType != Wire.Varint)
                   break;
                 instance.IsFinished = ProtocolParser.ReadBool(stream);

@@ -98,10 +98,9 @@ namespace MivaNia.Messages
 						continue;
 					default:
 						Key key = global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadKey((byte)keyByte, stream);
-						uint fieldId = key.Field;
 						// A field number of 0 is never valid, so reaching it means the stream is
 						// out of step.
-						if (fieldId == 0)
+						if (key.Field == 0)
 							throw new global::System.IO.InvalidDataException("Invalid field id: 0, something went wrong in the stream");
 						// Unknown fields are skipped, so newer senders can add fields without
 						// breaking this reader.
@@ -116,7 +115,7 @@ namespace MivaNia.Messages
 		{
 			// The length prefix is a varint, and bytes are counted from the position right after
 			// it.
-			long length = (long)global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadUInt32(stream);
+			long length = global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadUInt32(stream);
 			return DeserializeLength(stream, (int)length, instance);
 		}
 
@@ -150,8 +149,7 @@ namespace MivaNia.Messages
 						continue;
 					default:
 						Key key = global::SilentOrbit.ProtocolBuffers.ProtocolParser.ReadKey((byte)keyByte, stream);
-						uint fieldId = key.Field;
-						if (fieldId == 0)
+						if (key.Field == 0)
 							throw new global::System.IO.InvalidDataException("Invalid field id: 0, something went wrong in the stream");
 						global::SilentOrbit.ProtocolBuffers.ProtocolParser.SkipKey(stream, key);
 						continue;
