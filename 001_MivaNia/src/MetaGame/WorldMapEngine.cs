@@ -10,7 +10,7 @@ namespace MivaNia.MetaGame
         private readonly IGameEngine gameEngine;
         private IWorldMapDungeon selectedDungeon;
 
-        private bool enterDungeon;
+        private bool exit;
 
         public WorldMapEngine(GameEngine gameEngine)
         {
@@ -35,14 +35,14 @@ namespace MivaNia.MetaGame
             });
             // The selected event is queued before the flag is set, so it always comes before the
             // exit event.
-            this.enterDungeon = true;
+            this.exit = true;
         }
 
         void IWorldMapEngine.GoBack()
         {
             this.selectedDungeon = null;
             // Clears the selection and ends the loop; the exit event then carries no dungeon.
-            this.enterDungeon = true;
+            this.exit = true;
         }
 
         protected override IEnumerator<IGameEvent> Loop()
@@ -54,7 +54,7 @@ namespace MivaNia.MetaGame
             };
 
             // Yielding null emits no event while waiting for a dungeon choice or GoBack.
-            while( this.enterDungeon == false ) {
+            while( this.exit == false ) {
                 yield return null;
             }
 
