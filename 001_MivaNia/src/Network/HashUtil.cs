@@ -26,8 +26,7 @@ namespace MivaNia.Network
 			using (var hmacsha1 = new HMACSHA1(key)) {
 				using (var ms = new MemoryStream(data)) {
 					byte[] hash = hmacsha1.ComputeHash(ms);
-					string s = Convert.ToBase64String(hash);
-					return s;
+					return Convert.ToBase64String(hash);
 				}
 			}
 

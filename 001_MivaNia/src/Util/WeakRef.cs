@@ -26,8 +26,7 @@ namespace MivaNia.Util
 			// IsAlive may turn false between checks, so callers must test the returned value for
 			// null rather than rely on HasValue.
 			if (reference.IsAlive) {
-				TRef tRef = reference.Target as TRef;
-				return tRef;
+				return reference.Target as TRef;
 			}
 			return null;
 		}}
