@@ -46,12 +46,12 @@ public class PixelEffect : MonoBehaviour
 	/// </summary>
 	public static void Spawn(GameObject prefab, Transform parent, Vector3 worldPos, Texture2D spriteSheet, Vector2 dir, bool flip)
 	{
-		GameObject gameObject = ObjectPool.Instance.RequestObject(prefab);
-		gameObject.transform.parent = parent;
-		gameObject.transform.localPosition = worldPos;
-		gameObject.SetActive(true);
-		PixelEffect component = gameObject.GetComponent<PixelEffect>();
-		component.Init(spriteSheet, dir, flip);
+		GameObject effectObject = ObjectPool.Instance.RequestObject(prefab);
+		effectObject.transform.parent = parent;
+		effectObject.transform.localPosition = worldPos;
+		effectObject.SetActive(true);
+		PixelEffect effect = effectObject.GetComponent<PixelEffect>();
+		effect.Init(spriteSheet, dir, flip);
 	}
 
 	private void Init(Texture2D spriteSheet, Vector2 dir, bool flip)
@@ -78,31 +78,31 @@ public class PixelEffect : MonoBehaviour
 				Color32 color = pixels[(rectY + i) * sprite.texture.width + rectX + srcX];
 				if (color.a > 0)
 				{
-					GameObject gameObject;
+					GameObject pixelObj;
 					if (count < pixelObjs.Count)
 					{
-						gameObject = pixelObjs[count];
+						pixelObj = pixelObjs[count];
 					}
 					else
 					{
-						gameObject = Object.Instantiate<GameObject>(pixelObjPrefab);
-						gameObject.name = "Pixel";
-						gameObject.transform.parent = base.transform;
-						this.pixelObjs.Add(gameObject);
+						pixelObj = Object.Instantiate<GameObject>(pixelObjPrefab);
+						pixelObj.name = "Pixel";
+						pixelObj.transform.parent = base.transform;
+						this.pixelObjs.Add(pixelObj);
 						this.pixelV.Add(Vector2.zero);
 						this.pixelT.Add(0f);
 					}
-					gameObject.SetActive(true);
-					SpriteRenderer component = gameObject.GetComponent<SpriteRenderer>();
-					component.color = color;
-					Transform transform = gameObject.transform;
+					pixelObj.SetActive(true);
+					SpriteRenderer spriteRenderer = pixelObj.GetComponent<SpriteRenderer>();
+					spriteRenderer.color = color;
+					Transform pixelTransform = pixelObj.transform;
 					// Centred horizontally and built upward from -0.5 units, one pixel per
 					// 1/pixelsPerUnit. E.g. width 16 at 16 ppu gives x from -0.47 to 0.47.
-					transform.localPosition = new Vector3(1f / component.sprite.pixelsPerUnit * ((float)j - 0.5f * (float)(width - 1)), -0.5f + 1f / component.sprite.pixelsPerUnit * ((float)i + 0.5f), 0f);
-					transform.localRotation = Quaternion.identity;
-					transform.localScale = Vector3.one;
-					Vector3 vector = Quaternion.AngleAxis(Random.Range(-this.particleScatterAngleMax, this.particleScatterAngleMax), Vector3.forward) * dir * Random.Range(this.particleVelocityMin, this.particleVelocityMax);
-					this.pixelV[count] = new Vector2(vector.x, vector.y);
+					pixelTransform.localPosition = new Vector3(1f / spriteRenderer.sprite.pixelsPerUnit * ((float)j - 0.5f * (float)(width - 1)), -0.5f + 1f / spriteRenderer.sprite.pixelsPerUnit * ((float)i + 0.5f), 0f);
+					pixelTransform.localRotation = Quaternion.identity;
+					pixelTransform.localScale = Vector3.one;
+					Vector3 velocity = Quaternion.AngleAxis(Random.Range(-this.particleScatterAngleMax, this.particleScatterAngleMax), Vector3.forward) * dir * Random.Range(this.particleVelocityMin, this.particleVelocityMax);
+					this.pixelV[count] = new Vector2(velocity.x, velocity.y);
 					// Squaring the random value weights lifetimes toward the minimum.
 					this.pixelT[count] = this.particleLifeTimeMin + (this.particleLifeTimeMax - this.particleLifeTimeMin) * Mathf.Pow(Random.Range(0f, 1f), 2f);
 					count++;
@@ -132,8 +132,8 @@ public class PixelEffect : MonoBehaviour
 					float deceleration = Mathf.Min(speed, this.particleDecelerationRate * Time.fixedDeltaTime);
 					this.pixelV[i] = velocity - deceleration * velocity.normalized;
 				}
-				Transform transform = this.pixelObjs[i].transform;
-				transform.localPosition += (Vector3)this.pixelV[i] * Time.fixedDeltaTime;
+				Transform pixelTransform = this.pixelObjs[i].transform;
+				pixelTransform.localPosition += (Vector3)this.pixelV[i] * Time.fixedDeltaTime;
 				this.pixelT[i] -= Time.fixedDeltaTime;
 				if (this.pixelT[i] < 0f)
 				{
