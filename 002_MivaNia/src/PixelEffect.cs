@@ -14,9 +14,9 @@ public class PixelEffect : MonoBehaviour
 
 	private List<GameObject> pixelObjs = new List<GameObject>();
 
-	private List<Vector2> pixelV = new List<Vector2>();
+	private List<Vector2> pixelVelocities = new List<Vector2>();
 
-	private List<float> pixelT = new List<float>();
+	private List<float> pixelLifeTimes = new List<float>();
 
 	private int numPixels;
 
@@ -89,8 +89,8 @@ public class PixelEffect : MonoBehaviour
 						pixelObj.name = "Pixel";
 						pixelObj.transform.parent = base.transform;
 						this.pixelObjs.Add(pixelObj);
-						this.pixelV.Add(Vector2.zero);
-						this.pixelT.Add(0f);
+						this.pixelVelocities.Add(Vector2.zero);
+						this.pixelLifeTimes.Add(0f);
 					}
 					pixelObj.SetActive(true);
 					SpriteRenderer spriteRenderer = pixelObj.GetComponent<SpriteRenderer>();
@@ -102,9 +102,9 @@ public class PixelEffect : MonoBehaviour
 					pixelTransform.localRotation = Quaternion.identity;
 					pixelTransform.localScale = Vector3.one;
 					Vector3 velocity = Quaternion.AngleAxis(Random.Range(-this.particleScatterAngleMax, this.particleScatterAngleMax), Vector3.forward) * dir * Random.Range(this.particleVelocityMin, this.particleVelocityMax);
-					this.pixelV[count] = new Vector2(velocity.x, velocity.y);
+					this.pixelVelocities[count] = new Vector2(velocity.x, velocity.y);
 					// Squaring the random value weights lifetimes toward the minimum.
-					this.pixelT[count] = this.particleLifeTimeMin + (this.particleLifeTimeMax - this.particleLifeTimeMin) * Mathf.Pow(Random.Range(0f, 1f), 2f);
+					this.pixelLifeTimes[count] = this.particleLifeTimeMin + (this.particleLifeTimeMax - this.particleLifeTimeMin) * Mathf.Pow(Random.Range(0f, 1f), 2f);
 					count++;
 				}
 			}
@@ -119,23 +119,23 @@ public class PixelEffect : MonoBehaviour
 		{
 			if (this.pixelObjs[i].activeSelf)
 			{
-				float speed = this.pixelV[i].magnitude;
+				float speed = this.pixelVelocities[i].magnitude;
 				if (speed < 0.1f)
 				{
-					this.pixelV[i] = Vector2.zero;
+					this.pixelVelocities[i] = Vector2.zero;
 				}
 				else
 				{
-					Vector2 velocity = this.pixelV[i];
+					Vector2 velocity = this.pixelVelocities[i];
 					// Deceleration is capped at the current speed, so velocity shrinks to zero
 					// without reversing.
 					float deceleration = Mathf.Min(speed, this.particleDecelerationRate * Time.fixedDeltaTime);
-					this.pixelV[i] = velocity - deceleration * velocity.normalized;
+					this.pixelVelocities[i] = velocity - deceleration * velocity.normalized;
 				}
 				Transform pixelTransform = this.pixelObjs[i].transform;
-				pixelTransform.localPosition += (Vector3)this.pixelV[i] * Time.fixedDeltaTime;
-				this.pixelT[i] -= Time.fixedDeltaTime;
-				if (this.pixelT[i] < 0f)
+				pixelTransform.localPosition += (Vector3)this.pixelVelocities[i] * Time.fixedDeltaTime;
+				this.pixelLifeTimes[i] -= Time.fixedDeltaTime;
+				if (this.pixelLifeTimes[i] < 0f)
 				{
 					this.pixelObjs[i].SetActive(false);
 					this.numPixelsAlive--;
