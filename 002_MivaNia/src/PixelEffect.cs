@@ -98,7 +98,7 @@ public class PixelEffect : MonoBehaviour
 					Transform pixelTransform = pixelObj.transform;
 					// Centred horizontally and built upward from -0.5 units, one pixel per
 					// 1/pixelsPerUnit. E.g. width 16 at 16 ppu gives x from -0.47 to 0.47.
-					pixelTransform.localPosition = new Vector3(1f / spriteRenderer.sprite.pixelsPerUnit * ((float)j - 0.5f * (float)(width - 1)), -0.5f + 1f / spriteRenderer.sprite.pixelsPerUnit * ((float)i + 0.5f), 0f);
+					pixelTransform.localPosition = new Vector3(1f / spriteRenderer.sprite.pixelsPerUnit * (j - 0.5f * (width - 1)), -0.5f + 1f / spriteRenderer.sprite.pixelsPerUnit * (i + 0.5f), 0f);
 					pixelTransform.localRotation = Quaternion.identity;
 					pixelTransform.localScale = Vector3.one;
 					Vector3 velocity = Quaternion.AngleAxis(Random.Range(-this.particleScatterAngleMax, this.particleScatterAngleMax), Vector3.forward) * dir * Random.Range(this.particleVelocityMin, this.particleVelocityMax);
