@@ -7,7 +7,7 @@ public class RawImageUVScrollEffect : MonoBehaviour
 
 	private RectTransform rectTransform;
 
-	private Vector3[] v = new Vector3[4];
+	private Vector3[] corners = new Vector3[4];
 
 	public float textureTileSize = 330f;
 
@@ -27,8 +27,8 @@ public class RawImageUVScrollEffect : MonoBehaviour
 	/// </summary>
 	private void LateUpdate()
 	{
-		rectTransform.GetLocalCorners(v);
-		float width = v[2].x - v[1].x;
+		rectTransform.GetLocalCorners(corners);
+		float width = corners[2].x - corners[1].x;
 		textureOffset = Mathf.Repeat(textureOffset + textureScrollSpeed * Time.deltaTime / textureTileSize, 1f);
 		// The UV width is the rect width in tiles, so the texture keeps its pixel size when the
 		// rect is resized.
