@@ -57,9 +57,9 @@ public class SetImageFillPercentage : MonoBehaviour {
 
         rt.GetWorldCorners (worldCorners);
         foreach (var corner in worldCorners) {
-            Vector2 cp = RectTransformUtility.WorldToScreenPoint (Camera.main, corner);
-            min = Vector2.Min (min, cp);
-            max = Vector2.Max (max, cp);
+            Vector2 screenPoint = RectTransformUtility.WorldToScreenPoint (Camera.main, corner);
+            min = Vector2.Min (min, screenPoint);
+            max = Vector2.Max (max, screenPoint);
         }
 
         fillLimitWorldY = -1 + 2 * Mathf.Lerp (min.y, max.y, fillPercentage) / Screen.height;
