@@ -85,7 +85,7 @@ public class SplineBehaviour : MonoBehaviour {
 		// Knots are anchored positions added to this world position, so the drawing assumes those
 		// units match.
 		var transformPosition = transform.position;
-		var firstPosition = knots[1];
+		var previousPosition = knots[1];
 
 		var divisions = 20;
 
@@ -99,8 +99,8 @@ public class SplineBehaviour : MonoBehaviour {
 			for (var j = 0; j < divisions; j++) {
 				float amt = (j+1) / (float) divisions;
 				Vector2 pos = CatmullRom(amt, knots[i - 1], knots[i], knots[i + 1], knots[i + 2]);
-				Gizmos.DrawLine (transformPosition + (Vector3)firstPosition, transformPosition + (Vector3) pos);
-				firstPosition = pos;
+				Gizmos.DrawLine (transformPosition + (Vector3)previousPosition, transformPosition + (Vector3) pos);
+				previousPosition = pos;
 			}
 		}
 
