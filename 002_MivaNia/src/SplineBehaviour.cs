@@ -118,7 +118,6 @@ public class SplineBehaviour : MonoBehaviour {
 		var b =      0.5f * (p2 - p0);
 		var c =      0.5f * (2f * p0 - 5f * p1 + 4f * p2 - p3);
 		var d =      0.5f * (-p0 + 3f * p1 - 3f * p2 + p3);
-		var result = a + b * t + c * t * t + d * t * t * t;
-		return result;
+		return a + b * t + c * t * t + d * t * t * t;
 	}
 }
