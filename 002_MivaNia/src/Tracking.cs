@@ -135,8 +135,8 @@ public class Tracking : UnitySingleton<Tracking>, MivaNia.Engine.IGameEventHandl
             {
                 AndroidJavaClass UnityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
                 AndroidJavaObject currentActivity = UnityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
-                AndroidJavaClass response = new AndroidJavaClass("com.google.android.gms.ads.identifier.AdvertisingIdClient");
-                AndroidJavaObject info = response.CallStatic<AndroidJavaObject>("getAdvertisingIdInfo", currentActivity);
+                AndroidJavaClass advertisingIdClient = new AndroidJavaClass("com.google.android.gms.ads.identifier.AdvertisingIdClient");
+                AndroidJavaObject info = advertisingIdClient.CallStatic<AndroidJavaObject>("getAdvertisingIdInfo", currentActivity);
                 return info.Call<string>("getId").ToString();
 
             }
