@@ -65,13 +65,13 @@ public static class FBGraph {
                 Utilities.TryGetValue(row, "id", out facebookId);
                 // Keeps only friends who have the app installed and have an id.
                 if (!string.IsNullOrEmpty(facebookId) && installed) {
-                    var fragment = new FacebookFriend {
+                    var friend = new FacebookFriend {
                         id = facebookId,
                         first_name = row.GetValueOrDefault<string>("first_name", true),
                         last_name = row.GetValueOrDefault<string>("last_name", true),
                     };
 
-                    friendList.Add(fragment);
+                    friendList.Add(friend);
                 }
             }
 
