@@ -85,11 +85,9 @@ public static class FBGraph {
                 if (nextPage != null) {
                     // E.g. a next link ending "&limit=25&offset=50" matches "offset=50", and the
                     // second pattern pulls out 50 as the next offset.
-                    string pattern = @"offset\=([0-9]+)";
-                    Match match = Regex.Match(nextPage, pattern);
+                    Match match = Regex.Match(nextPage, @"offset\=([0-9]+)");
                     if (match.Success) {
-                        string pattern2 = @"([0-9]+)";
-                        Match match2 = Regex.Match(match.Value, pattern2);
+                        Match match2 = Regex.Match(match.Value, @"([0-9]+)");
                         if (match2.Success) {
                             nextOffset = Int32.Parse(match2.Value);
                         }
