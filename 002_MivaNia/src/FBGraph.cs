@@ -87,9 +87,9 @@ public static class FBGraph {
                     // second pattern pulls out 50 as the next offset.
                     Match match = Regex.Match(nextPage, @"offset\=([0-9]+)");
                     if (match.Success) {
-                        Match match2 = Regex.Match(match.Value, @"([0-9]+)");
-                        if (match2.Success) {
-                            nextOffset = Int32.Parse(match2.Value);
+                        Match digits = Regex.Match(match.Value, @"([0-9]+)");
+                        if (digits.Success) {
+                            nextOffset = Int32.Parse(digits.Value);
                         }
                     }
                 }
