@@ -11,11 +11,11 @@ public class UIMeshOffsetterGroup : MonoBehaviour {
 	void Awake () {
 		// Includes inactive children; graphics added after Awake get no offsetter.
 		var graphics = GetComponentsInChildren<Graphic> (true);
-		foreach (var g in graphics) {
-			var comp = g.gameObject.GetComponent<UIMeshOffsetter> ();
-			if (comp == null)
-				comp = g.gameObject.AddComponent<UIMeshOffsetter> ();
-			comp.offset = offset;
+		foreach (var graphic in graphics) {
+			var offsetter = graphic.gameObject.GetComponent<UIMeshOffsetter> ();
+			if (offsetter == null)
+				offsetter = graphic.gameObject.AddComponent<UIMeshOffsetter> ();
+			offsetter.offset = offset;
 		}
 		prevOffset = offset;
 	}
@@ -23,10 +23,10 @@ public class UIMeshOffsetterGroup : MonoBehaviour {
 	void LateUpdate () {
 		// Vertices are marked dirty so the new offset is applied on the next mesh rebuild.
 		if (prevOffset != offset) {
-			var comps = GetComponentsInChildren<UIMeshOffsetter> (true);
-			foreach (var c in comps) {
-				c.offset = offset;
-				c.GetComponent<Graphic> ().SetVerticesDirty ();
+			var offsetters = GetComponentsInChildren<UIMeshOffsetter> (true);
+			foreach (var offsetter in offsetters) {
+				offsetter.offset = offset;
+				offsetter.GetComponent<Graphic> ().SetVerticesDirty ();
 			}
 			prevOffset = offset;
 		}
