@@ -36,8 +36,8 @@ public class StoryAnimationController : UnitySingleton<StoryAnimationController>
         OnSkip();
         MasterAudio.StopAllOfSound("Voiceover");
 
-        var pc = PlaylistController.InstanceByName("PlaylistController1");
-        pc.ChangePlaylist("Menu");
+        var playlistController = PlaylistController.InstanceByName("PlaylistController1");
+        playlistController.ChangePlaylist("Menu");
         gameObject.SetActive(false);
     }
 
@@ -49,9 +49,9 @@ public class StoryAnimationController : UnitySingleton<StoryAnimationController>
         MasterAudio.FireCustomEvent("ReverbMenu", transform.position);
 
         // Volume is reset to full before the intro playlist starts.
-        var pc = PlaylistController.InstanceByName("PlaylistController1");
-        pc.FadeToVolume(1, 0);
-        pc.ChangePlaylist("Intro");
+        var playlistController = PlaylistController.InstanceByName("PlaylistController1");
+        playlistController.FadeToVolume(1, 0);
+        playlistController.ChangePlaylist("Intro");
     }
 
     /// <summary>
