@@ -65,13 +65,13 @@ public static class FBGraph {
                 Utilities.TryGetValue(row, "id", out facebookId);
                 // Keeps only friends who have the app installed and have an id.
                 if (!string.IsNullOrEmpty(facebookId) && installed) {
-                    var fragment = new FacebookFriend {
+                    var friend = new FacebookFriend {
                         id = facebookId,
                         first_name = row.GetValueOrDefault<string>("first_name", true),
                         last_name = row.GetValueOrDefault<string>("last_name", true),
                     };
 
-                    friendList.Add(fragment);
+                    friendList.Add(friend);
                 }
             }
 
@@ -85,13 +85,11 @@ public static class FBGraph {
                 if (nextPage != null) {
                     // E.g. a next link ending "&limit=25&offset=50" matches "offset=50", and the
                     // second pattern pulls out 50 as the next offset.
-                    string pattern = @"offset\=([0-9]+)";
-                    Match match = Regex.Match(nextPage, pattern);
+                    Match match = Regex.Match(nextPage, @"offset\=([0-9]+)");
                     if (match.Success) {
-                        string pattern2 = @"([0-9]+)";
-                        Match match2 = Regex.Match(match.Value, pattern2);
-                        if (match2.Success) {
-                            nextOffset = Int32.Parse(match2.Value);
+                        Match digits = Regex.Match(match.Value, @"([0-9]+)");
+                        if (digits.Success) {
+                            nextOffset = Int32.Parse(digits.Value);
                         }
                     }
                 }

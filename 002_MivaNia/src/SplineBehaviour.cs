@@ -85,7 +85,7 @@ public class SplineBehaviour : MonoBehaviour {
 		// Knots are anchored positions added to this world position, so the drawing assumes those
 		// units match.
 		var transformPosition = transform.position;
-		var firstPosition = knots[1];
+		var previousPosition = knots[1];
 
 		var divisions = 20;
 
@@ -99,8 +99,8 @@ public class SplineBehaviour : MonoBehaviour {
 			for (var j = 0; j < divisions; j++) {
 				float amt = (j+1) / (float) divisions;
 				Vector2 pos = CatmullRom(amt, knots[i - 1], knots[i], knots[i + 1], knots[i + 2]);
-				Gizmos.DrawLine (transformPosition + (Vector3)firstPosition, transformPosition + (Vector3) pos);
-				firstPosition = pos;
+				Gizmos.DrawLine (transformPosition + (Vector3)previousPosition, transformPosition + (Vector3) pos);
+				previousPosition = pos;
 			}
 		}
 
@@ -118,7 +118,6 @@ public class SplineBehaviour : MonoBehaviour {
 		var b =      0.5f * (p2 - p0);
 		var c =      0.5f * (2f * p0 - 5f * p1 + 4f * p2 - p3);
 		var d =      0.5f * (-p0 + 3f * p1 - 3f * p2 + p3);
-		var result = a + b * t + c * t * t + d * t * t * t;
-		return result;
+		return a + b * t + c * t * t + d * t * t * t;
 	}
 }
