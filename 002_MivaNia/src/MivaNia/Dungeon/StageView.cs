@@ -35,12 +35,12 @@ namespace MivaNia.Dungeon
 		{
 			get
 			{
-				if (setlog == null)
-					setlog = Dbg.GetLogger (System.Reflection.MethodBase.GetCurrentMethod().DeclaringType.Name);
-				return setlog;
+				if (_log == null)
+					_log = Dbg.GetLogger (System.Reflection.MethodBase.GetCurrentMethod().DeclaringType.Name);
+				return _log;
 			}
 		}
-		private static TorvaRio.Debug.ILogger setlog;
+		private static TorvaRio.Debug.ILogger _log;
 
 		public CameraController	camCtl;
 		public Camera			cam;
