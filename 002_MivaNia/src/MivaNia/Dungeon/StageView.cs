@@ -2087,20 +2087,20 @@ namespace MivaNia.Dungeon
 			for (int i=0; i<ev.targetActors.Length; i++)
 			{
 				Actor actor = ev.targetActors[i];
-				int killDamage = ev.targetDamage[i];
+				int damage = ev.targetDamage[i];
 				/* Damage already done. This just refreshes the UI. */
 				if (actorObjects.ContainsKey (actor.Id))
 				{
 					ActorAnimator anim = actorObjects[actor.Id];
-					if (killDamage > 0)
+					if (damage > 0)
 					{
 						anim.TakeDamage ();
 						if (actor.IsHero)
-							GetEffects.Instance.Spawn (new Vector3 (actor.Position.x + 0.5f, actor.Position.y + 0.5f, 0), GetIcon.HPNegative, -killDamage, true, false, 0.0f);
+							GetEffects.Instance.Spawn (new Vector3 (actor.Position.x + 0.5f, actor.Position.y + 0.5f, 0), GetIcon.HPNegative, -damage, true, false, 0.0f);
 						else
 						{
-							anim.DisplayHP (actor.HP, actor.MaxHP, killDamage);
-							GetEffects.Instance.Spawn (new Vector3 (actor.Position.x + 0.5f, actor.Position.y + 0.5f, 0), GetIcon.MonsterDamage, -killDamage, false, false, 0.0f);
+							anim.DisplayHP (actor.HP, actor.MaxHP, damage);
+							GetEffects.Instance.Spawn (new Vector3 (actor.Position.x + 0.5f, actor.Position.y + 0.5f, 0), GetIcon.MonsterDamage, -damage, false, false, 0.0f);
 						}
 					}
 				}
@@ -2932,8 +2932,8 @@ namespace MivaNia.Dungeon
 				}
                 if (ev.item.Config.itemclass == ItemClass.chest)
                 {
-                    bool displayMagicTutorial = !stage.Hero.HasCompletedTutorial(Tutorial.chest_picked_up);
-                    if (displayMagicTutorial)
+                    bool displayChestTutorial = !stage.Hero.HasCompletedTutorial(Tutorial.chest_picked_up);
+                    if (displayChestTutorial)
                     {
                         inputController.Reset();
                         dialogs.ClearTopModelessQueue();
