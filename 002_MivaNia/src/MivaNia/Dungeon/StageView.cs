@@ -782,7 +782,7 @@ namespace MivaNia.Dungeon
 				/* Adjust drop pos if necessary */
 				IntVec2 tgtRel;
 				TorvaRio.UniMath.Vector2 tgtAbs;
-				stage.Raycast (stage.Hero, (TorvaRio.UniMath.Vector2)new Vector2 (worldPos.x, worldPos.y), out tgtRel, out tgtAbs);
+				stage.Raycast (stage.Hero, new Vector2 (worldPos.x, worldPos.y), out tgtRel, out tgtAbs);
 				SetHeroAction (new DropItemAction (itemBagType, slotIndex, tgtRel));
 			}
 		}
@@ -2158,7 +2158,7 @@ namespace MivaNia.Dungeon
 						tileType = hasFogAbove ? SmokeBomb.TileType.NormalTop : SmokeBomb.TileType.Normal;
 					// The distance to the effect centre controls the fade. For example, an offset
 					// of (3, 4) gives 5.
-					float dist = Mathf.Sqrt (((IntVec2)(effect.Center - p)).sqrMagnitude);
+					float dist = Mathf.Sqrt ((effect.Center - p).sqrMagnitude);
 					if (smokeBomb != null)
 					{
 						smokeBomb.Refresh (dist, effect.MaxRadius, tileType);
