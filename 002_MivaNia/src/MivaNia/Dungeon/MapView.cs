@@ -859,9 +859,9 @@ namespace MivaNia.Dungeon
                     return string.Format("room_b_{0}", rnd.Next(4));
                 }
             case 20:
-            case 100:
-            case 101:
-            case 102:
+            case Tile.DOOR_LOCKED:
+            case Tile.DOOR_CLOSED:
+            case Tile.DOOR_OPEN:
                 {
                     // The first room neighbour in the order left, right, down, up picks the door
                     // sprite.
@@ -886,10 +886,10 @@ namespace MivaNia.Dungeon
 
                     return "stage_complete_corridor";
                 }
-            case 32:
-            case 33:
-            case 34:
-            case 35:
+            case Tile.TorchW:
+            case Tile.TorchE:
+            case Tile.TorchS:
+            case Tile.TorchN:
             case 0:
                 return "wall";
             }
@@ -978,9 +978,9 @@ namespace MivaNia.Dungeon
                 {
                     // Values 35 and 51 in the wall below give a torch and 67 gives a lantern. The
                     // same check is repeated for each end variant.
-                    if (b == 35 || b == 51)
+                    if (b == Tile.TorchN || b == Tile.EmptyTorchN)
                         return "torch_up_lr";
-                    if (b == 67)
+                    if (b == Tile.LanternN)
                         return "lantern_up_lr";
 
                     return "room_wall_up_ext_lr";
@@ -988,9 +988,9 @@ namespace MivaNia.Dungeon
 
                 if (Tile.IsWalkable(l))
                 {
-                    if (b == 35 || b == 51)
+                    if (b == Tile.TorchN || b == Tile.EmptyTorchN)
                         return "torch_up_l";
-                    if (b == 67)
+                    if (b == Tile.LanternN)
                         return "lantern_up_l";
 
                     return "room_wall_up_ext_l";
@@ -998,17 +998,17 @@ namespace MivaNia.Dungeon
 
                 if (Tile.IsWalkable(r))
                 {
-                    if (b == 35 || b == 51)
+                    if (b == Tile.TorchN || b == Tile.EmptyTorchN)
                         return "torch_up_r";
-                    if (b == 67)
+                    if (b == Tile.LanternN)
                         return "lantern_up_r";
                     
                     return "room_wall_up_ext_r";
                 }
 
-                if (b == 35 || b == 51)
+                if (b == Tile.TorchN || b == Tile.EmptyTorchN)
                     return "torch_up";
-                if (b == 67)
+                if (b == Tile.LanternN)
                     return "lantern_up";
 
                 return "room_wall_up_ext";
@@ -1218,10 +1218,10 @@ namespace MivaNia.Dungeon
                 {
                     // Values 34 and 50 give a torch and 66 a lantern, and only above a walkable
                     // cell.
-                    if (t == 34 || t == 50)
+                    if (t == Tile.TorchS || t == Tile.EmptyTorchS)
                         return "torch_down";
                     
-                    if (t == 66)
+                    if (t == Tile.LanternS)
                         return "lantern_down";
                 }
 
@@ -1408,10 +1408,10 @@ namespace MivaNia.Dungeon
 
             if (Tile.IsWalkable(map.Get(p.x - 1, p.y)))
             {
-                if (t == 32 || t == 48)
+                if (t == Tile.TorchW || t == Tile.EmptyTorchW)
                     return "torch_left";
 
-                if (t == 64)
+                if (t == Tile.LanternW)
                     return "lantern_left";
             }
 
@@ -1425,10 +1425,10 @@ namespace MivaNia.Dungeon
 
             if (Tile.IsWalkable(map.Get(p.x + 1, p.y)))
             {
-                if (t == 33 || t == 49)
+                if (t == Tile.TorchE || t == Tile.EmptyTorchE)
                     return "torch_right";
 
-                if (t == 65)
+                if (t == Tile.LanternE)
                     return "lantern_right";
             }
 
