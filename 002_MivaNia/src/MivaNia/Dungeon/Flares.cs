@@ -54,28 +54,28 @@ namespace MivaNia.Dungeon {
 				if (stage.IsFinalStage && pos == stage.Map.EndPos) {
 					torchObjects.Add(CreateTorch(elevatorFlarePrefab, pos, downPosY));
 				}
-				if (up == 35) { //up and torch
+				if (up == Tile.TorchN) { //up and torch
 					torchObjects.Add(CreateTorch(torchUpPrefab, pos, downPosY));
 				}
-				else if (up == 67) { //up and lantern
+				else if (up == Tile.LanternN) { //up and lantern
 					torchObjects.Add(CreateTorch(lanternUpPrefab, pos, downPosY));
 				}
-				else if (self == 34) { //down and torch
+				else if (self == Tile.TorchS) { //down and torch
 					torchObjects.Add(CreateTorch(torchDownPrefab, pos, downPosY));
 				}
-				else if (self == 66) { //down and lantern
+				else if (self == Tile.LanternS) { //down and lantern
 					torchObjects.Add(CreateTorch(lanternDownPrefab, pos, downPosY));
 				}
-				else if (self == 32) { //left and torch
+				else if (self == Tile.TorchW) { //left and torch
 					torchObjects.Add(CreateTorch(torchLeftPrefab, pos, downPosY));
 				}
-				else if (self == 64) { //left and lantern
+				else if (self == Tile.LanternW) { //left and lantern
 					torchObjects.Add(CreateTorch(lanternLeftPrefab, pos, downPosY));
 				}
-				else if (self == 33) { //right and torch
+				else if (self == Tile.TorchE) { //right and torch
 					torchObjects.Add(CreateTorch(torchRightPrefab, pos, downPosY));
 				}
-				else if (self == 65) { //right and lantern
+				else if (self == Tile.LanternE) { //right and lantern
 					torchObjects.Add(CreateTorch(lanternRightPrefab, pos, downPosY));
 				}
 			}
