@@ -1180,22 +1180,22 @@ namespace MivaNia.Dungeon
                 // The names use u for up, l for left and ul for up-left. The most specific
                 // combination is checked first.
                 var l = Tile.IsWall(map.Get(p.x - 1, p.y));
-                var tr = Tile.IsWall(map.Get(p.x - 1, p.y + 1));
+                var ul = Tile.IsWall(map.Get(p.x - 1, p.y + 1));
                 var u = Tile.IsWall(map.Get(p.x, p.y + 1));
 
-                if (l && tr && u)
+                if (l && ul && u)
                     return "shadow_l_ul_u";
 
-                if (l && tr)
+                if (l && ul)
                     return "shadow_l_ul";
 
-                if (tr && u)
+                if (ul && u)
                     return "shadow_ul_u";
 
                 if (l)
                     return "shadow_l";
 
-                if (tr)
+                if (ul)
                     return "shadow_ul";
 
                 if (u)
