@@ -34,23 +34,23 @@ namespace MivaNia.Dungeon
         {
             gameObject.SetActive(true);
 
-            var Cstage = dungeon.CurrentStage;
+            var stage = dungeon.CurrentStage;
             titleText.text = L10N.GetText("map_popup.title",
                 dungeon.DungeonDesc.area, dungeon.DungeonDesc.dungeon,
-                Cstage.DepthInDungeon, dungeon.DungeonDesc.Istages.Count());
+                stage.DepthInDungeon, dungeon.DungeonDesc.Istages.Count());
             // Dividing by at least sizeInTiles keeps small maps from drawing oversized tiles; e.g.
             // width 500 with a 30x20 map gives 10-pixel tiles.
-            float tilePixelSize = mapRect.rect.width / Math.Max(sizeInTiles, Math.Max(Cstage.Map.Width, Cstage.Map.Height));
+            float tilePixelSize = mapRect.rect.width / Math.Max(sizeInTiles, Math.Max(stage.Map.Width, stage.Map.Height));
             tilePtr = 0;
 
             // Offset centres the drawn map inside mapRect; with the example above, 500 minus 300
             // halved gives a 100-pixel left margin.
-            Vector2 mapPixelOx = 0.5f * (mapRect.rect.size - tilePixelSize * (Vector2)Cstage.Map.Size);
+            Vector2 mapPixelOffset = 0.5f * (mapRect.rect.size - tilePixelSize * (Vector2)stage.Map.Size);
 
-            foreach (IntVec2 pos in Cstage.Map.Bounds)
+            foreach (IntVec2 pos in stage.Map.Bounds)
             {
-                byte tile = Cstage.Map.Get(pos);
-                if (Cstage.Visibility.Get(pos) && (Tile.IsWalkable(tile) || Tile.IsDoor(tile)))
+                byte tile = stage.Map.Get(pos);
+                if (stage.Visibility.Get(pos) && (Tile.IsWalkable(tile) || Tile.IsDoor(tile)))
                 {
                     Image image;
                     // tilePtr counts tiles used in this opening; existing Images are reused before
@@ -71,14 +71,14 @@ namespace MivaNia.Dungeon
                     tilePtr++;
 
                     RectTransform rt = image.transform as RectTransform;
-                    rt.SetInsetAndSizeFromParentEdge(RectTransform.Edge.Left, mapPixelOx.x + pos.x * tilePixelSize, tilePixelSize);
-                    rt.SetInsetAndSizeFromParentEdge(RectTransform.Edge.Bottom, mapPixelOx.y + pos.y * tilePixelSize, tilePixelSize);
+                    rt.SetInsetAndSizeFromParentEdge(RectTransform.Edge.Left, mapPixelOffset.x + pos.x * tilePixelSize, tilePixelSize);
+                    rt.SetInsetAndSizeFromParentEdge(RectTransform.Edge.Bottom, mapPixelOffset.y + pos.y * tilePixelSize, tilePixelSize);
 
                     Color c;
                     // Hero takes priority over exit, so a hero standing on the exit shows as hero.
-                    if (pos == Cstage.Hero.Position)
+                    if (pos == stage.Hero.Position)
                         c = heroColor; // hero
-                    else if (pos == Cstage.Map.EndPos)
+                    else if (pos == stage.Map.EndPos)
                         c = exitColor; // exit
                     else if (Tile.IsRoom(tile))
                         c = roomColor; // room
