@@ -31,7 +31,7 @@ namespace MivaNia.Dungeon {
 			public Vector3 worldPos;
 		}
 
-		List<S> ss = new List<S>();
+		List<S> spawnedEffects = new List<S>();
 
 		public static bool IsAmmo(GetIcon icon) {
 			switch (icon) {
@@ -107,7 +107,7 @@ namespace MivaNia.Dungeon {
 			var ge = obj.GetComponent<GetEffect>();
 			ge.Reset(fxDict[icon], str, delay, size);
 
-			ss.Add(new S() {
+			spawnedEffects.Add(new S() {
 				rt = rt,
 				worldPos = worldPos,
 				getEffect = ge
@@ -120,18 +120,18 @@ namespace MivaNia.Dungeon {
 			// or zooms leaves labels where they were.
 			if (stageCamPrevPos != p) {
 				stageCamPrevPos = p;
-				for (int i = 0; i < ss.Count; i++) {
-					var vp = stageCam.WorldToViewportPoint(ss[i].worldPos);
-					ss[i].rt.anchoredPosition = new Vector2(vp.x*rectTransform.rect.width, vp.y*rectTransform.rect.height);
+				for (int i = 0; i < spawnedEffects.Count; i++) {
+					var vp = stageCam.WorldToViewportPoint(spawnedEffects[i].worldPos);
+					spawnedEffects[i].rt.anchoredPosition = new Vector2(vp.x*rectTransform.rect.width, vp.y*rectTransform.rect.height);
 				}
 			}
 
-			for (int i = 0; i < ss.Count; i++) {
-				if (!ss[i].getEffect.IsRunning) {
-					UnitySingleton<ObjectPool>.Instance.ReturnObject(ss[i].getEffect.gameObject);
+			for (int i = 0; i < spawnedEffects.Count; i++) {
+				if (!spawnedEffects[i].getEffect.IsRunning) {
+					UnitySingleton<ObjectPool>.Instance.ReturnObject(spawnedEffects[i].getEffect.gameObject);
 					// Removing while iterating forward, so i steps back to revisit the element
 					// that shifted into this index.
-					ss.RemoveAt(i);
+					spawnedEffects.RemoveAt(i);
 					i--;
 				}
 			}
