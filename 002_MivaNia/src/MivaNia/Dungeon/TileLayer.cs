@@ -148,10 +148,10 @@ namespace MivaNia.Dungeon
 
 			foreach (var kvp in anims)
 			{
-				var count = kvp.Value.Item2;
-				// Item2 holds the start time of the fade, not a count; once fadeDuration has
+				var startTime = kvp.Value.Item2;
+				// Item2 holds the start time of the fade; once fadeDuration has
 				// passed the final alpha is set.
-				if (t - count >= fadeDuration)
+				if (t - startTime >= fadeDuration)
 				{
 					// This animation is done
 					if (kvp.Value.Item3)
@@ -174,7 +174,7 @@ namespace MivaNia.Dungeon
 				{
 					// Fraction of the fade elapsed; at half of fadeDuration a fade in gives alpha
 					// 0.5, and so does a fade out.
-					var a = Mathf.Lerp(0f, 1f, (t - count) / fadeDuration);
+					var a = Mathf.Lerp(0f, 1f, (t - startTime) / fadeDuration);
 					kvp.Value.Item1.color = new Color(1f, 1f, 1f, kvp.Value.Item3 ? a : 1.0f - a);
 				}
 			}
