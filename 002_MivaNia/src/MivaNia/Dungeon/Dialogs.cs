@@ -138,7 +138,7 @@ namespace MivaNia.Dungeon {
             // The camping tutorial is shown only when the hero has no energy left and has not yet
             // done that tutorial.
             campingIndicator.Open(transform, deltaPos, stage, playerGemAmount,
-                ((Actor) stage.Hero).Energy <= 0 &&
+                stage.Hero.Energy <= 0 &&
                 !stage.Hero.HasCompletedTutorial(MivaNia.Messages.Tutorial.camping));
         }
 
