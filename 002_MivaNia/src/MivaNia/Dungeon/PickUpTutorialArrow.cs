@@ -36,7 +36,7 @@ namespace MivaNia.Dungeon {
 
             // The graphic's x offset is subtracted so the arrow ends at the target instead of
             // overshooting it.
-            var size = (float)(b - a).magnitude - this.graphic.anchoredPosition.x;
+            var size = (b - a).magnitude - this.graphic.anchoredPosition.x;
             this.graphic.sizeDelta = new Vector2(size, this.graphic.sizeDelta.y);
         }
     }
