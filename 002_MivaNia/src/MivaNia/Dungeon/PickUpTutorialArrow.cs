@@ -31,8 +31,8 @@ namespace MivaNia.Dungeon {
             var b = new Vector2(this.target.position.x, this.target.position.y);
             // Angle from the dragged item to the target in degrees, e.g. a target straight up
             // gives 90.
-            var angle1 = Mathf.Atan2(b.y - a.y, b.x - a.x) * 180f / Mathf.PI;
-            this.transform.localRotation = Quaternion.AngleAxis(angle1, Vector3.forward);
+            var angle = Mathf.Atan2(b.y - a.y, b.x - a.x) * 180f / Mathf.PI;
+            this.transform.localRotation = Quaternion.AngleAxis(angle, Vector3.forward);
 
             // The graphic's x offset is subtracted so the arrow ends at the target instead of
             // overshooting it.
