@@ -282,15 +282,15 @@ namespace MivaNia.Dungeon
 
         public void SetFillPct(float pct)
         {
-            var pc = GetComponent<SetImageFillPercentage>();
-            if (pc != null)
+            var slotFill = GetComponent<SetImageFillPercentage>();
+            if (slotFill != null)
             {
-                pc.fillPercentage = pct;
+                slotFill.fillPercentage = pct;
             }
-            var pc2 = icon.GetComponent<SetImageFillPercentage>();
-            if (pc2 != null)
+            var iconFill = icon.GetComponent<SetImageFillPercentage>();
+            if (iconFill != null)
             {
-                pc2.fillPercentage = pct;
+                iconFill.fillPercentage = pct;
             }
         }
 
