@@ -38,8 +38,7 @@ namespace MivaNia.Dungeon
 				itemObjs [i] = obj.GetComponent<ConsoleItem> ();
 			}
 			for (int i = 0; i < itemObjs.Length; i++) {
-				ConsoleItem o = itemObjs [i];
-				o.gameObject.SetActive (false);
+				itemObjs [i].gameObject.SetActive (false);
 			}
 
 			canvasGroup = GetComponent<CanvasGroup> ();
