@@ -143,7 +143,7 @@ namespace MivaNia.Dungeon
 
                     var tile = tileSprites.Get(spriteName);
 
-                    var tileObj = CreateTileObject(true, tileObjects, p, layer, mask, offset, stage, spriteName, tile);
+                    CreateTileObject(true, tileObjects, p, layer, mask, offset, stage, spriteName, tile);
 
                     var hiddenTileName = hiddenTiles[spriteName];
 
@@ -152,7 +152,7 @@ namespace MivaNia.Dungeon
                     {
                         hiddenTileName = hiddenTileName == null ? CreateHiddenTileName(spriteName) : hiddenTileName;
                         var hiddenTile = tileSprites.Get(hiddenTileName);
-                        var hiddenTileObj = CreateTileObject(false, hiddenTileObjects, p, layer, mask, offset, stage, hiddenTileName, hiddenTile);
+                        CreateTileObject(false, hiddenTileObjects, p, layer, mask, offset, stage, hiddenTileName, hiddenTile);
                     }
                 }
             }
