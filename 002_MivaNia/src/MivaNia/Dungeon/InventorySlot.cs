@@ -229,8 +229,7 @@ namespace MivaNia.Dungeon
 
         public void FlashIcon(string animTrigger)
         {
-            Animator anim = icon.GetComponent<Animator>();
-            anim.SetTrigger(animTrigger);
+            icon.GetComponent<Animator>().SetTrigger(animTrigger);
         }
 
         /// <summary>
