@@ -288,17 +288,17 @@ namespace MivaNia.Dungeon {
 		}
 
 		protected virtual void ResetItem(int index, bool isLocked, Func<IItemConfig,bool> extraFilter) {
-			var item = items[index];
-			item.Set(this, index, null/* it's empty now */, false, 0);
-			item.SetLocked(isLocked);
-			item.SetExtraFilter(extraFilter);
+			var slot = items[index];
+			slot.Set(this, index, null/* it's empty now */, false, 0);
+			slot.SetLocked(isLocked);
+			slot.SetExtraFilter(extraFilter);
 		}
 
 		protected virtual void SetItem(int index, EquippedItem item, bool displayAmmo, int ammo, Func<IItemConfig,bool> extraFilter) {
-			var item_ = items[index];
-			item_.Set(this, index, item, displayAmmo, ammo);
-			item_.SetLocked(false);
-			item_.SetExtraFilter(extraFilter);
+			var slot = items[index];
+			slot.Set(this, index, item, displayAmmo, ammo);
+			slot.SetLocked(false);
+			slot.SetExtraFilter(extraFilter);
 		}
 
 		bool dragWindowExited;
