@@ -31,12 +31,12 @@ namespace MivaNia.Dungeon {
             var b = new Vector2(this.target.position.x, this.target.position.y);
             // Angle from the dragged item to the target in degrees, e.g. a target straight up
             // gives 90.
-            var angle1 = Mathf.Atan2(b.y - a.y, b.x - a.x) * 180f / Mathf.PI;
-            this.transform.localRotation = Quaternion.AngleAxis(angle1, Vector3.forward);
+            var angle = Mathf.Atan2(b.y - a.y, b.x - a.x) * 180f / Mathf.PI;
+            this.transform.localRotation = Quaternion.AngleAxis(angle, Vector3.forward);
 
             // The graphic's x offset is subtracted so the arrow ends at the target instead of
             // overshooting it.
-            var size = (float)(b - a).magnitude - this.graphic.anchoredPosition.x;
+            var size = (b - a).magnitude - this.graphic.anchoredPosition.x;
             this.graphic.sizeDelta = new Vector2(size, this.graphic.sizeDelta.y);
         }
     }

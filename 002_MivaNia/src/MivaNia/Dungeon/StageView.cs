@@ -35,12 +35,12 @@ namespace MivaNia.Dungeon
 		{
 			get
 			{
-				if (setlog == null)
-					setlog = Dbg.GetLogger (System.Reflection.MethodBase.GetCurrentMethod().DeclaringType.Name);
-				return setlog;
+				if (_log == null)
+					_log = Dbg.GetLogger (System.Reflection.MethodBase.GetCurrentMethod().DeclaringType.Name);
+				return _log;
 			}
 		}
-		private static TorvaRio.Debug.ILogger setlog;
+		private static TorvaRio.Debug.ILogger _log;
 
 		public CameraController	camCtl;
 		public Camera			cam;
@@ -782,7 +782,7 @@ namespace MivaNia.Dungeon
 				/* Adjust drop pos if necessary */
 				IntVec2 tgtRel;
 				TorvaRio.UniMath.Vector2 tgtAbs;
-				stage.Raycast (stage.Hero, (TorvaRio.UniMath.Vector2)new Vector2 (worldPos.x, worldPos.y), out tgtRel, out tgtAbs);
+				stage.Raycast (stage.Hero, new Vector2 (worldPos.x, worldPos.y), out tgtRel, out tgtAbs);
 				SetHeroAction (new DropItemAction (itemBagType, slotIndex, tgtRel));
 			}
 		}
@@ -2087,20 +2087,20 @@ namespace MivaNia.Dungeon
 			for (int i=0; i<ev.targetActors.Length; i++)
 			{
 				Actor actor = ev.targetActors[i];
-				int killDamage = ev.targetDamage[i];
+				int damage = ev.targetDamage[i];
 				/* Damage already done. This just refreshes the UI. */
 				if (actorObjects.ContainsKey (actor.Id))
 				{
 					ActorAnimator anim = actorObjects[actor.Id];
-					if (killDamage > 0)
+					if (damage > 0)
 					{
 						anim.TakeDamage ();
 						if (actor.IsHero)
-							GetEffects.Instance.Spawn (new Vector3 (actor.Position.x + 0.5f, actor.Position.y + 0.5f, 0), GetIcon.HPNegative, -killDamage, true, false, 0.0f);
+							GetEffects.Instance.Spawn (new Vector3 (actor.Position.x + 0.5f, actor.Position.y + 0.5f, 0), GetIcon.HPNegative, -damage, true, false, 0.0f);
 						else
 						{
-							anim.DisplayHP (actor.HP, actor.MaxHP, killDamage);
-							GetEffects.Instance.Spawn (new Vector3 (actor.Position.x + 0.5f, actor.Position.y + 0.5f, 0), GetIcon.MonsterDamage, -killDamage, false, false, 0.0f);
+							anim.DisplayHP (actor.HP, actor.MaxHP, damage);
+							GetEffects.Instance.Spawn (new Vector3 (actor.Position.x + 0.5f, actor.Position.y + 0.5f, 0), GetIcon.MonsterDamage, -damage, false, false, 0.0f);
 						}
 					}
 				}
@@ -2158,7 +2158,7 @@ namespace MivaNia.Dungeon
 						tileType = hasFogAbove ? SmokeBomb.TileType.NormalTop : SmokeBomb.TileType.Normal;
 					// The distance to the effect centre controls the fade. For example, an offset
 					// of (3, 4) gives 5.
-					float dist = Mathf.Sqrt (((IntVec2)(effect.Center - p)).sqrMagnitude);
+					float dist = Mathf.Sqrt ((effect.Center - p).sqrMagnitude);
 					if (smokeBomb != null)
 					{
 						smokeBomb.Refresh (dist, effect.MaxRadius, tileType);
@@ -2932,8 +2932,8 @@ namespace MivaNia.Dungeon
 				}
                 if (ev.item.Config.itemclass == ItemClass.chest)
                 {
-                    bool displayMagicTutorial = !stage.Hero.HasCompletedTutorial(Tutorial.chest_picked_up);
-                    if (displayMagicTutorial)
+                    bool displayChestTutorial = !stage.Hero.HasCompletedTutorial(Tutorial.chest_picked_up);
+                    if (displayChestTutorial)
                     {
                         inputController.Reset();
                         dialogs.ClearTopModelessQueue();
