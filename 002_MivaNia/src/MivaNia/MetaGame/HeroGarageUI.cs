@@ -1132,10 +1132,10 @@ public class HeroGarageUI : MonoBehaviour, IGameEventHandler<HeroGarageEquipEven
                 if (result.success) {
                     garageEngine.Exit();
                     gameEngine.UpdateWorldMapData(result.world_map);
-                    gameEngine.UpdatePlayer((IPlayerData)result.player);
+                    gameEngine.UpdatePlayer(result.player);
                 } else {
                     log.Error("FUUU! Unable to complete transaction on server! OMG!");
-                    gameEngine.UpdatePlayer((IPlayerData)result.player);
+                    gameEngine.UpdatePlayer(result.player);
                     UnitySingleton<Main>.Instance.ShowOutOfSync();
                 }
                 UnitySingleton<LoadingScreen>.Instance.Hide();
