@@ -1081,7 +1081,7 @@ public class HeroGarageUI : MonoBehaviour, IGameEventHandler<HeroGarageEquipEven
         }
 
         while (backpackButtons.Count < amount) {
-            var itemButton = (GameObject)Instantiate(slotPrefab.gameObject);
+            var itemButton = Instantiate(slotPrefab.gameObject);
             RectTransform rect = itemButton.transform as RectTransform;
             Button btn = itemButton.GetComponent<Button>();
             int index = backpackButtons.Count;

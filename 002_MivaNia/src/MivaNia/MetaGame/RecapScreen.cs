@@ -42,7 +42,7 @@ namespace MivaNia.MetaGame
                 {
                     continue;
                 }
-                var entryGo = GameObject.Instantiate (entryTemplate) as GameObject;
+                var entryGo = GameObject.Instantiate (entryTemplate);
                 var entryTransform = entryGo.transform;
                 entryTransform.SetParent(entryTemplate.transform.parent);
                 entryTransform.localScale = Vector3.one;

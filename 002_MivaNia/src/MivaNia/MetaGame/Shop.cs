@@ -285,7 +285,7 @@ namespace MivaNia.MetaGame
                 int numShelves = Math.Max(Mathf.CeilToInt(this.shownItems.Count / (float)itemsPerShelve), itemsPerShelve);
                 while (this.shelvesInUse.Count < numShelves)
                 {
-                    var go = GameObject.Instantiate(this.ShelvePrefab) as GameObject;
+                    var go = GameObject.Instantiate(this.ShelvePrefab);
                     go.GetComponent<ShopShelve>().OnItemClicked = OnSlotButtonPressed;
                     go.transform.SetParent(this.transform.FindChild("Panel/T"));
                     go.transform.localScale = Vector3.one;

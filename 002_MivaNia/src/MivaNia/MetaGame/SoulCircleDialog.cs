@@ -46,7 +46,7 @@ namespace MivaNia.MetaGame
 
 			changeSet = SoulCircleChangeSet.From (oldCircleData, newCircleData, circleConfig);
 
-			octagramGo = (GameObject)Instantiate (octagramTemplate.gameObject);
+			octagramGo = Instantiate (octagramTemplate.gameObject);
 			octagramGo.transform.SetParent (octagramPlaceholder.transform.parent);
 			octagram = octagramGo.GetComponent <SoulCircleOctagram> ();
 			octagramGo.SetActive (true);

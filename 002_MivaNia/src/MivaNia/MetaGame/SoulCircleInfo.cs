@@ -88,7 +88,7 @@ namespace MivaNia.MetaGame
 			foreach (var dungeon in dungeons.Take(4)) {
 				DungeonIcon dungeonIcon;
 				if (UnitySingleton<WorldMapUI>.Instance.TryGetIcon (dungeon.area, dungeon.dungeon, out dungeonIcon)) {
-					var dungeonDesc = (GameObject)Instantiate (dungeonTemplate);
+					var dungeonDesc = Instantiate (dungeonTemplate);
 
 					var imageTransform = dungeonDesc.transform.FindChild ("Image");
 					imageTransform.gameObject.SetActive (false);
@@ -97,7 +97,7 @@ namespace MivaNia.MetaGame
 
 					// The map icon is cloned, not moved, so the world map keeps its own icon; the
 					// clone goes first among the entry's children.
-					var iconObject = (GameObject)Instantiate (dungeonIcon.gameObject);
+					var iconObject = Instantiate (dungeonIcon.gameObject);
 					iconObject.transform.SetParent (dungeonDesc.transform);
 					iconObject.transform.SetAsFirstSibling ();
 
