@@ -1175,10 +1175,10 @@ public class HeroGarageUI : MonoBehaviour, IGameEventHandler<HeroGarageEquipEven
     }
 
     private int GetLastSelectedHeroIndex() {
-        string selectedHero = garageEngine.PlayerData.last_selected_hero;
-        if (!string.IsNullOrEmpty(selectedHero)) {
+        string lastSelectedHeroId = garageEngine.PlayerData.last_selected_hero;
+        if (!string.IsNullOrEmpty(lastSelectedHeroId)) {
             int index = herosVisibleInMenu.IndexOf(
-                herosVisibleInMenu.Where(h => h.id == selectedHero).FirstOrDefault());
+                herosVisibleInMenu.Where(h => h.id == lastSelectedHeroId).FirstOrDefault());
             if (index >= 0) {
                 return index;
             }
