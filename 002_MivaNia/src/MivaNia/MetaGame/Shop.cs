@@ -221,7 +221,7 @@ namespace MivaNia.MetaGame
             }
         }
 
-        private void SwitchToTab(ShopTab index)
+        private void SwitchToTab(ShopTab tab)
         {
             // Shelves are created once and reused across tab switches.
             this.shelvesInUse = this.shelvesInUse ?? new List<ShopShelve>();
@@ -231,9 +231,9 @@ namespace MivaNia.MetaGame
                 this.heroIcon.HeroId = heroConfig.id;
             }
 
-            this.selectedTab = index;
+            this.selectedTab = tab;
 
-            int pressedIndex = (int)index;
+            int pressedIndex = (int)tab;
             {
                 for (int i = 0; i < this.tabButtons.Count(); ++i)
                 {
@@ -265,7 +265,7 @@ namespace MivaNia.MetaGame
 
 				// The gem tab replaces the list with coin packs built from config, their gem price
 				// stored in gold.
-				if (index == ShopTab.Gems)
+				if (tab == ShopTab.Gems)
 				{
 					this.shownItems = new List<IItemConfig>();
 					foreach (var coinConfig in this.gameConfig.Ishop_coin_items)
