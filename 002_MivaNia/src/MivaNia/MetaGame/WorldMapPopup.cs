@@ -223,12 +223,12 @@ namespace MivaNia.MetaGame
                 foreach (var entry in leaderboard.entries) {
                     GameObject entryObj = Instantiate(highscoresTemplate);
                     entryObj.gameObject.SetActive(true);
-                    Transform pos = entryObj.transform;
-                    pos.SetParent(highscoresTemplate.transform.parent);
-                    pos.localScale = Vector3.one;
-                    pos.Find("Position").GetComponent<Text>().text = string.Format("{0}.", place);
-                    pos.Find("Portrait/Score").GetComponent<Text>().text = string.Format("{0}%", entry.completion_percentage);
-                    var portrait = pos.Find("Portrait").GetComponent<SocialPortrait>();
+                    Transform entryTransform = entryObj.transform;
+                    entryTransform.SetParent(highscoresTemplate.transform.parent);
+                    entryTransform.localScale = Vector3.one;
+                    entryTransform.Find("Position").GetComponent<Text>().text = string.Format("{0}.", place);
+                    entryTransform.Find("Portrait/Score").GetComponent<Text>().text = string.Format("{0}%", entry.completion_percentage);
+                    var portrait = entryTransform.Find("Portrait").GetComponent<SocialPortrait>();
                     if (entry.player_info != null) {
                         PlayerInfoHelpers.SetupPortrait(portrait, entry.player_info);
                     } else {
