@@ -237,25 +237,25 @@ namespace MivaNia.MetaGame
             if (Input.GetMouseButton(0) && !preventSelectionChangeFromDrag) {
                 var contentWidth = scrollContent.sizeDelta.x;
                 var posX = -scrollContent.anchoredPosition.x;
-                var velocity = System.Math.Sign(scrollRect.velocity.x);
+                var direction = System.Math.Sign(scrollRect.velocity.x);
 
                 // Current item is the rounded fraction of content scrolled, nudged half an item
                 // toward the drag direction.
-                var item = Mathf.Round(circleCount * posX / contentWidth + velocity * 0.5f);
+                var item = Mathf.Round(circleCount * posX / contentWidth + direction * 0.5f);
                 item = item < 0 ? 0 : item;
                 item = item >= circleCount - 1 ? circleCount - 1 : item;
                 posX = -item * (contentWidth / circleCount);
 
                 // Distance to that item's position in circle widths; past snapThreshold the target
                 // moves one more item, then clamps to 0..circleCount-1.
-                var newSnapPosItem = (posX - scrollContent.anchoredPosition.x) / circleWidth;
-                var apply = (int)item;
-                if (Mathf.Abs(newSnapPosItem) > snapThreshold) {
-                    apply += (int)Mathf.Sign(newSnapPosItem);
+                var delta = (posX - scrollContent.anchoredPosition.x) / circleWidth;
+                var targetItem = (int)item;
+                if (Mathf.Abs(delta) > snapThreshold) {
+                    targetItem += (int)Mathf.Sign(delta);
                 }
-                apply = Mathf.Max(apply, 0);
-                apply = Mathf.Min(apply, circleCount - 1);
-                snapTarget = apply;
+                targetItem = Mathf.Max(targetItem, 0);
+                targetItem = Mathf.Min(targetItem, circleCount - 1);
+                snapTarget = targetItem;
             }
 
             if (!Input.GetMouseButton(0)) {
