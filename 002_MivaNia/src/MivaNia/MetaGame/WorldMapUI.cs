@@ -580,13 +580,12 @@ namespace MivaNia.MetaGame
         /// </summary>
         private RectTransform GetLockTransform(int area, int groupIndex)
         {
-            var trans = transform;
             RectTransform lockTransform;
             if (locks.TryGetValue(LockId(area, groupIndex), out lockTransform))
             {
                 return lockTransform;
             }
-            lockTransform = trans.FindChild(string.Format("Content/Counter-{0}-{1}/Bg/Amount", area, groupIndex)) as RectTransform;
+            lockTransform = transform.FindChild(string.Format("Content/Counter-{0}-{1}/Bg/Amount", area, groupIndex)) as RectTransform;
             if (lockTransform != null)
             {
                 locks.Add(LockId(area, groupIndex), lockTransform);
@@ -707,8 +706,7 @@ namespace MivaNia.MetaGame
             var res = req.Response;
             if (res.Ok)
             {
-                var message = res.Value;
-                leaderboards = message.leaderboards;
+                leaderboards = res.Value.leaderboards;
                 UpdateDungeonLeaderboards();
             }
         }
@@ -785,13 +783,12 @@ namespace MivaNia.MetaGame
                 DungeonIcon icon;
                 if (dungeons.TryGetValue(DungeonName(location.area, location.dungeon), out icon))
                 {
-                    var drop = goldDrop;
                     icon.Social.ShowGoldDrop(true,
                         () =>
                         {
                             // The drop is cast to GoldDropData because the claim request carries
                             // the concrete type.
-                            StartCoroutine(GoldDropRequest((GoldDropData) drop, icon));
+                            StartCoroutine(GoldDropRequest((GoldDropData) goldDrop, icon));
                         });
 
                 }
@@ -912,8 +909,7 @@ namespace MivaNia.MetaGame
         private float ItemPosition(int index)
         {
             if (index == 0) return 0;
-            int width = -index*areaWidth;
-            return width + snapOffset;
+            return -index*areaWidth + snapOffset;
         }
     }
 }
