@@ -213,8 +213,7 @@ namespace MivaNia.MetaGame
 			var res = req.Response;
 			// On failure the popup stays open and only the buttons are re-enabled.
 			if(res.Ok) {
-				var response = res.Value;
-				Main.Instance.GameEngine.UpdatePlayer(response.player);
+				Main.Instance.GameEngine.UpdatePlayer(res.Value.player);
 				this.Hide();
 				// The circle browser is closed before the garage plays the unlock for the chosen
 				// hero.
