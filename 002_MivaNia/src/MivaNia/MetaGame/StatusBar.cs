@@ -138,11 +138,11 @@ namespace MivaNia.MetaGame
             var livesImages = transform.FindChild("Lives").GetComponentsInChildren<Image>();
             // Life images are filled in child order; the first lives count use the full sprite,
             // e.g. 2 lives out of 5 shows 2 full and 3 empty.
-            var livesHas = 1;
+            var livesIndex = 1;
 
             foreach (var lifeImage in livesImages) {
-                lifeImage.sprite = livesHas <= playerData.lives ? MetaGameUI.Instance.life : MetaGameUI.Instance.nolife;
-                livesHas++;
+                lifeImage.sprite = livesIndex <= playerData.lives ? MetaGameUI.Instance.life : MetaGameUI.Instance.nolife;
+                livesIndex++;
             }
 
             // show/hide status bar in tutorial
