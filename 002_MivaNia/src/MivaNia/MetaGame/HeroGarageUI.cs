@@ -1081,7 +1081,7 @@ public class HeroGarageUI : MonoBehaviour, IGameEventHandler<HeroGarageEquipEven
         }
 
         while (backpackButtons.Count < amount) {
-            var itemButton = (GameObject)Instantiate(slotPrefab.gameObject);
+            var itemButton = Instantiate(slotPrefab.gameObject);
             RectTransform rect = itemButton.transform as RectTransform;
             Button btn = itemButton.GetComponent<Button>();
             int index = backpackButtons.Count;
@@ -1132,10 +1132,10 @@ public class HeroGarageUI : MonoBehaviour, IGameEventHandler<HeroGarageEquipEven
                 if (result.success) {
                     garageEngine.Exit();
                     gameEngine.UpdateWorldMapData(result.world_map);
-                    gameEngine.UpdatePlayer((IPlayerData)result.player);
+                    gameEngine.UpdatePlayer(result.player);
                 } else {
                     log.Error("FUUU! Unable to complete transaction on server! OMG!");
-                    gameEngine.UpdatePlayer((IPlayerData)result.player);
+                    gameEngine.UpdatePlayer(result.player);
                     UnitySingleton<Main>.Instance.ShowOutOfSync();
                 }
                 UnitySingleton<LoadingScreen>.Instance.Hide();
@@ -1175,10 +1175,10 @@ public class HeroGarageUI : MonoBehaviour, IGameEventHandler<HeroGarageEquipEven
     }
 
     private int GetLastSelectedHeroIndex() {
-        string selectedHero = garageEngine.PlayerData.last_selected_hero;
-        if (!string.IsNullOrEmpty(selectedHero)) {
+        string lastSelectedHeroId = garageEngine.PlayerData.last_selected_hero;
+        if (!string.IsNullOrEmpty(lastSelectedHeroId)) {
             int index = herosVisibleInMenu.IndexOf(
-                herosVisibleInMenu.Where(h => h.id == selectedHero).FirstOrDefault());
+                herosVisibleInMenu.Where(h => h.id == lastSelectedHeroId).FirstOrDefault());
             if (index >= 0) {
                 return index;
             }
