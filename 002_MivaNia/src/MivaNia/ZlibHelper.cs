@@ -34,7 +34,7 @@ namespace MivaNia {
                 zstream.next_out_index = 0;
                 zstream.avail_out = uncompressBuffer.Length;
                 
-                zstream.inflate (4);
+                zstream.inflate (FastZlib.JZlib.Z_FINISH);
                 
                 if (zstream.next_out_index > 0)
                     uncompressStream.Write (uncompressBuffer, 0, zstream.next_out_index);
