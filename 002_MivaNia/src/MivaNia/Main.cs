@@ -64,7 +64,7 @@ namespace MivaNia {
 				gameEngine.UpdateConfig (authResponse.config);
 			}
 
-			long unused = ClientTimeUtils.UpdateServerTimeDifference (authResponse.server_time);
+			ClientTimeUtils.UpdateServerTimeDifference (authResponse.server_time);
 
 			gameEngine.UpdatePlayer (authResponse.player);
 			gameEngine.UpdateWorldMapData (authResponse.world_map);
