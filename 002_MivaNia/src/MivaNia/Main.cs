@@ -387,19 +387,19 @@ namespace MivaNia {
 			// hard max save game size, won't actually need this much!
 			byte[] buffer = new byte[200000];
 			
-			var s = new FastZlib.ZStream();
-			s.inflateInit();
-			s.next_in = decodedBytes;
-			s.next_in_index = 0;
-			s.avail_in = decodedBytes.Length;
-			s.next_out = buffer;
-			s.next_out_index = 0;
-			s.avail_out = buffer.Length;
+			var zstream = new FastZlib.ZStream();
+			zstream.inflateInit();
+			zstream.next_in = decodedBytes;
+			zstream.next_in_index = 0;
+			zstream.avail_in = decodedBytes.Length;
+			zstream.next_out = buffer;
+			zstream.next_out_index = 0;
+			zstream.avail_out = buffer.Length;
 			
-			int z = s.inflate(FastZlib.JZlib.Z_FINISH);
-			if (z == FastZlib.JZlib.Z_STREAM_END) {
+			int inflateResult = zstream.inflate(FastZlib.JZlib.Z_FINISH);
+			if (inflateResult == FastZlib.JZlib.Z_STREAM_END) {
 				
-				byte[] destinationBuffer = new byte[s.next_out_index];
+				byte[] destinationBuffer = new byte[zstream.next_out_index];
 				System.Array.Copy(buffer, destinationBuffer, destinationBuffer.Length);
 				
 				try {
@@ -415,7 +415,7 @@ namespace MivaNia {
 				}
 
 			} else {
-				log.Warning("Error while decompressing dungeon state: " + z);
+				log.Warning("Error while decompressing dungeon state: " + inflateResult);
 				return null;
 			}
 		}
