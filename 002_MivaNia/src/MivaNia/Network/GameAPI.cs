@@ -300,16 +300,16 @@ namespace MivaNia.Network {
 
         private C2S_Auth BuildAuthMessage() {
             C2S_Auth authMsg = new C2S_Auth();
-            var d = UnitySingleton<DebugSettings>.Instance;
+            var debugSettings = UnitySingleton<DebugSettings>.Instance;
             log.Debug("DeviceId = {0}", DeviceId);
             authMsg.version = ClientVersion;
             authMsg.device_id = DeviceId;
             authMsg.device_model = SystemInfo.deviceModel;
-            authMsg.device_name = d.CustomDeviceName ?? SystemInfo.deviceName;
+            authMsg.device_name = debugSettings.CustomDeviceName ?? SystemInfo.deviceName;
             authMsg.client_time = (long)(DateTime.UtcNow - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalSeconds;
 
-            if (d.FakeRecapEvents.HasValue) {
-                authMsg.fake_recap_events = d.FakeRecapEvents.Value;
+            if (debugSettings.FakeRecapEvents.HasValue) {
+                authMsg.fake_recap_events = debugSettings.FakeRecapEvents.Value;
             }
 
             if (cache != null) {
