@@ -111,12 +111,12 @@ namespace MivaNia
                 StopCoroutine(activeWorkers[id]);
                 activeWorkers.Remove(id);
             }
-            Coroutine w = StartCoroutine(UnlockAchievementWorker(id));
+            Coroutine worker = StartCoroutine(UnlockAchievementWorker(id));
             // StartCoroutine can return null, for example on an inactive object; only real handles
             // are tracked.
-            if (w != null)
+            if (worker != null)
             {
-                activeWorkers[id] = w;
+                activeWorkers[id] = worker;
             }
         }
 
