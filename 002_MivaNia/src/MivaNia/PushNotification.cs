@@ -23,12 +23,12 @@ namespace MivaNia
         /// </summary>
         private IEnumerator SendToken()
         {
-            Task<string> token = FirebaseMessaging.GetTokenAsync();
-            while (!token.IsCompleted)
+            Task<string> tokenTask = FirebaseMessaging.GetTokenAsync();
+            while (!tokenTask.IsCompleted)
                 yield return null;
-            if (token.Status == TaskStatus.RanToCompletion)
+            if (tokenTask.Status == TaskStatus.RanToCompletion)
                 yield return MakePushTokenRequest(new C2S_PushTokens {
-                    token = token.Result,
+                    token = tokenTask.Result,
                     token_type = Application.platform == RuntimePlatform.IPhonePlayer ? PushTokenType.apple : PushTokenType.google
                 });
         }
