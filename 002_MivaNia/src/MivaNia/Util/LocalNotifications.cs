@@ -56,11 +56,11 @@ namespace MivaNia.Util {
 			if (Main.Instance == null) return;
 			if (Main.Instance.GameEngine == null) return;
 			
-			var gc = Main.Instance.GameConfig;
-			var pd = Main.Instance.GameEngine.PlayerData;
-			var vars = gc.Ivariables;
+			var config = Main.Instance.GameConfig;
+			var playerData = Main.Instance.GameEngine.PlayerData;
+			var vars = config.Ivariables;
 
-			foreach (var hero in pd.Ihero_progress) {
+			foreach (var hero in playerData.Ihero_progress) {
 
 				var heroName = L10N.GetText (hero.id);
 
@@ -93,8 +93,8 @@ namespace MivaNia.Util {
 
 			// With zero lives the wait is max_lives × regen time, e.g. 5 × 1800 s gives 9000000
 			// ms.
-			if (pd.lives == 0) {
-				var toFill = vars.max_lives - pd.lives;
+			if (playerData.lives == 0) {
+				var toFill = vars.max_lives - playerData.lives;
 				var diff = vars.life_regen_time_seconds * toFill * 1000; // ms
 			
 				Schedule (ID_LIVES_FULL, L10N.GetText ("local.notification.lives_full.title"), L10N.GetText("local.notification.lives_full.body"), diff, 1);
