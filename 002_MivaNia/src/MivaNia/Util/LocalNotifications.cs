@@ -123,8 +123,7 @@ namespace MivaNia.Util {
 			var builder = new NotificationBuilder (id, title, body);
 			builder.setDelay (delayMs);
 
-			var n = builder.build ();
-			AndroidNotifications.scheduleNotification (n);
+			AndroidNotifications.scheduleNotification (builder.build ());
 		}
 
 		public void UpdateAll () {
