@@ -103,9 +103,7 @@ namespace MivaNia.Util {
 
 		void InitFromDict (Dictionary<string, string> data) {
 
-			var f = SubstituteVariables (data);
-
-			foreach (var v in f) {
+			foreach (var v in SubstituteVariables (data)) {
 				// Add throws on an existing key, so this runs once, from a constructor, on an
 				// empty dictionary.
 				localizations.Add (v.Key, v.Value);
@@ -137,8 +135,7 @@ namespace MivaNia.Util {
 			var match = Regex.Match (val, "\\$(\\S+?)\\$");
 			while (match != null && match.Success) {
 
-				var varArr = match.Groups[1];
-				var varName = varArr.Value;
+				var varName = match.Groups[1].Value;
 
 				if (data.ContainsKey (varName)) {
 				
