@@ -88,7 +88,7 @@ namespace MivaNia.Util {
 
 				if (reversed.Contains ("<"))
 					reversed = Regex.Replace (reversed, @"(>([^<]+)<)([^<]*)(>([^<]+)<)", delegate (Match m) {
-						return new string (m.Groups[4].Value.ToArray().Reverse().ToArray()) + m.Groups[3] + new string (m.Groups[1].Value.ToArray().Reverse().ToArray());
+						return new string (m.Groups[4].Value.Reverse().ToArray()) + m.Groups[3] + new string (m.Groups[1].Value.Reverse().ToArray());
 					} );
 
 				reversedTexts[v.Key] = reversed;
