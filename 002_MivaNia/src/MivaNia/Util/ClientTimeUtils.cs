@@ -27,8 +27,7 @@ namespace MivaNia.Util
         private static Int64 SecondsFromEpoch()
         {
             // Whole seconds since the Unix epoch in UTC, truncated.
-            Int64 sec = (Int64)(DateTime.UtcNow - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalSeconds;
-            return sec;
+            return (Int64)(DateTime.UtcNow - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalSeconds;
         }
     }
 }
