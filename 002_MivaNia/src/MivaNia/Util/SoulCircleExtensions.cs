@@ -44,9 +44,7 @@ namespace MivaNia.Util {
 			} else {
 				// required is at least 1 because of the boss term, so this never divides by zero.
 				// Example: 7 of 12 gives 58.33, rounded to 58.
-				int p = Mathf.RoundToInt((float) collected / (float) required * 100.0f);
-
-				return p;
+				return Mathf.RoundToInt((float) collected / (float) required * 100.0f);
 			}
 		} 
 
