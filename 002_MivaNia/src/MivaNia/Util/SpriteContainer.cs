@@ -13,8 +13,7 @@ namespace MivaNia.Util {
         /// </summary>
         public Sprite Get(string name) {
             Sprite sprite;
-            var found = tileSet.TryGet(name, out sprite);
-            return found ? sprite : missing;
+            return tileSet.TryGet(name, out sprite) ? sprite : missing;
         }
 
         public bool Contains(string name) {
