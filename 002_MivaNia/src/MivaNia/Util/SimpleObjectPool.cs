@@ -15,16 +15,14 @@ namespace MivaNia.Util {
         /// Returns null when nothing is pooled for the key, so the caller has to create the object.
         /// </summary>
         public GameObject RequestObject(int key) {
-            var innerPool = GetStack(key);
-            return GetOrNull(innerPool);
+            return GetOrNull(GetStack(key));
         }
 
         /// <summary>
         /// Nothing stops the same object being pushed twice, which would hand it out twice.
         /// </summary>
         public void ReturnObject(int key, GameObject obj) {
-            var innerPool = GetStack(key);
-            innerPool.Push(obj);
+            GetStack(key).Push(obj);
         }
 
         /// <summary>
