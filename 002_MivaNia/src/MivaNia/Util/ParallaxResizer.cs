@@ -19,8 +19,8 @@ namespace MivaNia.Util
 				// Distance from the parent origin to the near edge of the tracked rect. The height
 				// is twice that plus offset.
 				float extent = Math.Abs(relativeTo.localPosition.y) - relativeTo.rect.height * 0.5f;
-				rectTransform.anchoredPosition = new Vector2(0f, (float)this.offset + extent);
-				rectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, extent * 2f + (float)this.offset);
+				rectTransform.anchoredPosition = new Vector2(0f, this.offset + extent);
+				rectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, extent * 2f + this.offset);
 				this.lastY = relativeTo.localPosition.y;
 			}
 		}

@@ -48,7 +48,7 @@ namespace MivaNia.Util
 				float newOffset = this.offset;
 				// Scroll position is measured in screen heights, so the speed does not depend on
 				// resolution.
-				float scrollPos = this.scroll.content.anchoredPosition.y / (float)Screen.height;
+				float scrollPos = this.scroll.content.anchoredPosition.y / Screen.height;
 				// The first frame only records a baseline, so an existing scroll position does not
 				// make the texture jump.
 				if (this.lastScrollPos.HasValue)

@@ -51,7 +51,7 @@ namespace MivaNia.Util
 			if (this.scroll != null)
 			{
 				float newOffset = this.offset;
-				float scrollPos = this.scroll.content.anchoredPosition.y / (float)Screen.height;
+				float scrollPos = this.scroll.content.anchoredPosition.y / Screen.height;
 				if (this.lastScrollPos.HasValue)
 				{
 					float delta = (this.lastScrollPos.Value - scrollPos) * this.distance;
