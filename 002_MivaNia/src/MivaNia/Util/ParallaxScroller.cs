@@ -45,7 +45,6 @@ namespace MivaNia.Util
 			}
 			if (this.scroll != null)
 			{
-				float newOffset = this.offset;
 				// Scroll position is measured in screen heights, so the speed does not depend on
 				// resolution.
 				float scrollPos = this.scroll.content.anchoredPosition.y / Screen.height;
@@ -54,8 +53,7 @@ namespace MivaNia.Util
 				if (this.lastScrollPos.HasValue)
 				{
 					float delta = (this.lastScrollPos.Value - scrollPos) * this.distance;
-					newOffset = this.offset + delta;
-					this.offset = newOffset;
+					this.offset += delta;
 				}
 				this.lastScrollPos = new float?(scrollPos);
 			}

@@ -50,13 +50,11 @@ namespace MivaNia.Util
 			}
 			if (this.scroll != null)
 			{
-				float newOffset = this.offset;
 				float scrollPos = this.scroll.content.anchoredPosition.y / Screen.height;
 				if (this.lastScrollPos.HasValue)
 				{
 					float delta = (this.lastScrollPos.Value - scrollPos) * this.distance;
-					newOffset = this.offset + delta;
-					this.offset = newOffset;
+					this.offset += delta;
 				}
 				this.lastScrollPos = new float?(scrollPos);
 			}
