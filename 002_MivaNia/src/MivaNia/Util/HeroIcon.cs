@@ -54,22 +54,22 @@ namespace MivaNia.Util
         /// </summary>
         private void Refresh()
         {
-            Sprite iconImage;
+            Sprite iconSprite;
             // An empty or null id shows the empty sprite without consulting Icons, which is how
             // blank padding slots stay blank.
             if(string.IsNullOrEmpty(heroId))
             {
-                iconImage = empty;
+                iconSprite = empty;
             }
             else if(isLocked)
             {
-                iconImage = Icons.Instance.heroIcons.GetLocked(heroId);
+                iconSprite = Icons.Instance.heroIcons.GetLocked(heroId);
             }
             else
             {
-                iconImage = Icons.Instance.heroIcons.Get(heroId);
+                iconSprite = Icons.Instance.heroIcons.Get(heroId);
             }
-            Image.sprite = iconImage;
+            Image.sprite = iconSprite;
         }
     }
 }
