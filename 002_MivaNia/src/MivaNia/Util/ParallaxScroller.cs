@@ -45,17 +45,15 @@ namespace MivaNia.Util
 			}
 			if (this.scroll != null)
 			{
-				float newOffset = this.offset;
 				// Scroll position is measured in screen heights, so the speed does not depend on
 				// resolution.
-				float scrollPos = this.scroll.content.anchoredPosition.y / (float)Screen.height;
+				float scrollPos = this.scroll.content.anchoredPosition.y / Screen.height;
 				// The first frame only records a baseline, so an existing scroll position does not
 				// make the texture jump.
 				if (this.lastScrollPos.HasValue)
 				{
 					float delta = (this.lastScrollPos.Value - scrollPos) * this.distance;
-					newOffset = this.offset + delta;
-					this.offset = newOffset;
+					this.offset += delta;
 				}
 				this.lastScrollPos = new float?(scrollPos);
 			}
