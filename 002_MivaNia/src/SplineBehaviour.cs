@@ -24,18 +24,7 @@ public class SplineBehaviour : MonoBehaviour {
 				knots[i+1] = ((RectTransform)rootTransform.GetChild(i)).anchoredPosition;
 			}
 			
-			var knotsLength = knots.Length;
-			
-			// Extra end knots are extrapolated so the curve passes through the first and last
-			// child. Example: children at x 0, 10, 20 give knots[0] at x -5.
-			if (knotsLength == 4) {
-				knots[0] = knots[1] - (knots[2] - knots[1]);
-				knots[3] = knots[2] + (knots[2] - knots[1]);
-			}
-			else {
-				knots[0] = knots[1] - (knots[2] + 0.5f * (knots[2] - knots[3]) - knots[1]);
-				knots[knotsLength - 1] = knots[knotsLength - 2] - (knots[knotsLength - 3] + 0.5f * (knots[knotsLength - 3] - knots[knotsLength - 4]) - knots[knotsLength - 2]);
-			}
+			ExtrapolateEndKnots();
 		}
 		
 		float steppedT = Mathf.Clamp01(t);
@@ -56,6 +45,23 @@ public class SplineBehaviour : MonoBehaviour {
 		return CatmullRom(steppedT, knots[interval - 1], knots[interval], knots[interval + 1], knots[interval + 2]);
 	}
 
+	/// <summary>
+	/// Extra end knots are extrapolated so the curve passes through the first and last child.
+	/// Example: children at x 0, 10, 20 give knots[0] at x -5.
+	/// </summary>
+	void ExtrapolateEndKnots() {
+		var knotsLength = knots.Length;
+
+		if (knotsLength == 4) {
+			knots[0] = knots[1] - (knots[2] - knots[1]);
+			knots[3] = knots[2] + (knots[2] - knots[1]);
+		}
+		else {
+			knots[0] = knots[1] - (knots[2] + 0.5f * (knots[2] - knots[3]) - knots[1]);
+			knots[knotsLength - 1] = knots[knotsLength - 2] - (knots[knotsLength - 3] + 0.5f * (knots[knotsLength - 3] - knots[knotsLength - 4]) - knots[knotsLength - 2]);
+		}
+	}
+
 	void OnDrawGizmos () {
 		Transform rootTransform = transform;
 		if (rootTransform.childCount < 2) {
@@ -70,16 +76,7 @@ public class SplineBehaviour : MonoBehaviour {
 			knots[i+1] = ((RectTransform)rootTransform.GetChild(i)).anchoredPosition;
 		}
 
-		var knotsLength = knots.Length;
-
-		if (knotsLength == 4) {
-			knots[0] = knots[1] - (knots[2] - knots[1]);
-			knots[3] = knots[2] + (knots[2] - knots[1]);
-		}
-		else {
-			knots[0] = knots[1] - (knots[2] + 0.5f * (knots[2] - knots[3]) - knots[1]);
-			knots[knotsLength - 1] = knots[knotsLength - 2] - (knots[knotsLength - 3] + 0.5f * (knots[knotsLength - 3] - knots[knotsLength - 4]) - knots[knotsLength - 2]);
-		}
+		ExtrapolateEndKnots();
 
 		Gizmos.color = Color.white;
 		// Knots are anchored positions added to this world position, so the drawing assumes those
