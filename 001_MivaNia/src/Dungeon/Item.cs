@@ -23,11 +23,10 @@ namespace MivaNia.Dungeon
             PropRewardItemId = propRewardItemId;
             Ticks = ticks;
 
-            // These assignments override the placeholder values set above, so a new item always
-            // starts with Weight 0, WeightForMonster 3 and the HP given by itemConfig.hp.
+            // These assignments override the placeholder weights set above, so a new item always
+            // starts with Weight 0 and WeightForMonster 3.
             Weight = 0;
             WeightForMonster = 3;
-            HP = itemConfig.hp;
 
             // Config is set last; nothing above reads it.
             Config = itemConfig;
