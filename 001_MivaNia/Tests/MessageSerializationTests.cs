@@ -47,6 +47,18 @@ namespace MivaNia.Test
 		}
 
 		[Test]
+		public void UnsetListsOfAFreshVariableConfigAreLeftOut()
+		{
+			MemoryStream stream = new MemoryStream();
+			VariableConfig.Serialize(stream, TestGameConfig.vars());
+
+			VariableConfig copy = VariableConfig.Deserialize(stream.ToArray());
+
+			Assert.AreEqual(5, copy.max_lives);
+			CollectionAssert.IsEmpty(copy.prop_health);
+		}
+
+		[Test]
 		public void TruncatedGameConfigFails()
 		{
 			byte[] bytes = Bytes(Config());
